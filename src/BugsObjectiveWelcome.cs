@@ -1,0 +1,17 @@
+using UnityEngine;
+
+public class BugsObjectiveWelcome : ObjectiveWelcome
+{
+    public Texture[] bugsIcons;
+
+    /// <summary>
+    /// Shows the required kill amount in the localized format string.
+    /// </summary>
+    protected override void ReadParams(ObjectiveData data)
+    {
+        base.ReadParams(data);
+        int multiplier = data.amount;
+        counterLabel.text = string.Format(Localization.Get("lbl_KillBugsObjective"), multiplier.ToString());
+    }
+
+}

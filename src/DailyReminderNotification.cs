@@ -1,0 +1,79 @@
+using System.Collections.Generic;
+using UnityEngine;
+
+
+
+/// <summary>
+/// Дневные напоминалки
+/// </summary>
+public class DailyReminderNotification : MonoBehaviour
+{
+#region private members
+
+    private List<int> notificationIds = new List<int> {1, 2, 3};
+
+    private List<int> days = new List<int> {2, 4, 6};
+
+#endregion
+
+
+
+#region unity methods
+
+    private void Awake()
+    {
+        LocalNotificationsManager.ScheduleLocalNotificationsCallback += OnScheduleLocalNotifications;
+        LocalNotificationsManager.ClearNotificationsCallback += OnClearNotificationsCallback;
+    }
+
+#endregion
+
+
+
+#region callbacks methods
+
+    private void OnScheduleLocalNotifications(LocalNotificationsManager localNotificationsManager)
+    {
+        if (GameSettings.Data.pushTimerEnable)
+        {
+            for (int i = 0; i < notificationIds.Count; i++)
+            {
+                LocalNotificationData notificationData = new LocalNotificationData();
+                notificationData.id = notificationIds[i];
+                notificationData.alertTitle = Localization.Get("daily_reminder_alert_title");
+                notificationData.alertBody = Localization.Get("daily_reminder_alert_body");
+                notificationData.delay = CalculateDelay(days[i]);
+                localNotificationsManager.ScheduleNotification(notificationData);
+            }
+        }
+    }
+
+    private void OnClearNotificationsCallback(LocalNotificationsManager localNotificationsManager)
+    {
+        for (int i = 0; i < notificationIds.Count; i++)
+        {
+            localNotificationsManager.CancelNotification(notificationIds[i]);
+            localNotificationsManager.ClearNotification(notificationIds[i]);
+        }
+    }
+
+#endregion
+
+
+
+#region other methods
+
+    public static int CalculateDelay(int days)
+    {
+        System.DateTime dateTime1 = System.DateTime.Now;
+
+        System.DateTime dateTime2 = new System.DateTime(dateTime1.Year, dateTime1.Month, dateTime1.Day,
+            GameSettings.Data.pushTimerHour, GameSettings.Data.pushTimerMinute, 0);
+
+        dateTime2 = dateTime2.AddDays(days);
+
+        return (int) (dateTime2 - dateTime1).TotalSeconds;
+    }
+
+#endregion
+}

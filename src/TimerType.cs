@@ -1,0 +1,11 @@
+using UnityEngine;
+
+
+/// <summary>
+/// <para>Which kind timer.</para>
+/// </summary>
+public enum TimerType { 
+    Analog, 
+    AnalogShort, 
+    Digital
+}
