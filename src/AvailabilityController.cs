@@ -33,7 +33,7 @@ public class AvailabilityController : PauseBehaviour {
 		// Top power-ups replace one another: using one destroys the object of the one before it.
 		_replacable = new Dictionary<PowerUpType, ReplacableData>() {
 			{
-				PowerUpType.Top,
+				PowerUpType.FingerEffect,
 				new ReplacableData() {
 					PowerUps = new List<PowerUp>() {
         				PowerUp.GodFinger,
@@ -48,7 +48,7 @@ public class AvailabilityController : PauseBehaviour {
 		// Plate shields share one slot, and availability is tracked per group.
 		_notReplacable = new Dictionary<PowerUpType, TypeData>() {
 			{
-				PowerUpType.Plate,
+				PowerUpType.FoodBarrier,
 				new TypeData() {
 					PowerUps = new List<PowerUp>() {
         				PowerUp.Shield,

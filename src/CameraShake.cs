@@ -51,7 +51,7 @@ public class CameraShake : MonoBehaviour {
 	/// <summary>
 	/// timer is how long the shake lasts, power its starting strength.
 	/// </summary>
-	public void SetShake(float timer, float power, bool updatePosition = false, float shakeDecreaseFactorValue = -1, bool useTimeScale = false) {
+	public void SetShake(float timer = 1f, float power = 10f, bool updatePosition = false, float shakeDecreaseFactorValue = -1, bool useTimeScale = false) {
 		this.shake = timer;
 		this.shakeAmount = power;
 		this.shakeDecreaseFactor = shakeDecreaseFactorValue;

@@ -1,4 +1,5 @@
 using UnityEngine;
+using Audio;
 using System;
 using System.Linq;
 using System.Collections.Generic;

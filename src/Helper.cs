@@ -85,7 +85,7 @@ public static class Helper {
     }
     #endregion
     #region Instantiate
-    public static string GetName(string name) {
+    public static string GetName(this string name) {
         return name.Replace("(Clone)", String.Empty);
     }
 

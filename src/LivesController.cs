@@ -142,7 +142,7 @@ public class LivesController : MonoBehaviour
     {
         if (pause)
         {
-            if (LevelController.Instance != null && LevelController.Instance.state != LevelState.None)
+            if (LevelController.Instance != null && LevelController.Instance.state != LevelState.Finished)
             {
                 // Flag a life loss when the app is paused during a level. On resume the flag is
                 // only cleared without a penalty, and it is charged only at the next launch.

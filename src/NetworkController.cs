@@ -53,7 +53,7 @@ public class NetworkController : MonoBehaviour
 	
 	System.Collections.IEnumerator CheckInternetConnection() 
 	{
-		WWW www = new WWW("http://api.game-server.example/api/1/");
+		WWW www = new WWW(BASE_URL);
 		yield return www;
 		_connectionStatus = (www.error == null);
 	}
@@ -156,7 +156,7 @@ public class NetworkController : MonoBehaviour
 		return gameObject.AddComponent<Request>();
 	}
 	
-	public void GenericSend<T>(Request request, string URL, Callback<T> handler) where T : Response, new()
+	public void GenericSend<T>(Request request, string URL, Callback<T> handler = null) where T : Response, new()
 	{
 		GenericSend(request, URL, handler, OnTimeout);
 	}

@@ -1,42 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
 
-public class QueenPathMovingState : PathMovingState
-{
-    public QueenPathMovingState(List<Vector2> path)
-        : base(path)
-    {
-        
-    }
-
-	public override StateResult OnStateWorking(FiniteStateAutomaton fsa)
-    {
-        Queen owner = (Queen)this.owner;
-
-        // 80% of the forced next-target distance counts as arriving.
-        if (Vector2.Distance(owner.Target, owner.transform.position) < (Constants.forceNextTargetDissstance*0.8f))
-        {
-            // Lays an egg at each corner until turns or maxEggs run out, then leaves outward.
-            if (owner.turns > 0 && owner.spawnedEggs < owner.maxEggs)
-            {
-				Audio.SoundManager.Singleton.PlaySoundAndForget("Plant");
-
-                owner.turns--;
-                owner.spawnedEggs++;
-
-                GameObject egg = Instantiate(owner.egg, owner.transform.position, Quaternion.identity) as GameObject;
-                // Draws the egg below all of the queen's renderers.
-                egg.GetComponent<Egg>().targetSortingOrder = owner.SortingOrder - owner.spriteRenderers.Length;
-                owner.SetTarget(SelectNext(owner.Target, owner.clockwise));
-            }
-            else
-                owner.SetTarget(2 * owner.Target);
-        }
-
-		return base.OnStateWorking(fsa);
-    }
-}
-
 public class TappedState : EnemyState 
 {
 

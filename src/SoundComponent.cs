@@ -35,7 +35,7 @@ public class SoundComponent : MonoBehaviour
 		
         _sound = new Sound(sound);
         _sound.Volume = volume;
-        if(typePlaying == TypeOfPlaying.Loop)
+        if(typePlaying == TypeOfPlaying.Always)
         {
             if(loop)
             {
