@@ -1,0 +1,43 @@
+using UnityEngine;
+
+/// <summary>
+/// The game's prefs store. Keys and values go to PlayerPrefs unchanged, because ProgressData and
+/// ChartboostTrigger read the same keys through plain PlayerPrefs.
+/// </summary>
+public static class PlayerPrefsExt
+{
+	public static int GetInt(string key, int defaultValue = 0)
+	{
+		return PlayerPrefs.GetInt(key, defaultValue);
+	}
+
+	public static void SetInt(string key, int value)
+	{
+		PlayerPrefs.SetInt(key, value);
+	}
+
+	public static string GetString(string key, string defaultValue = "")
+	{
+		return PlayerPrefs.GetString(key, defaultValue);
+	}
+
+	public static void SetString(string key, string value)
+	{
+		PlayerPrefs.SetString(key, value);
+	}
+
+	public static bool HasKey(string key)
+	{
+		return PlayerPrefs.HasKey(key);
+	}
+
+	public static void DeleteKey(string key)
+	{
+		PlayerPrefs.DeleteKey(key);
+	}
+
+	public static void Save()
+	{
+		PlayerPrefs.Save();
+	}
+}
