@@ -123,6 +123,13 @@ namespace UnityEngine
 			}
 		}
 
+		// The app goes to the background (true) or comes back (false): OnApplicationPause to every live behaviour.
+		public static void ApplicationPause(bool paused)
+		{
+			foreach (Component c in Awoken())
+				if (c.live && !c.destroyed) Send(c, "OnApplicationPause", paused);
+		}
+
 		// Destroys every object at once; clears pending work, time and input; reloads PlayerPrefs.
 		public static void Reset()
 		{
