@@ -109,7 +109,7 @@ public static class MainMenuScene
 		manager.missionMapView = View(views, "MissionMapView");
 		manager.storeView = View(views, "StoreView");
 		manager.creditsView = View(views, "CreditsView");
-		manager.defaultView = manager.missionMapView;
+		manager.defaultView = manager.mainMenuView;
 
 		// The main menu: play (the map), store, credits, settings, Bugopedia, Facebook, dev.
 		GameObject menu = manager.mainMenuView;

@@ -25,6 +25,15 @@ public class MainViewManager : BaseViewManager
 			Instance = null;
 	}
 
+	protected override void OnEnable()
+	{
+		// Coming back from a level (or a reload after a progress change) opens the map; a start
+		// opens the main menu. The mark is spent here.
+		defaultView = SceneLoader.fromScene == Scene.Game ? missionMapView : mainMenuView;
+		SceneLoader.fromScene = Scene.MainMenu;
+		base.OnEnable();
+	}
+
 	public void OnMissionMapEvent()
 	{
 		ShowView(missionMapView);
