@@ -26,7 +26,7 @@ public static class GamePrefabs
 		foreach (string food in foods) Host.RegisterPrefab("Game/Food/" + food, () => Food(food));
 		foreach (string bug in bugs) Host.RegisterPrefab("Game/Actions/" + bug + "Spawner", () => Spawner<Spawner>(bug + "Spawner", Bug(bug)));
 		Host.RegisterPrefab("Game/Actions/SmallBugSpawner", () => Spawner<SmallBugSpawner>("SmallBugSpawner", Bug("SmallBug")));
-		Host.RegisterPrefab("Game/Actions/TrainSpawner", () => Once("TrainSpawner", () =>
+		Host.RegisterPrefab("Game/Actions/TrainSpawner", () => Once("Actions/TrainSpawner", () =>
 		{
 			TrainSpawner train = new GameObject("TrainSpawner").AddComponent<TrainSpawner>();
 			train.enemyToSpawn = Bug("SmallBug");
@@ -53,7 +53,7 @@ public static class GamePrefabs
 
 	static GameObject Spawner<T>(string name, GameObject enemy) where T : Spawner
 	{
-		return Once(name, () =>
+		return Once("Actions/" + name, () =>
 		{
 			T spawner = new GameObject(name).AddComponent<T>();
 			spawner.enemyToSpawn = enemy;
@@ -189,6 +189,7 @@ public static class GamePrefabs
 				b.walkingBody = Renderer(go, "TermiteWalking").gameObject;
 				b.digOutBody = Renderer(go, "TermiteDigOut").gameObject;
 				b.spawnOffset = 20;
+				go.GetComponent<Animator>().AddEvent(1f, "MoveOut");
 			}, 25);
 			case "Digger": return Bug<Digger>(name);
 			case "BeachWorm": return Worm<BeachWorm>(name, null);
@@ -215,7 +216,7 @@ public static class GamePrefabs
 
 	static void Fly(BigFly b)
 	{
-		b.elipseWidth = 450; b.elipseHeight = 330; b.circularSpeed = 1.5f; b.approximationSpeed = 30;
+		b.elipseWidth = 620; b.elipseHeight = 470; b.circularSpeed = 1.5f; b.approximationSpeed = 30;
 		b.minFlightTime = 3; b.maxFlightTime = 5;
 		b.flyingSound = Resources.Load<AudioClip>("Sounds/Fly");
 	}
@@ -438,6 +439,7 @@ public static class GamePrefabs
 				GameObject top = new GameObject("TopLoot");
 				top.AddComponent<UISprite>();
 				top.AddComponent<TopLoot>().moveDuration = 0.5f;
+				top.AddComponent<Animator>().AddEvent(0.1f, "SendLootComing");
 				return top;
 			});
 			loot.aliveDuration = 6; loot.dropDuration = 0.3f; loot.blinkStartTime = 4; loot.blinkDuration = 0.2f; loot.moveDuration = 0.5f;
@@ -609,7 +611,8 @@ public static class GamePrefabs
 			UIWidget area = go.AddComponent<UIWidget>();
 			area.width = Screen.width;
 			area.height = Screen.height;
-			go.AddComponent<BoxCollider2D>().size = new Vector2(Screen.width, Screen.height);
+			// The fingers take every tap on the ground while they last; the katana only draws.
+			if (p != PowerUp.Katana) go.AddComponent<BoxCollider2D>().size = new Vector2(Screen.width, Screen.height);
 			if (p == PowerUp.GodFinger)
 			{
 				GodFinger god = go.AddComponent<GodFinger>();
@@ -638,7 +641,12 @@ public static class GamePrefabs
 					return e;
 				});
 			}
-			else go.AddComponent<KatanaTrail>();
+			else
+			{
+				// The katana: a replacable finger effect (it takes the timer) drawing its blade trail.
+				go.AddComponent<ReplacablePowerUp>();
+				go.AddComponent<KatanaTrail>().trails = new List<PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base> { Build.Add<PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base>(go, "KatanaBlade") };
+			}
 			return go;
 		});
 	}

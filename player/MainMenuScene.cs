@@ -22,9 +22,18 @@ public static class MainMenuScene
 		return root;
 	}
 
+	// The first scene, loaded once: it also holds the shop, which lives across scenes and can't meet a copy of itself
+	// (a copy's OnEnable would reach for the store components that only the first one adds).
 	public static void InitLoading()
 	{
 		new GameObject("OBBDownloader").AddComponent<OBBDownloader>();
+		GameObject shopObject = new GameObject("ShopManager");
+		ShopManager shop = shopObject.AddComponent<ShopManager>();
+		shop.config = Resources.Load<TextAsset>("ShopConfig");
+		shop.congratPopup = MenuPrefabs.Congrat();
+		shop.purchaseInitiatedAnalyticsTrigger = Trigger(shopObject, "PurchaseInitiated");
+		shop.purchaseAnalyticsTrigger = Trigger(shopObject, "Purchase");
+		shop.firstPurchaseAnalyticsTrigger = Trigger(shopObject, "FirstPurchase");
 	}
 
 	public static void Loading()
@@ -70,14 +79,6 @@ public static class MainMenuScene
 		facebook.shareScoreTrigger = Trigger(fb, "ShareScore");
 		facebook.sendGiftTrigger = Trigger(fb, "SendGift");
 		facebook.askLivesTrigger = Trigger(fb, "AskLives");
-
-		GameObject shopObject = new GameObject("ShopManager");
-		ShopManager shop = shopObject.AddComponent<ShopManager>();
-		shop.config = Resources.Load<TextAsset>("ShopConfig");
-		shop.congratPopup = MenuPrefabs.Congrat();
-		shop.purchaseInitiatedAnalyticsTrigger = Trigger(shopObject, "PurchaseInitiated");
-		shop.purchaseAnalyticsTrigger = Trigger(shopObject, "Purchase");
-		shop.firstPurchaseAnalyticsTrigger = Trigger(shopObject, "FirstPurchase");
 
 		new GameObject("Inventory").AddComponent<Inventory>();
 		new GameObject("LivesController").AddComponent<LivesController>();
