@@ -13,11 +13,8 @@ public static class GameScene
 	public static void Game()
 	{
 		// The camera: world units are pixels, the food at the origin.
-		GameObject cam = new GameObject("Game Camera");
-		cam.tag = "MainCamera";
-		cam.AddComponent<Camera>().orthographicSize = Global.CameraSize;
-		cam.AddComponent<UICamera>();
-		cam.AddComponent<CameraShake>();
+		GameObject root = MainMenuScene.UI("Game Camera");
+		Camera.main.gameObject.AddComponent<CameraShake>();
 
 		// The background layers (LevelLoader sets their sprite) and the plate under the food.
 		new GameObject("GameBackground").AddComponent<SpriteRenderer>();
@@ -29,14 +26,6 @@ public static class GameScene
 		plateFall.tag = "PlateFall";
 		Build.Child(plateFall, "PlateFallAnimation").SetActive(false);
 
-		GameObject root = new GameObject("UI Root");
-		root.AddComponent<UIRoot>();
-		root.AddComponent<UIPanel>();
-		PopupStack stack = root.AddComponent<PopupStack>();
-		stack.UIRoot = root;
-		stack.confirmPopup = MenuPrefabs.Confirm();
-		stack.messagePopup = MenuPrefabs.Confirm("MessagePopup", false);
-		stack.requestBlocker = MenuPrefabs.RequestBlocker();
 
 		// Layers, bottom to top: taps on the ground, bugs, the food, flying bugs and loot, power-ups, the HUD.
 		UIPanel ground = Build.Panel(root, "FingerTapPanel", 1);

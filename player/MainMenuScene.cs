@@ -5,13 +5,13 @@ using UnityEngine;
 public static class MainMenuScene
 {
 	/// <summary>A camera with UICamera and a UIRoot holding a PopupStack; returns the UIRoot object.</summary>
-	public static GameObject UI(string rootName = "UI Root")
+	public static GameObject UI(string cameraName = "Main Camera")
 	{
-		GameObject cam = new GameObject("Main Camera");
+		GameObject cam = new GameObject(cameraName);
 		cam.tag = "MainCamera";
 		cam.AddComponent<Camera>().orthographicSize = Global.CameraSize;
 		cam.AddComponent<UICamera>();
-		GameObject root = new GameObject(rootName);
+		GameObject root = new GameObject("UI Root");
 		root.AddComponent<UIRoot>();
 		root.AddComponent<UIPanel>();
 		PopupStack stack = root.AddComponent<PopupStack>();
