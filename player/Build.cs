@@ -1,9 +1,20 @@
 // The start: small helpers the scene and prefab builders share. They only make objects and set fields; no game logic.
 using System;
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class Build
 {
+	static readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
+
+	/// <summary>A prefab asset, built once on first use (prefab assets outlive scene loads).</summary>
+	public static GameObject Once(string key, Func<GameObject> build)
+	{
+		GameObject prefab;
+		if (!made.TryGetValue(key, out prefab)) made[key] = prefab = Host.Prefab(build);
+		return prefab;
+	}
+
 	/// <summary>A new GameObject under `parent` (a root if null) at a local position.</summary>
 	public static GameObject Child(Transform parent, string name, float x = 0f, float y = 0f)
 	{

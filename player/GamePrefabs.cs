@@ -7,14 +7,6 @@ using UnityEngine;
 
 public static class GamePrefabs
 {
-	static readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
-
-	static GameObject Once(string key, Func<GameObject> build)
-	{
-		GameObject prefab;
-		if (!made.TryGetValue(key, out prefab)) made[key] = prefab = Host.Prefab(build);
-		return prefab;
-	}
 
 	// The food a level names, and the bug spawners (one a bug class, "<Bug>Spawner"), with the other actions.
 	static readonly string[] foods = { "Burger", "Pizza" };
@@ -26,7 +18,7 @@ public static class GamePrefabs
 		foreach (string food in foods) Host.RegisterPrefab("Game/Food/" + food, () => Food(food));
 		foreach (string bug in bugs) Host.RegisterPrefab("Game/Actions/" + bug + "Spawner", () => Spawner<Spawner>(bug + "Spawner", Bug(bug)));
 		Host.RegisterPrefab("Game/Actions/SmallBugSpawner", () => Spawner<SmallBugSpawner>("SmallBugSpawner", Bug("SmallBug")));
-		Host.RegisterPrefab("Game/Actions/TrainSpawner", () => Once("Actions/TrainSpawner", () =>
+		Host.RegisterPrefab("Game/Actions/TrainSpawner", () => Build.Once("Actions/TrainSpawner", () =>
 		{
 			TrainSpawner train = new GameObject("TrainSpawner").AddComponent<TrainSpawner>();
 			train.enemyToSpawn = Bug("SmallBug");
@@ -36,7 +28,7 @@ public static class GamePrefabs
 		Host.RegisterPrefab("Game/Actions/TermiteHoleSpawner", () => Spawner<TermiteHoleSpawner>("TermiteHoleSpawner", TermiteSpawner()));
 		foreach (string worm in new[] { "BeachWorm", "MexicanWorm", "VillageWorm" })
 			Host.RegisterPrefab("Game/Actions/" + worm, () => Spawner<WormSpawner>(worm, Bug(worm)));
-		Host.RegisterPrefab("Game/Actions/TipGenerator", () => Once("TipGenerator", () => new GameObject("TipGenerator").AddComponent<TipGenerator>().gameObject));
+		Host.RegisterPrefab("Game/Actions/TipGenerator", () => Build.Once("TipGenerator", () => new GameObject("TipGenerator").AddComponent<TipGenerator>().gameObject));
 	}
 
 	public static Sprite Blank(string name)
@@ -53,7 +45,7 @@ public static class GamePrefabs
 
 	static GameObject Spawner<T>(string name, GameObject enemy) where T : Spawner
 	{
-		return Once("Actions/" + name, () =>
+		return Build.Once("Actions/" + name, () =>
 		{
 			T spawner = new GameObject(name).AddComponent<T>();
 			spawner.enemyToSpawn = enemy;
@@ -66,7 +58,7 @@ public static class GamePrefabs
 	// bite stage, named "<food>Collider" (the name the bugs check).
 	static GameObject Food(string name)
 	{
-		return Once("Food" + name, () =>
+		return Build.Once("Food" + name, () =>
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<UIWidget>();
@@ -96,7 +88,7 @@ public static class GamePrefabs
 	// (the visual object); the per-class fields come from `fill`.
 	static GameObject Bug<T>(string name, Action<GameObject, T> fill = null, float radius = 30f, bool box = false) where T : Enemy
 	{
-		return Once(name, () =>
+		return Build.Once(name, () =>
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<UIWidget>().width = (int)(radius * 2);
@@ -203,7 +195,7 @@ public static class GamePrefabs
 	{
 		return Bug<T>(name, (go, b) =>
 		{
-			b.splash = Once("BossSplash", () =>
+			b.splash = Build.Once("BossSplash", () =>
 			{
 				GameObject s = SpriteObject("BossSplashSprite", 0f);
 				s.name = "BossSplash";
@@ -223,7 +215,7 @@ public static class GamePrefabs
 
 	static GameObject Foot(string name)
 	{
-		return Once(name, () =>
+		return Build.Once(name, () =>
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<SpriteRenderer>().sprite = Blank(name);
@@ -237,7 +229,7 @@ public static class GamePrefabs
 	// The termite hole: child 0 its cracks (shown on a tap), child 1 the hole sprite; it spawns termites.
 	static GameObject TermiteSpawner()
 	{
-		return Once("TermiteSpawner", () =>
+		return Build.Once("TermiteSpawner", () =>
 		{
 			GameObject go = new GameObject("TermiteSpawner");
 			Renderer(go, "TermiteCracks").gameObject.SetActive(false);
@@ -252,7 +244,7 @@ public static class GamePrefabs
 	/// <summary>A sprite object that removes itself `life` seconds after it appears (0: it stays).</summary>
 	public static GameObject SpriteObject(string name, float life = 2f)
 	{
-		return Once(name, () =>
+		return Build.Once(name, () =>
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<SpriteRenderer>().sprite = Blank(name);
@@ -269,7 +261,7 @@ public static class GamePrefabs
 	public static GameObject Effect(string name)
 	{
 		if (name == "FingerTapEffect" || name == "ElectricEffect" || name == "FreezeDeath") return SpriteObject(name, 0.5f);
-		return Once(name, () =>
+		return Build.Once(name, () =>
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<SpriteRenderer>().sprite = Blank(name);
@@ -280,7 +272,7 @@ public static class GamePrefabs
 
 	public static GameObject Explosion()
 	{
-		return Once("Explosion", () =>
+		return Build.Once("Explosion", () =>
 		{
 			GameObject go = new GameObject("Explosion");
 			go.AddComponent<Explosion>().crater = SpriteObject("Crater", 3f);
@@ -291,7 +283,7 @@ public static class GamePrefabs
 	// The objective slot (child 0 background, 1 counter, 2 the completed mark) and the objectives ([2] the boss bar).
 	public static GameObject ObjectiveSlot()
 	{
-		return Once("ObjectiveSlot", () =>
+		return Build.Once("ObjectiveSlot", () =>
 		{
 			GameObject slot = new GameObject("ObjectiveSlot");
 			Build.Sprite(slot, "ObjectiveBackground", "objective_red");
@@ -305,9 +297,9 @@ public static class GamePrefabs
 	{
 		return new[]
 		{
-			Once("BugsObjective", () => new GameObject("BugsObjective").AddComponent<BugsObjective>().gameObject),
-			Once("SurviveObjective", () => new GameObject("SurviveObjective").AddComponent<SurviveObjective>().gameObject),
-			Once("BossObjective", () =>
+			Build.Once("BugsObjective", () => new GameObject("BugsObjective").AddComponent<BugsObjective>().gameObject),
+			Build.Once("SurviveObjective", () => new GameObject("SurviveObjective").AddComponent<SurviveObjective>().gameObject),
+			Build.Once("BossObjective", () =>
 			{
 				GameObject go = new GameObject("BossObjective");
 				UISprite bar = Build.Sprite(go, "BossLifeBar", "boss_life_bar");
@@ -324,13 +316,13 @@ public static class GamePrefabs
 	// A level's "Loot" tutorial names the level that introduces a power-up; it has no view of its own here.
 	public static GameObject[] Tutorials()
 	{
-		return new[] { Once("LootTutorial", () => { GameObject go = new GameObject("LootTutorial"); go.AddComponent<DestroyOnRestart>(); return go; }) };
+		return new[] { Build.Once("LootTutorial", () => { GameObject go = new GameObject("LootTutorial"); go.AddComponent<DestroyOnRestart>(); return go; }) };
 	}
 
 	// Water areas: the tap area, and the colliders that drown a bug ("WaterCollider", "WaterColliderSmall").
 	public static GameObject[] Waters()
 	{
-		return Array.ConvertAll(new[] { "Water", "WaterCircle" }, name => Once(name, () =>
+		return Array.ConvertAll(new[] { "Water", "WaterCircle" }, name => Build.Once(name, () =>
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<SpriteRenderer>().sprite = Blank(name);
@@ -351,7 +343,7 @@ public static class GamePrefabs
 
 	public static GameObject[] Covers()
 	{
-		return Array.ConvertAll(new[] { "Leaves", "Stone" }, name => Once(name, () =>
+		return Array.ConvertAll(new[] { "Leaves", "Stone" }, name => Build.Once(name, () =>
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<SpriteRenderer>().sprite = Blank(name);
@@ -370,7 +362,7 @@ public static class GamePrefabs
 			Environment<IceEnvironment>("IceEnvironment", e =>
 			{
 				e.iceCrack = SpriteObject("IceCrack", 0f);
-				e.iceGroundCrack = Once("IceGroundCrack", () =>
+				e.iceGroundCrack = Build.Once("IceGroundCrack", () =>
 				{
 					GameObject go = new GameObject("IceGroundCrack");
 					Renderer(go, "IceGroundCrackSprite");
@@ -398,7 +390,7 @@ public static class GamePrefabs
 
 	static GameObject Environment<T>(string name, Action<T> fill) where T : Environment
 	{
-		return Once(name, () =>
+		return Build.Once(name, () =>
 		{
 			GameObject go = new GameObject(name);
 			UIWidget area = go.AddComponent<UIWidget>();
@@ -413,7 +405,7 @@ public static class GamePrefabs
 
 	static GameObject Tutorial<T>(string name) where T : DiggerTutorial
 	{
-		return Once(name, () =>
+		return Build.Once(name, () =>
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<SpriteRenderer>().sprite = Blank(name);
@@ -425,7 +417,7 @@ public static class GamePrefabs
 	// Loot: the bubble on the ground (child 0 the bubble) flies up as a top loot to its button.
 	public static GameObject BotLoot()
 	{
-		return Once("BotLoot", () =>
+		return Build.Once("BotLoot", () =>
 		{
 			GameObject go = new GameObject("BotLoot");
 			go.AddComponent<SpriteRenderer>().sprite = Blank("Loot");
@@ -434,7 +426,7 @@ public static class GamePrefabs
 			go.AddComponent<CircleCollider2D>().radius = 40;
 			BotLoot loot = go.AddComponent<BotLoot>();
 			loot.bubbleParticle = SpriteObject("LootBubbleParticle", 1f);
-			loot.topLoot = Once("TopLoot", () =>
+			loot.topLoot = Build.Once("TopLoot", () =>
 			{
 				GameObject top = new GameObject("TopLoot");
 				top.AddComponent<UISprite>();
@@ -497,7 +489,7 @@ public static class GamePrefabs
 	// A full-screen effect sprite with its animator; `end` is the animation event that finishes it.
 	static GameObject Screenful<T>(string name, string end, float time, Action<T> fill = null) where T : Component
 	{
-		return Once(name, () =>
+		return Build.Once(name, () =>
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<SpriteRenderer>().sprite = Blank(name);
@@ -513,7 +505,7 @@ public static class GamePrefabs
 		return Screenful<Freeze>("Freeze", "FreezeAll", 0.5f, f =>
 		{
 			f.freezeSound = Resources.Load<AudioClip>("Sounds/Freeze");
-			f.controller = Once("FreezeController", () =>
+			f.controller = Build.Once("FreezeController", () =>
 			{
 				FreezeController c = new GameObject("FreezeController").AddComponent<FreezeController>();
 				c.duration = 8;
@@ -529,7 +521,7 @@ public static class GamePrefabs
 
 	static GameObject Mine()
 	{
-		return Once("Mine", () =>
+		return Build.Once("Mine", () =>
 		{
 			GameObject go = new GameObject("Mine");
 			go.AddComponent<SpriteRenderer>().sprite = Blank("Mine");
@@ -545,7 +537,7 @@ public static class GamePrefabs
 	// The frog: child 0 the tongue, child 1 the body with the animator.
 	static GameObject Frog()
 	{
-		return Once("Frog", () =>
+		return Build.Once("Frog", () =>
 		{
 			GameObject go = new GameObject("Frog");
 			go.AddComponent<CircleCollider2D>().radius = 200;
@@ -561,7 +553,7 @@ public static class GamePrefabs
 
 	static GameObject Shield(PowerUp p)
 	{
-		return Once(p.ToString(), () =>
+		return Build.Once(p.ToString(), () =>
 		{
 			GameObject go = new GameObject(p.ToString());
 			go.AddComponent<SpriteRenderer>().sprite = Blank(p.ToString());
@@ -605,7 +597,7 @@ public static class GamePrefabs
 	// The finger effects (named after their power-up: AvailabilityController reads the name).
 	static GameObject Finger(PowerUp p)
 	{
-		return Once(p.ToString(), () =>
+		return Build.Once(p.ToString(), () =>
 		{
 			GameObject go = new GameObject(p.ToString());
 			UIWidget area = go.AddComponent<UIWidget>();
@@ -617,7 +609,7 @@ public static class GamePrefabs
 			{
 				GodFinger god = go.AddComponent<GodFinger>();
 				god.maxTaps = 5;
-				god.fingerExplosion = Once("GodFingerExplosion", () =>
+				god.fingerExplosion = Build.Once("GodFingerExplosion", () =>
 				{
 					GameObject e = SpriteObject("GodFingerExplosionSprite", 0f);
 					e.name = "GodFingerExplosion";
@@ -632,7 +624,7 @@ public static class GamePrefabs
 			{
 				ThunderFinger thunder = go.AddComponent<ThunderFinger>();
 				thunder.maxTaps = 5; thunder.maxEnemies = 3; thunder.maxDistance = 300; thunder.radius = 200;
-				thunder.thunderExplosion = Once("ThunderFingerExplosion", () =>
+				thunder.thunderExplosion = Build.Once("ThunderFingerExplosion", () =>
 				{
 					GameObject e = new GameObject("ThunderFingerExplosion");
 					ThunderFingerExplosion x = e.AddComponent<ThunderFingerExplosion>();
@@ -654,7 +646,7 @@ public static class GamePrefabs
 	// The save-me popup (the food is eaten): continue for juice or free, or give up.
 	public static GameObject SaveMe()
 	{
-		return Once("SaveMePopup", () => Build.Popup<SaveMePopup>("SaveMePopup", (root, popup) =>
+		return Build.Once("SaveMePopup", () => Build.Popup<SaveMePopup>("SaveMePopup", (root, popup) =>
 		{
 			popup.freeToClose = false;
 			popup.title = Build.Label(root, "SaveMeTitle", "lbl_saveMe", 0, 250).gameObject;
@@ -679,7 +671,7 @@ public static class GamePrefabs
 	/// <summary>The mini store opened from a level when juice runs short: the way to the juice store, and close.</summary>
 	public static GameObject MiniStore()
 	{
-		return Once("NewMiniStore", () => Build.Popup<Popup>("NewMiniStore", (root, popup) =>
+		return Build.Once("NewMiniStore", () => Build.Popup<Popup>("NewMiniStore", (root, popup) =>
 		{
 			Build.Label(root, "MiniStoreTitle", "lbl_notEnoughJuice", 0, 150);
 			Build.Button(root, "Close", popup, "SM_ClosePopup", 300, 200);
@@ -688,7 +680,7 @@ public static class GamePrefabs
 
 	public static GameObject Hint()
 	{
-		return Once("HintPopup", () => Build.Popup<Popup>("HintPopup", (root, popup) =>
+		return Build.Once("HintPopup", () => Build.Popup<Popup>("HintPopup", (root, popup) =>
 		{
 			InfoPage page = Build.Add<InfoPage>(root, "HintPage");
 			page.title = Build.Label(page.gameObject, "Title", "", 0, 200);
@@ -701,7 +693,7 @@ public static class GamePrefabs
 
 	public static GameObject WinEffect()
 	{
-		return Once("WinEffect", () =>
+		return Build.Once("WinEffect", () =>
 		{
 			WinEffect effect = new GameObject("WinEffect").AddComponent<WinEffect>();
 			effect.duration = 1f;

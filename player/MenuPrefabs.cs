@@ -6,19 +6,11 @@ using UnityEngine;
 
 public static class MenuPrefabs
 {
-	static readonly Dictionary<string, GameObject> made = new Dictionary<string, GameObject>();
-
-	static GameObject Once(string key, Func<GameObject> build)
-	{
-		GameObject prefab;
-		if (!made.TryGetValue(key, out prefab)) made[key] = prefab = build();
-		return prefab;
-	}
 
 	/// <summary>A ConfirmPopup: title, text, a yes button and (if `cancel`) a cancel button, each an icon or a text.</summary>
 	public static GameObject Confirm(string name = "ConfirmPopup", bool cancel = true, Action<GameObject, ConfirmPopup> more = null)
 	{
-		return Once(name, () => Build.Popup<ConfirmPopup>(name, (root, popup) =>
+		return Build.Once(name, () => Build.Popup<ConfirmPopup>(name, (root, popup) =>
 		{
 			popup.lblTitle = Build.Label(root, "Title", "", 0, 150);
 			popup.lblText = Build.Label(root, "Text", "", 0, 50);
@@ -38,13 +30,13 @@ public static class MenuPrefabs
 
 	public static GameObject RequestBlocker()
 	{
-		return Once("RequestBlocker", () => Build.Popup<RequestBlocker>("RequestBlocker", (root, blocker) => Build.Label(root, "Message"), 90));
+		return Build.Once("RequestBlocker", () => Build.Popup<RequestBlocker>("RequestBlocker", (root, blocker) => Build.Label(root, "Message"), 90));
 	}
 
 	/// <summary>The reward popup of an ad: its third child is the reward label (MissionMapView, DevPopup).</summary>
 	public static GameObject RewardAd()
 	{
-		return Once("RewardAdPopup", () => Build.Popup<Popup>("RewardAdPopup", (root, popup) =>
+		return Build.Once("RewardAdPopup", () => Build.Popup<Popup>("RewardAdPopup", (root, popup) =>
 		{
 			Build.Label(root, "Title", "lbl_watchVideo", 0, 150);
 			Build.Label(root, "Reward", "", 0, 0);
@@ -57,7 +49,7 @@ public static class MenuPrefabs
 
 	public static GameObject Congrat()
 	{
-		return Once("CongratulationsPopup", () => Build.Popup<Popup>("CongratulationsPopup", (root, popup) =>
+		return Build.Once("CongratulationsPopup", () => Build.Popup<Popup>("CongratulationsPopup", (root, popup) =>
 		{
 			CongratulationsPopup c = root.AddComponent<CongratulationsPopup>();
 			c.description = Build.Label(root, "Description", "lbl_congratulations", 0, 150);
@@ -74,7 +66,7 @@ public static class MenuPrefabs
 
 	public static GameObject GameCompleted()
 	{
-		return Once("GameCompletedPopup", () => Build.Popup<GameCompletedPopup>("GameCompletedPopup", (root, popup) =>
+		return Build.Once("GameCompletedPopup", () => Build.Popup<GameCompletedPopup>("GameCompletedPopup", (root, popup) =>
 		{
 			Build.Label(root, "Title", "lbl_gameCompleted", 0, 150);
 			popup.rays = Build.Texture(root, "Rays");
@@ -87,7 +79,7 @@ public static class MenuPrefabs
 	/// <summary>Get lives from the map or the level intro: a video for a life.</summary>
 	public static GameObject GetLives()
 	{
-		return Once("GetLivesPopup", () => Build.Popup<Popup>("GetLivesPopup", (root, popup) =>
+		return Build.Once("GetLivesPopup", () => Build.Popup<Popup>("GetLivesPopup", (root, popup) =>
 		{
 			PressableAvaibling press = root.AddComponent<PressableAvaibling>();
 			Build.Label(root, "Title", "lbl_getLives", 0, 200);
@@ -101,7 +93,7 @@ public static class MenuPrefabs
 	/// <summary>Ask friends for lives (FacebookController): a selection list whose child 4/0/2 is the lower splitter.</summary>
 	public static GameObject AskFriends()
 	{
-		return Once("AskFriendsPopup", () => Build.Popup<Popup>("AskFriendsPopup", (root, popup) =>
+		return Build.Once("AskFriendsPopup", () => Build.Popup<Popup>("AskFriendsPopup", (root, popup) =>
 		{
 			PressableAvaibling press = root.AddComponent<PressableAvaibling>();
 			SelectionPopup selection = root.AddComponent<SelectionPopup>();
@@ -153,7 +145,7 @@ public static class MenuPrefabs
 	/// <summary>The daily popup: in-game friends to send gifts to, friends to invite.</summary>
 	public static GameObject Daily()
 	{
-		return Once("DailyPopup", () => Build.Popup<Popup>("DailyPopup", (root, popup) =>
+		return Build.Once("DailyPopup", () => Build.Popup<Popup>("DailyPopup", (root, popup) =>
 		{
 			DailyPopup daily = root.AddComponent<DailyPopup>();
 			root.AddComponent<PressableAvaibling>();
@@ -169,7 +161,7 @@ public static class MenuPrefabs
 	/// <summary>A leaderboard/friend row (Friend).</summary>
 	public static GameObject Friend(string name = "Friend")
 	{
-		return Once(name, () => Host.Prefab(() =>
+		return Build.Once(name, () => Host.Prefab(() =>
 		{
 			UISprite row = Build.Sprite(null, name, "friend_row");
 			row.height = 80;
@@ -193,7 +185,7 @@ public static class MenuPrefabs
 
 	public static GameObject UserPointer(string name)
 	{
-		return Once(name, () => Host.Prefab(() =>
+		return Build.Once(name, () => Host.Prefab(() =>
 		{
 			GameObject root = new GameObject(name);
 			UserPointer pointer = root.AddComponent<UserPointer>();
@@ -206,7 +198,7 @@ public static class MenuPrefabs
 	/// <summary>A level's button on the map: number, three stars, lock; a tap opens the level's welcome popup.</summary>
 	public static GameObject MissionButton()
 	{
-		return Once("MissionButton", () => Host.Prefab(() =>
+		return Build.Once("MissionButton", () => Host.Prefab(() =>
 		{
 			UISprite sprite = Build.Sprite(null, "MissionButton", "level_button", 0, 0, 3);
 			Build.Collider(sprite.gameObject, 100, 100);
@@ -224,7 +216,7 @@ public static class MenuPrefabs
 	/// <summary>The level intro: title, stars, best score, objective cards, the friends' leaderboard and Play.</summary>
 	public static GameObject WelcomeScreen()
 	{
-		return Once("WelcomeScreenPopup", () => Build.Popup<Popup>("WelcomeScreenPopup", (root, popup) =>
+		return Build.Once("WelcomeScreenPopup", () => Build.Popup<Popup>("WelcomeScreenPopup", (root, popup) =>
 		{
 			PressableAvaibling press = root.AddComponent<PressableAvaibling>();
 			WelcomeScreenPopup welcome = root.AddComponent<WelcomeScreenPopup>();
@@ -290,7 +282,7 @@ public static class MenuPrefabs
 	/// <summary>A store row: picture, price, title, description, best-value and hot-deal marks, the juice can; tap buys.</summary>
 	public static GameObject StoreItem()
 	{
-		return Once("StoreItem", () => Host.Prefab(() =>
+		return Build.Once("StoreItem", () => Host.Prefab(() =>
 		{
 			UISprite row = Build.Sprite(null, "StoreItem", "store_row");
 			row.height = 120;
@@ -311,7 +303,7 @@ public static class MenuPrefabs
 	/// <summary>A Bugopedia page (InfoPage, or PowerUpPage for the power-ups tab).</summary>
 	public static GameObject Page<T>(string name) where T : InfoPage
 	{
-		return Once(name, () => Host.Prefab(() =>
+		return Build.Once(name, () => Host.Prefab(() =>
 		{
 			GameObject root = new GameObject(name);
 			T page = root.AddComponent<T>();
@@ -336,7 +328,7 @@ public static class MenuPrefabs
 	/// <summary>A page dot of a Bugopedia tab: a toggle that centres its page.</summary>
 	public static GameObject PageIndicator()
 	{
-		return Once("PageIndicator", () => Host.Prefab(() =>
+		return Build.Once("PageIndicator", () => Host.Prefab(() =>
 		{
 			UISprite dot = Build.Sprite(null, "PageIndicator", "page_dot");
 			dot.width = dot.height = 30;
@@ -351,7 +343,7 @@ public static class MenuPrefabs
 	/// <summary>The developer popup: unlock all levels, lives, old UI, dev labels, reward ad.</summary>
 	public static GameObject Dev()
 	{
-		return Once("DevPopup", () => Build.Popup<DevPopup>("DevPopup", (root, dev) =>
+		return Build.Once("DevPopup", () => Build.Popup<DevPopup>("DevPopup", (root, dev) =>
 		{
 			dev.rewardAdPopup = RewardAd();
 			dev.congratPopup = Congrat();
