@@ -403,25 +403,28 @@ namespace UnityEngine
 			}
 		}
 
-		// Messages: instance methods by name (public or not, inherited too) with no parameter or one; cached per type.
-		static readonly Dictionary<(Type, string, bool), MethodInfo> methods = new Dictionary<(Type, string, bool), MethodInfo>();
+		// Messages: instance methods by name (public or not, inherited too) with no parameter or one whose type takes the
+		// argument; cached per type and argument type.
+		static readonly Dictionary<(Type, string, Type), MethodInfo> methods = new Dictionary<(Type, string, Type), MethodInfo>();
 
-		static MethodInfo Method(Type type, string name, bool withArg)
+		static MethodInfo Method(Type type, string name, object arg)
 		{
-			if (methods.TryGetValue((type, name, withArg), out MethodInfo found)) return found;
+			Type argType = arg?.GetType();
+			if (methods.TryGetValue((type, name, argType), out MethodInfo found)) return found;
 			for (Type t = type; found == null && t != null && t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType)
 			{
 				MethodInfo[] ms = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
 					.Where(m => m.Name == name && !m.ContainsGenericParameters && m.GetParameters().Length <= 1).ToArray();
-				found = ms.FirstOrDefault(m => m.GetParameters().Length == (withArg ? 1 : 0)) ?? ms.FirstOrDefault();
+				found = ms.FirstOrDefault(m => argType == null ? m.GetParameters().Length == 0
+					: m.GetParameters().Length == 1 && m.GetParameters()[0].ParameterType.IsAssignableFrom(argType)) ?? ms.FirstOrDefault();
 			}
-			return methods[(type, name, withArg)] = found;
+			return methods[(type, name, argType)] = found;
 		}
 
 		// Calls the message on c; a method that returns IEnumerator starts as a coroutine. False when c has no such method.
 		internal static bool Send(Component c, string name, object arg = null)
 		{
-			MethodInfo m = Method(c.GetType(), name, arg != null);
+			MethodInfo m = Method(c.GetType(), name, arg);
 			if (m == null) return false;
 			if (Call(c, m, arg) is IEnumerator routine && c is MonoBehaviour mb) StartRoutine(mb, routine, null);
 			return true;
@@ -429,7 +432,7 @@ namespace UnityEngine
 
 		internal static object Call(Component c, string name, object arg)
 		{
-			MethodInfo m = Method(c.GetType(), name, arg != null);
+			MethodInfo m = Method(c.GetType(), name, arg);
 			return m == null ? null : Call(c, m, arg);
 		}
 
