@@ -42,6 +42,7 @@ public static class NGUITools
 public static class NGUIMath
 {
 	// The box around the enabled widgets under child (child included), in root's space; an empty box if there are none.
+	// Corners are carried up to root through the local transforms, so a zero-scaled parent of root doesn't collapse them.
 	public static Bounds CalculateRelativeWidgetBounds(Transform root, Transform child)
 	{
 		bool any = false;
@@ -49,9 +50,13 @@ public static class NGUIMath
 		foreach (UIWidget w in child.GetComponentsInChildren<UIWidget>())
 		{
 			if (!w.enabled) continue;
-			foreach (Vector3 c in w.worldCorners)
+			Vector2 o = GetPivotOffset(w.pivot);
+			for (int i = 0; i < 4; i++)
 			{
-				Vector3 p = root.InverseTransformPoint(c);
+				Vector3 p = new Vector3((i / 2 - o.x) * w.width, (i % 2 - o.y) * w.height, 0f);
+				Transform t = w.transform;
+				for (; t != null && t != root; t = t.parent) p = t.localPosition + t.localRotation * Vector3.Scale(t.localScale, p);
+				if (t == null) p = root.InverseTransformPoint(p);
 				if (!any) b = new Bounds(p, Vector3.zero);
 				else b.Encapsulate(p);
 				any = true;
