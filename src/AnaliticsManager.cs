@@ -2,8 +2,8 @@ using UnityEngine;
 using GameAnalyticsSDK;
 
 /// <summary>
-/// Purchase analytics. Created on demand, like NetworkController, so a purchase finished in any
-/// scene is logged.
+/// Purchase analytics and the count of app sessions. Placed in MainMenu and kept across scenes;
+/// also created on demand, like NetworkController, so a purchase finished in any scene is logged.
 /// </summary>
 public class AnaliticsManager : MonoBehaviour
 {
@@ -22,6 +22,12 @@ public class AnaliticsManager : MonoBehaviour
 	{
 		if(_instance == null || _instance == this)
 		{
+			// The first instance of an app start counts a session (ChartboostTrigger reads it).
+			if(_instance == null)
+			{
+				PlayerPrefsExt.SetInt("TotalSessionsNumber", PlayerPrefsExt.GetInt("TotalSessionsNumber", 0) + 1);
+				PlayerPrefsExt.Save();
+			}
 			_instance = this;
 			DontDestroyOnLoad(gameObject);
 		}

@@ -20,6 +20,8 @@ public class PopupStack : MonoBehaviour
 	public GameObject messagePopup;
 	// RequestBlocker prefab: a full screen collider with a label for the request's message.
 	public GameObject requestBlocker;
+	// DesyncPopup prefab: local or cloud progress, opened when ProgressSyncer finds they differ.
+	public GameObject desyncPopup;
 
 	public float openDuration = 0.2f;
 
@@ -58,12 +60,14 @@ public class PopupStack : MonoBehaviour
 	{
 		Messenger.AddListener<string, int>("ShowMessage", OnShowMessage);
 		Messenger.AddListener<Callback>("OnMessageDiscard", OnMessageDiscard);
+		Messenger.AddListener("DesyncProgress", OnDesyncProgress);
 	}
 
 	void OnDisable()
 	{
 		Messenger.RemoveListener<string, int>("ShowMessage", OnShowMessage);
 		Messenger.RemoveListener<Callback>("OnMessageDiscard", OnMessageDiscard);
+		Messenger.RemoveListener("DesyncProgress", OnDesyncProgress);
 	}
 
 	void Update()
@@ -204,6 +208,12 @@ public class PopupStack : MonoBehaviour
 	void OnShowMessage(string message, int code)
 	{
 		ShowMessage(message);
+	}
+
+	void OnDesyncProgress()
+	{
+		if (desyncPopup != null)
+			OpenPopup(NGUITools.AddChild(UIRoot, desyncPopup));
 	}
 
 	/// <summary>

@@ -3,12 +3,17 @@ using UnityEngine;
 /// <summary>
 /// The rate-us flow: whether the player may still rate the game, opening the store review page,
 /// and the Closed event when the rate-us popup closes (ChartboostTrigger shows an ad after it).
+/// Placed in MainMenu and kept across scenes: after a won level it opens the rate-us popup on the
+/// map once the menu's data is loaded.
 /// </summary>
-public class RateUsAlertManager
+public class RateUsAlertManager : MonoBehaviour
 {
-	public static readonly RateUsAlertManager Instance = new RateUsAlertManager();
+	public static RateUsAlertManager Instance { get; private set; }
 
 	public static event Callback Closed;
+
+	// RateUsPopup prefab, opened under the UIRoot.
+	public GameObject rateUsPopup;
 
 	/// <summary>
 	/// Set by LevelController: true after a won level until the next level starts.
@@ -16,6 +21,42 @@ public class RateUsAlertManager
 	public bool afterVictory;
 
 	public string reviewUrl = "market://details?id=YOUR_PACKAGE_NAME";
+
+	// The popup opens at most once in a session.
+	bool shown;
+
+	void Awake()
+	{
+		// Only the first instance stays; the copy in a reloaded MainMenu destroys itself.
+		if (Instance != null && Instance != this)
+		{
+			Destroy(gameObject);
+			return;
+		}
+		Instance = this;
+		DontDestroyOnLoad(gameObject);
+		Messenger.AddListener("DataLoaded", OnDataLoaded);
+	}
+
+	void OnDestroy()
+	{
+		if (Instance != this)
+			return;
+		Instance = null;
+		Messenger.RemoveListener("DataLoaded", OnDataLoaded);
+	}
+
+	/// <summary>
+	/// Asks after a victory, once LevelController has made the "RateUsGate" key, while the player
+	/// can still rate.
+	/// </summary>
+	void OnDataLoaded()
+	{
+		if (!afterVictory || shown || !PlayerPrefsExt.HasKey("RateUsGate") || !CanRateUs() || PopupStack.Instance == null)
+			return;
+		shown = true;
+		PopupStack.Instance.OpenPopup(NGUITools.AddChild(PopupStack.Instance.UIRoot, rateUsPopup));
+	}
 
 	/// <summary>
 	/// Rating is offered until the player has opened the review page once.

@@ -61,6 +61,7 @@ public class WormPart : Enemy
 				part.hp = part.maxHp = hp;
 			}
 			part.leader = last;
+			part.nextPart = null;
 			last.nextPart = part;
 			last = part;
 			wormPartsNumber++;
