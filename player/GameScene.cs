@@ -36,7 +36,14 @@ public static class GameScene
 		area.gameObject.AddComponent<FingerTapArea>().fingerTapEffect = GamePrefabs.Effect("FingerTapEffect");
 		Build.Panel(root, "BugsPanel", 2);
 		Build.Panel(root, "BotPanel", 3).gameObject.AddComponent<BotPanel>();
-		Build.Panel(root, "TopPanel", 4).gameObject.AddComponent<TopPanel>();
+		Build.Panel(root, "TopPanel", 4).gameObject.AddComponent<TopPanel>().scoreLabel = Build.Once("ScoreLabel", () =>
+		{
+			GameObject label = new GameObject("ScoreLabel");
+			label.AddComponent<UILabel>();
+			label.AddComponent<ScoreLabel>();
+			label.SetActive(false);
+			return label;
+		});
 		Build.Panel(root, "TopBugsPanel", 5);
 		UIPanel powerUps = Build.Panel(root, "PowerUpsPanel", 6);
 		GameObject hud = Build.Panel(root, "Hud", 7).gameObject;

@@ -19,6 +19,7 @@ public static class MainMenuScene
 		stack.confirmPopup = MenuPrefabs.Confirm();
 		stack.messagePopup = MenuPrefabs.Confirm("MessagePopup", false);
 		stack.requestBlocker = MenuPrefabs.RequestBlocker();
+		stack.desyncPopup = MenuPrefabs.Desync();
 		return root;
 	}
 
@@ -97,6 +98,8 @@ public static class MainMenuScene
 		new GameObject("FakeScoreController").AddComponent<FakeScoreController>();
 		new GameObject("AchievementsManager").AddComponent<AchievementsManager>();
 		new GameObject("TapjoyPluginController").AddComponent<TapjoyPluginController>();
+		new GameObject("AnaliticsManager").AddComponent<AnaliticsManager>();
+		new GameObject("RateUsAlertManager").AddComponent<RateUsAlertManager>().rateUsPopup = MenuPrefabs.RateUs();
 
 		GameObject root = UI();
 		PopupStack stack = root.GetComponent<PopupStack>();

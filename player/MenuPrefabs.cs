@@ -99,31 +99,40 @@ public static class MenuPrefabs
 			SelectionPopup selection = root.AddComponent<SelectionPopup>();
 			AskFriendsPopup ask = root.AddComponent<AskFriendsPopup>();
 			ask.pressableAvaibling = press;
-			ask.friend = Host.Prefab(() =>
-			{
-				UISprite row = Build.Sprite(null, "AskedFriend", "friend_row");
-				Build.Collider(row.gameObject, 500, 80);
-				row.gameObject.AddComponent<UIDragScrollView>();
-				row.gameObject.AddComponent<SelectionItem>().checkBox = Build.Sprite(row.gameObject, "CheckBox", "check", 200).gameObject.AddComponent<UIToggle>();
-				AskedFriend friend = row.gameObject.AddComponent<AskedFriend>();
-				friend.friendName = Build.Label(row.gameObject, "Name");
-				friend.avatar = Build.Texture(row.gameObject, "Avatar", -200);
-				return row.gameObject;
-			});
+			ask.friend = Host.Prefab(() => SelectionRow<AskedFriend>("AskedFriend"));
 			Build.Label(root, "Title", "lbl_askForLives", 0, 250);
 			selection.button = Build.Button(root, "AskForALife", ask, "OnAskForALifeEvent", 0, -250, 200, 80).gameObject;
 			selection.selectAllToggle = Build.Button(root, "SelectAll", null, null, -200, 200).gameObject.AddComponent<UIToggle>();
-			UIPanel scroll = Build.Panel(root, "FriendsScroll", 51);
-			scroll.baseClipRegion = new Vector4(0, 0, 600, 300);
-			selection.scrollView = scroll.gameObject.AddComponent<UIScrollView>();
-			selection.scrollView.movement = UIScrollView.Movement.Vertical;
-			GameObject table = Build.Add<UITable>(scroll.gameObject, "FriendsTable").gameObject;
-			selection.table = Build.Add<UIGrid>(table, "FriendsGrid").gameObject;
-			selection.upSplitter = Build.Sprite(table, "UpSplitter", "splitter").gameObject;
-			selection.downSplitter = Build.Sprite(table, "DownSplitter", "splitter").gameObject;
-			selection.scrollBar = Build.Add<UISlider>(root, "ScrollBar", 320, 0);
+			SelectionList(root, selection);
 			Build.Button(root, "Close", press, "OnClose", 300, 250);
 		}));
+	}
+
+	/// <summary>A friend row of a selection list (AskedFriend or FriendDailyGift): name, avatar, a check box; it drags the list.</summary>
+	static GameObject SelectionRow<T>(string name) where T : AskedFriend
+	{
+		UISprite row = Build.Sprite(null, name, "friend_row");
+		Build.Collider(row.gameObject, 500, 80);
+		row.gameObject.AddComponent<UIDragScrollView>();
+		row.gameObject.AddComponent<SelectionItem>().checkBox = Build.Sprite(row.gameObject, "CheckBox", "check", 200).gameObject.AddComponent<UIToggle>();
+		T friend = row.gameObject.AddComponent<T>();
+		friend.friendName = Build.Label(row.gameObject, "Name");
+		friend.avatar = Build.Texture(row.gameObject, "Avatar", -200);
+		return row.gameObject;
+	}
+
+	/// <summary>The scrolled list of a SelectionPopup: scroll/table/{grid, upper splitter, lower splitter}, and the scroll bar.</summary>
+	static void SelectionList(GameObject root, SelectionPopup selection)
+	{
+		UIPanel scroll = Build.Panel(root, "FriendsScroll", 51);
+		scroll.baseClipRegion = new Vector4(0, 0, 600, 300);
+		selection.scrollView = scroll.gameObject.AddComponent<UIScrollView>();
+		selection.scrollView.movement = UIScrollView.Movement.Vertical;
+		GameObject table = Build.Add<UITable>(scroll.gameObject, "FriendsTable").gameObject;
+		selection.table = Build.Add<UIGrid>(table, "FriendsGrid").gameObject;
+		selection.upSplitter = Build.Sprite(table, "UpSplitter", "splitter").gameObject;
+		selection.downSplitter = Build.Sprite(table, "DownSplitter", "splitter").gameObject;
+		selection.scrollBar = Build.Add<UISlider>(root, "ScrollBar", 320, 0);
 	}
 
 	public static GameObject Login()
@@ -142,19 +151,54 @@ public static class MenuPrefabs
 		return Confirm("ConnectPopup", true, (root, popup) => popup.lblText.text = Localization.Get("lbl_connectToFacebook"));
 	}
 
-	/// <summary>The daily popup: in-game friends to send gifts to, friends to invite.</summary>
+	/// <summary>The daily popup: in-game friends to send gifts to, then the invite button, in a selection list whose child 3/0/2 is the lower splitter.</summary>
 	public static GameObject Daily()
 	{
 		return Build.Once("DailyPopup", () => Build.Popup<Popup>("DailyPopup", (root, popup) =>
 		{
 			DailyPopup daily = root.AddComponent<DailyPopup>();
 			root.AddComponent<PressableAvaibling>();
-			daily.ingamefriend = Friend("IngameFriend");
+			SelectionPopup selection = root.AddComponent<SelectionPopup>();
+			daily.ingamefriend = Host.Prefab(() => SelectionRow<FriendDailyGift>("IngameFriend"));
 			daily.invitablefriend = Friend("InvitableFriend");
-			daily.selectAllToggle = Build.Button(root, "SelectAll", null, null, -200, 200).gameObject.AddComponent<UIToggle>();
-			daily.inviteFriendsBtn = Build.Button(root, "InviteFriends", daily, "OnInviteFriendsEvent", 0, -250, 200, 80).gameObject;
-			Build.Button(root, "SendGifts", daily, "OnSendGiftsEvent", 0, -150, 200, 80);
+			Build.Label(root, "Title", "lbl_dailyGift", 0, 250);
+			daily.selectAllToggle = selection.selectAllToggle = Build.Button(root, "SelectAll", null, null, -200, 200).gameObject.AddComponent<UIToggle>();
+			SelectionList(root, selection);
+			daily.inviteFriendsBtn = Build.Button(selection.table, "InviteFriends", daily, "OnInviteFriendsEvent", 0, 0, 200, 80).gameObject;
+			selection.button = Build.Button(root, "SendGifts", daily, "OnSendGiftsEvent", 0, -250, 200, 80).gameObject;
 			Build.Button(root, "Close", popup, "SM_ClosePopup", 300, 200);
+		}));
+	}
+
+	/// <summary>Local or cloud progress (PopupStack opens it on "DesyncProgress"): each side's level and juice.</summary>
+	public static GameObject Desync()
+	{
+		return Build.Once("DesyncPopup", () => Build.Popup<DesyncPopup>("DesyncPopup", (root, popup) =>
+		{
+			// A choice is needed: the back key doesn't close it.
+			popup.freeToClose = false;
+			popup.description = Build.Label(root, "Description", "", 0, 200);
+			popup.localLevel = Build.Label(root, "LocalLevel", "", -200, 50);
+			popup.localJuice = Build.Label(root, "LocalJuice", "", -200, -20);
+			popup.cloudLevel = Build.Label(root, "CloudLevel", "", 200, 50);
+			popup.cloudJuice = Build.Label(root, "CloudJuice", "", 200, -20);
+			Build.Button(root, "Local", popup, "Local", -200, -150, 200, 80);
+			Build.Button(root, "Cloud", popup, "Cloud", 200, -150, 200, 80);
+		}));
+	}
+
+	/// <summary>Rate us (RateUsAlertManager opens it on the map after a won level): a bug that turns into a splash, rate or close.</summary>
+	public static GameObject RateUs()
+	{
+		return Build.Once("RateUsPopup", () => Build.Popup<Popup>("RateUsPopup", (root, popup) =>
+		{
+			RateUsPopup rate = root.AddComponent<RateUsPopup>();
+			rate.description = Build.Label(root, "Description", "lbl_rateUs", 0, 200);
+			rate.bug = Build.Sprite(root, "Bug", "bug").gameObject;
+			rate.splash = Build.Sprite(root, "Splash", "splash").gameObject;
+			rate.splash.SetActive(false);
+			Build.Button(root, "RateUs", rate, "RateUs", 0, -150, 200, 80);
+			Build.On(Build.Button(root, "Close", popup, "SM_ClosePopup", 300, 200).onClick, rate, "Close");
 		}));
 	}
 
