@@ -4,18 +4,6 @@ using Xunit;
 /// <summary>The NGUI stand-in under the game's own classes (issue 4).</summary>
 public class UiTests
 {
-	// A tap through UICamera reaches MissionButton.OnClick, which opens the level's intro popup.
-	[Fact]
-	public void TapOnALevelButtonOpensItsIntro()
-	{
-		Boot.Start();
-		Assert.True(Boot.Until(() => Application.loadedLevelName == "MainMenu" && LoadingShader.Loaded));
-		if (Boot.Find("Level 1") == null) Boot.Do("tap Play");
-		Boot.Do("tap Level 1");
-		Assert.NotNull(PopupStack.CurrentPopup);
-		Assert.NotNull(PopupStack.CurrentPopup.GetComponent<WelcomeScreenPopup>());
-	}
-
 	// Splash fades itself out with TweenAlpha.Begin(...).SetOnFinished(Disable); OnDisable restores the alpha.
 	[Fact]
 	public void SplashTweenFinishesAndCallsBack()

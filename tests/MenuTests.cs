@@ -1,0 +1,525 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using Xunit;
+
+/// <summary>
+/// The main menu's jobs (JOBS.md 1-4, 14-20, 22-25), driven through the start's scenes and commands.
+/// </summary>
+public class MenuTests
+{
+	// ---- helpers ----
+
+	/// <summary>Boots on a fresh prefs file that `seed` fills first, and waits until the main menu shows.</summary>
+	static void Open(Action seed = null)
+	{
+		Boot.Fresh();
+		NewProcess();
+		if (seed != null) seed();
+		Application.LoadLevel("InitLoading");
+		Ready();
+	}
+
+	/// <summary>The app sent to the background, killed and started again on the same prefs file (a new session).</summary>
+	static void Restart()
+	{
+		Host.ApplicationPause(true);
+		Host.Reset();
+		NewProcess();
+		Application.LoadLevel("InitLoading");
+		Ready();
+	}
+
+	// What a new process starts without: the ad trigger's once-per-process mark.
+	static void NewProcess()
+	{
+		typeof(Prime31.ChartboostTrigger).GetField("created", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+	}
+
+	static void Ready()
+	{
+		Assert.True(Served(() => Application.loadedLevelName == "MainMenu" && Boot.Find("LoadingCover") == null), Program.Show());
+		Boot.Frames(0.5f);
+	}
+
+	/// <summary>Unpaced frames, then frames on the wall clock: a request to the server is answered in real time.</summary>
+	static bool Served(Func<bool> condition, float seconds = 20) { return Boot.Until(condition, seconds) || Boot.Answered(condition); }
+
+	static bool Shown(string name) { return Boot.Find(name) != null; }
+
+	static string Text(string name) { return Boot.Find(name).GetComponent<UILabel>().text; }
+
+	static string Popup() { GameObject p = PopupStack.CurrentPopup; return p == null ? null : p.name.Replace("(Clone)", ""); }
+
+	static bool Locked(int level) { return Boot.Find("Level " + level).GetComponent<MissionButton>().Locked; }
+
+	static int LivesShown() { return Enumerable.Range(1, 5).Count(i => Boot.Find("Life" + i).GetComponent<UISprite>().enabled); }
+
+	static void Stars(string json) { PlayerPrefs.SetString("Stars for levels", json); }
+
+	/// <summary>Signs the server's Facebook user in at start, as a returning player (a stored token).</summary>
+	static void SignedIn() { PlayerPrefs.SetString("token", Boot.FacebookToken); }
+
+	/// <summary>From the main menu (the first view) to the map.</summary>
+	static void ToMap() { Boot.Do("tap Play"); Boot.Frames(0.5f); Assert.True(Shown("MissionMapView")); }
+
+	// ---- 1 Start ----
+
+	[Fact]
+	public void Start_OverlayHoldsUntilLoaded_ThenTheMenuAndMapShow()
+	{
+		Boot.Start();
+		Assert.Equal("InitLoading", Application.loadedLevelName);
+		Assert.True(Boot.Until(() => Application.loadedLevelName == "MainMenu"));
+		Assert.True(Shown("LoadingCover"));
+		Assert.True(Boot.Until(() => !Shown("LoadingCover")));
+		Assert.True(GameSettings.Instance.loaded);
+		Assert.True(DataLoader.Instance.loaded);
+		Assert.True(MusicController.Instance.GetComponent<AudioSource>().isPlaying);
+		Boot.Frames(0.5f);
+		Assert.True(Shown("MainMenuView"));
+
+		ToMap();
+		Assert.True(Shown("Chapter1") && Shown("Chapter2"));
+		Assert.False(Locked(1));
+		Assert.True(Locked(2));
+		Assert.Equal(5, LivesShown());
+		Assert.Equal("300", Text("Juice"));
+	}
+
+	// ---- 2 Back key ----
+
+	[Fact]
+	public void BackKey_ClosesThePopup_LeavesTheMap_AsksToQuit()
+	{
+		Open();
+		ToMap();
+		Boot.Do("tap SettingsButton");
+		Assert.Equal("SettingsPopup", Popup());
+		Boot.Do("back");
+		Assert.Null(Popup());
+		Assert.False(Shown("SettingsPopup"));
+		Assert.True(Shown("MissionMapView"));
+
+		Boot.Do("back");
+		Boot.Frames(0.5f);
+		Assert.True(Shown("MainMenuView"));
+		Assert.False(Shown("MissionMapView"));
+		Boot.Do("back");
+		Assert.Equal("ConfirmPopup", Popup());
+		Assert.Contains("lbl_quitApplication", Program.Show());
+		Boot.Do("back");
+		Assert.Null(Popup());
+		Assert.False(Host.QuitRequested);
+
+		Boot.Do("back");
+		Boot.Do("tap Yes");
+		Assert.True(Host.QuitRequested);
+	}
+
+	// ---- 3 Mission map ----
+
+	[Fact]
+	public void MissionMap_ProgressOpensTheNextLevel_StarGateHoldsTheChapter()
+	{
+		Open(() => Stars("{\"1\":\"3\"}"));
+		ToMap();
+		Assert.False(Locked(1));
+		Assert.False(Locked(2));
+		Assert.True(Locked(3));
+		Assert.Equal(3, Boot.Find("Level 1").GetComponentsInChildren<UISprite>().Count(s => s.name.StartsWith("Star") && s.enabled));
+
+		// All of chapter 1 done with one star each: too few stars for its gate, so chapter 2 stays shut.
+		Open(() => Stars("{\"1\":\"1\",\"2\":\"1\",\"3\":\"1\",\"4\":\"1\",\"5\":\"1\"}"));
+		ToMap();
+		Assert.Equal("5/" + GameSettings.Data.chapterGateStarsUnlock[0], Text("GateStars"));
+		Assert.True(Locked(6));
+
+		// Chapter 1 done with every star: the gate opens, chapter 2 is played up to level 7.
+		Open(() => Stars("{\"1\":\"3\",\"2\":\"3\",\"3\":\"3\",\"4\":\"3\",\"5\":\"3\",\"6\":\"3\",\"7\":\"2\"}"));
+		ToMap();
+		Assert.False(Shown("Gate"));
+		Assert.False(Locked(8));
+		Assert.True(Locked(9));
+	}
+
+	// ---- 4 Level intro ----
+
+	[Fact]
+	public void LevelIntro_ShowsObjectives_PlayFadesMusicIntoLoadingThenGame()
+	{
+		Open();
+		ToMap();
+		Boot.Do("tap Level 1");
+		Assert.Equal("WelcomeScreenPopup", Popup());
+		Assert.Contains("1", Text("Title"));
+		Assert.NotNull(Boot.Find("Counter"));
+
+		AudioSource music = MusicController.Instance.GetComponent<AudioSource>();
+		Boot.Do("tap Play");
+		List<string> scenes = new List<string> { Application.loadedLevelName };
+		int menuFrames = 0;
+		float volumeAtLeave = -1;
+		for (int i = 0; i < 300 && Application.loadedLevelName != "Game"; i++)
+		{
+			Host.Step();
+			if (scenes[^1] != Application.loadedLevelName) scenes.Add(Application.loadedLevelName);
+			if (Application.loadedLevelName == "MainMenu") menuFrames++;
+			else if (volumeAtLeave < 0) volumeAtLeave = music.volume;
+		}
+		Assert.Equal(new[] { "MainMenu", "Loading", "Game" }, scenes);
+		// The scene changes only once the music has faded out (its fade lasts a second).
+		Assert.Equal(0f, volumeAtLeave);
+		Assert.InRange(menuFrames, 25, 40);
+		Assert.Equal(1, Global.LevelId);
+	}
+
+	[Fact]
+	public void LevelIntro_WithNoLives_PlayOpensGetLives()
+	{
+		Open(() => { PlayerPrefs.SetInt("Lives Count", 0); PlayerPrefs.SetString("Restore Timer Start", DateTime.Now.ToString()); });
+		ToMap();
+		Assert.Equal(0, LivesShown());
+		Boot.Do("tap Level 1");
+		Boot.Frames(0.5f);
+		Boot.Do("tap Play");
+		Boot.Frames(2);
+		Assert.Equal("GetLivesPopup", Popup());
+		Assert.Equal("MainMenu", Application.loadedLevelName);
+	}
+
+	// ---- 14 Lives ----
+
+	[Fact]
+	public void Lives_ALostLifeRefillsAfterTheRefillTime()
+	{
+		Open(() =>
+		{
+			PlayerPrefs.SetInt("Lives Count", 3);
+			PlayerPrefs.SetString("Restore Timer Start", DateTime.Now.AddSeconds(-GameSettings.Data.lifeRefillTime - 60).ToString());
+		});
+		ToMap();
+		Assert.Equal(4, LivesController.Instance.LivesCount);
+		Assert.Equal(4, LivesShown());
+		Assert.True(Shown("LivesTimer"));
+		Assert.StartsWith("29:", Text("LivesTimerTime"));
+
+		// Restarted on the same prefs: the refill was saved, the clock restarted from it.
+		Restart();
+		Assert.Equal(4, LivesController.Instance.LivesCount);
+		Assert.Equal(4, PlayerPrefs.GetInt("Lives Count"));
+	}
+
+	// ---- 15 Juice store ----
+
+	[Fact]
+	public void Store_ShowsTheServersCatalogue()
+	{
+		Open(() => Boot.Server());
+		Boot.Do("tap StoreButton");
+		Boot.Frames(1);
+		Assert.True(Shown("StoreView"));
+		StoreItem[] rows = Boot.Find("StoreGrid").GetComponentsInChildren<StoreItem>();
+		Assert.Equal(new[] { "+100", "+550", "+1200", "No ads" }, rows.Select(r => r.title.text));
+		Assert.Equal("300", Text("StoreJuice"));
+	}
+
+	// ---- 16 Free juice ----
+
+	[Fact]
+	public void FreeJuice_LikeUsAndRateUsPayOnce()
+	{
+		Open();
+		Boot.Do("tap StoreButton");
+		Boot.Do("tap FreeJuiceToggle");
+		Assert.True(Shown("LikeUs") && Shown("RateUs"), Program.Show());
+		Boot.Do("tap LikeUs");
+		Assert.Equal(350, Inventory.Instance.Juice);
+		Assert.False(Shown("LikeUs"));
+		Boot.Frames(3);
+		Assert.Equal("CongratulationsPopup", Popup());
+		Boot.Do("tap Ok");
+		Boot.Do("tap RateUs");
+		Assert.Equal(400, Inventory.Instance.Juice);
+		Assert.False(Shown("RateUs"));
+
+		Restart();
+		Boot.Do("tap StoreButton");
+		Boot.Do("tap FreeJuiceToggle");
+		Assert.False(Shown("LikeUs"));
+		Assert.False(Shown("RateUs"));
+		Assert.Equal(400, Inventory.Instance.Juice);
+	}
+
+	// ---- 17 Settings ----
+
+	[Fact]
+	public void Settings_ChangesSurviveARestart()
+	{
+		Open();
+		Boot.Do("tap SettingsButton");
+		Boot.Do("tap Sound");
+		Boot.Do("tap Music");
+		Boot.Do("tap Language");
+		Assert.True(MusicController.Instance.GetComponent<AudioSource>().mute);
+
+		Restart();
+		Assert.True(MusicController.Instance.GetComponent<AudioSource>().mute);
+		Boot.Do("tap SettingsButton");
+		Boot.Frames(0.5f);
+		Assert.False(Boot.Find("Sound").GetComponent<Toggle>().thumb);
+		Assert.False(Boot.Find("Music").GetComponent<Toggle>().thumb);
+		Assert.True(Boot.Find("Notifications").GetComponent<Toggle>().thumb);
+		Assert.Equal("Deutsch", Text("LanguageName"));
+	}
+
+	[Fact]
+	public void Settings_ResetProgressWipesTheMapAndRefills()
+	{
+		Open(() => { Stars("{\"1\":\"3\",\"2\":\"2\"}"); PlayerPrefs.SetInt("Juice", 20); PlayerPrefs.SetInt("Lives Count", 1); });
+		Boot.Do("tap SettingsButton");
+		Boot.Do("tap ResetProgress");
+		Assert.Equal("ResetProgressPopup", Popup());
+		Boot.Do("tap Yes");
+		Assert.True(Boot.Until(() => Application.loadedLevelName == "Loading"));
+		Ready();
+		// The reload comes back to the map, now with only level 1 open.
+		Assert.True(Shown("MissionMapView"));
+		Assert.True(Locked(2));
+		Assert.Equal(300, Inventory.Instance.Juice);
+		Assert.Equal(5, LivesController.Instance.LivesCount);
+	}
+
+	// ---- 18 Facebook ----
+
+	[Fact]
+	public void Facebook_LevelLeaderboardShowsTheScoresFromTheServer()
+	{
+		try
+		{
+			Open(() =>
+			{
+				Boot.Server();
+				SignedIn();
+				Stars("{\"1\":\"3\"}");
+				PlayerPrefs.SetString("Score for levels", "{\"1\":\"4321\"}");
+			});
+			Assert.True(Boot.Until(() => FacebookController.IsAuthenticated));
+			ToMap();
+			Boot.Do("tap Level 1");
+			Assert.True(Served(() => Boot.Find("Leaderboards").GetComponentsInChildren<Friend>().Length > 1, 8), Program.Show());
+			Friend row = Boot.Find("Leaderboards").GetComponentsInChildren<Friend>().First(f => f.name != "You");
+			Assert.Equal(Boot.FacebookUserName.Split(' ')[0], row.friendName.text);
+			Assert.Equal("4321", row.score.text);
+			Assert.True(Shown("InviteFriends"));
+			Assert.False(Shown("Connect"));
+		}
+		finally { SignedOut(); }
+	}
+
+	[Fact]
+	public void Facebook_DailyPopupOnTheMapListsTheFriendsToGift()
+	{
+		try
+		{
+			Open(() => { Boot.Server(); SignedIn(); });
+			Assert.True(Boot.Until(() => FacebookController.IsAuthenticated && FacebookController.Instance.ingameFriends.Count == 1));
+			ToMap();
+			// The map checks the connection (a request, in real time) and waits two seconds of frames for it.
+			Assert.True(Boot.Answered(() => Popup() == "DailyPopup"), Program.Show());
+			Assert.Single(PopupStack.CurrentPopup.GetComponentsInChildren<FriendDailyGift>());
+			Assert.True(Shown("SendGifts"));
+		}
+		finally { SignedOut(); }
+	}
+
+	// The plugin's session and the game's signed-in flag are statics: later tests start signed out.
+	static void SignedOut()
+	{
+		FacebookAndroid.logout();
+		FacebookController.IsAuthenticated = false;
+	}
+
+	// ---- 19 Cloud save ----
+
+	[Fact]
+	public void CloudSave_AConflictOpensTheDesyncPopup()
+	{
+		try
+		{
+			// Another device signs in first and uploads its progress (levels 1-3).
+			Open(() => { Boot.Server(); SignedIn(); Stars("{\"1\":\"3\",\"2\":\"3\",\"3\":\"3\"}"); });
+			Assert.True(Boot.Until(() => FacebookController.IsAuthenticated));
+			Boot.Answered(() => ProgressSyncer.Instance.currentUserId != -1);
+
+			Assert.Equal(1, ProgressSyncer.Instance.currentUserId);
+			// This device has level 1 done and has never linked the account: local and cloud differ.
+			Open(() => { Boot.Server(true); SignedIn(); Stars("{\"1\":\"3\"}"); });
+			Assert.True(Boot.Until(() => FacebookController.IsAuthenticated));
+			Assert.True(Served(() => Host.Live<DesyncPopup>().Any(p => p.gameObject.activeInHierarchy), 5), Program.Show());
+		}
+		finally { SignedOut(); }
+	}
+
+	// ---- 20 Bugopedia ----
+
+	[Fact]
+	public void Bugopedia_PagesAndIndicatorMoveTogether()
+	{
+		Open();
+		Boot.Do("tap BugopediaButton");
+		Boot.Frames(0.5f);
+		Assert.Equal("Bugopedia", Popup());
+		UIToggle[] dots = Boot.Find("HintsTabIndicator").GetComponentsInChildren<UIToggle>();
+		Assert.Equal(3, dots.Length);
+		Assert.True(dots[0].value);
+		Assert.False(Shown("PreviousPage"), Program.Show());
+
+		Boot.Do("tap NextPage");
+		Boot.Frames(0.5f);
+		Assert.True(dots[1].value);
+		Assert.False(dots[0].value);
+		Assert.True(Shown("PreviousPage") && Shown("NextPage"));
+		Boot.Do("tap NextPage");
+		Boot.Frames(0.5f);
+		Assert.True(dots[2].value);
+		Assert.False(Shown("NextPage"));
+
+		Vector3 first = dots[0].transform.position;
+		Boot.Do(FormattableString.Invariant($"tap {first.x} {first.y}"));
+		Boot.Frames(0.5f);
+		Assert.True(dots[0].value);
+		Assert.False(Shown("PreviousPage"));
+
+		Boot.Do("tap Bugs");
+		Boot.Frames(0.5f);
+		Assert.False(Shown("HintsTab"));
+		Assert.True(Shown("BugsTab"));
+		Assert.Equal(3, Boot.Find("BugsTabPages").transform.childCount);
+	}
+
+	// ---- 22 Notifications ----
+
+	[Fact]
+	public void Notifications_GoingToTheBackgroundSchedulesThem_ComingBackClears()
+	{
+		Open(() => { PlayerPrefs.SetInt("Lives Count", 3); PlayerPrefs.SetString("Restore Timer Start", DateTime.Now.ToString()); });
+		Host.ApplicationPause(true);
+		Dictionary<int, LocalNotificationData> scheduled = LocalNotificationsManager.Instance.scheduled;
+		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, scheduled.Keys.OrderBy(k => k));
+		Assert.InRange(scheduled[1].delay, 86400, 3 * 86400);
+		Assert.InRange(scheduled[4].delay, 1, 2 * 86400);
+		Assert.InRange(scheduled[5].delay, 2 * 1800 - 60, 2 * 1800);
+		Host.ApplicationPause(false);
+		Assert.Empty(scheduled);
+
+		// Switched off in the settings: nothing is scheduled.
+		Boot.Do("tap SettingsButton");
+		Boot.Do("tap Notifications");
+		Host.ApplicationPause(true);
+		Assert.Empty(LocalNotificationsManager.Instance.scheduled);
+	}
+
+	// ---- 23 Ads ----
+
+	[Fact]
+	public void Ads_InterstitialAfterEnoughSessions_NoneOnceNoAdsIsOwned()
+	{
+		int shown = 0;
+		Callback count = () => shown++;
+		// Levels 1-4 won, two games played since the last interstitial.
+		Open(() => { Stars("{\"1\":\"3\",\"2\":\"3\",\"3\":\"3\",\"4\":\"3\"}"); PlayerPrefs.SetInt("ChartboostGamesPlayed", 2); });
+		Restart();
+		Restart();
+		Messenger.AddListener("ShowChartboost", count);
+		try
+		{
+			// Third session (more than chartboostAdSessionShow): level 5 (the rate-us gate) won as the third game
+			// opens the rate-us popup on the map, and closing it brings an interstitial.
+			Won(5);
+			Assert.Equal("RateUsPopup", Popup());
+			Boot.Do("tap Close");
+			Boot.Frames(0.5f);
+			Assert.Equal(1, shown);
+
+			// No-ads owned (a purchase can't succeed here; ShopManager sets this on the grant): the next won level's
+			// rate-us popup, in a new session, brings none.
+			PlayerPrefs.SetInt("ChartboostGamesPlayed", 2);
+			PlayerPrefs.SetInt("NoAdsBought", 1);
+			Restart();
+			Won(6);
+			Assert.Equal("RateUsPopup", Popup());
+			Boot.Do("tap Close");
+			Boot.Frames(0.5f);
+			Assert.Equal(1, shown);
+		}
+		finally { Messenger.RemoveListener("ShowChartboost", count); }
+	}
+
+	/// <summary>From the main menu, level `id` played from the map and won (its objectives completed, as the dev popup's FinishLevel
+	/// does), then back to the map.</summary>
+	static void Won(int id)
+	{
+		ToMap();
+		Boot.Do("tap Level " + id);
+		Boot.Do("tap Play");
+		Assert.True(Boot.Until(() => Application.loadedLevelName == "Game" && LevelController.Instance != null && LevelEvent.events.Count > 0));
+		Objective.CompleteAll();
+		Assert.True(Boot.Until(() => Shown("WinLosePopup")));
+		Boot.Frames(5);
+		Boot.Do("tap Continue");
+		Boot.Frames(2);
+		Boot.Do("tap Continue");
+		Assert.True(Boot.Until(() => Application.loadedLevelName == "MainMenu" && Shown("MissionMapView")));
+		Boot.Frames(1);
+	}
+
+	// ---- 24 Developer tools ----
+
+	[Fact]
+	public void DevPopup_UnlocksAllLevels_AndRestoresLives()
+	{
+		Open(() => PlayerPrefs.SetInt("Lives Count", 1));
+		Boot.Do("tap Dev");
+		Assert.Equal("DevPopup", Popup());
+		Boot.Do("tap RestoreLives");
+		Assert.Equal(5, LivesController.Instance.LivesCount);
+		Boot.Do("tap OnUnlockAllEvent");
+		Assert.True(Boot.Until(() => Application.loadedLevelName == "Loading"));
+		Ready();
+		Assert.True(Shown("MissionMapView"));
+		Assert.False(Locked(10));
+		Assert.False(Shown("Gate"));
+	}
+
+	// ---- 25 Main menu views ----
+
+	[Fact]
+	public void Views_SwitchAndComeBack()
+	{
+		Open();
+		MainViewManager views = MainViewManager.Instance;
+		Assert.Equal(views.mainMenuView, views.currentView);
+		Boot.Do("tap Credits");
+		Boot.Frames(0.5f);
+		Assert.True(Shown("CreditsView"));
+		Assert.False(Shown("MainMenuView"));
+		Boot.Do("tap Back");
+		Boot.Frames(0.5f);
+		Assert.Equal(views.mainMenuView, views.currentView);
+
+		ToMap();
+		Boot.Do("tap StoreButton");
+		Boot.Frames(0.5f);
+		Assert.True(Shown("StoreView"));
+		Assert.False(Shown("MissionMapView"));
+		Boot.Do("tap Back");
+		Boot.Frames(0.5f);
+		Assert.Equal(views.missionMapView, views.currentView);
+		Assert.True(Shown("MissionMapView") && !Shown("StoreView"));
+		Boot.Do("tap Back");
+		Boot.Frames(0.5f);
+		Assert.True(Shown("MainMenuView") && !Shown("MissionMapView"));
+	}
+}
