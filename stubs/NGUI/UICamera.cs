@@ -62,6 +62,7 @@ public class UICamera : MonoBehaviour
 
 	public static void TouchDown(Vector3 worldPoint, GameObject target = null)
 	{
+		Host.StartNew();
 		if (target == null) target = Hit(worldPoint);
 		currentCamera = CameraFor(target);
 		currentTouch = new MouseOrTouch();

@@ -79,8 +79,7 @@ namespace UnityEngine
 				Action[] actions = later.ToArray();
 				later.Clear();
 				foreach (Action a in actions) Guard(a);
-				foreach (Component c in Awoken())
-					if (!c.started && c.live) { c.started = true; Send(c, "Start"); }
+				StartNew();
 				Phase("FixedUpdate");
 				Phase("Update");
 				foreach (Invocation i in invokes.ToArray())
@@ -150,6 +149,14 @@ namespace UnityEngine
 			Input.next.Clear();
 			Input.down.Clear();
 			PlayerPrefs.loaded = false;
+		}
+
+		// Start for the components that haven't had it; UICamera also calls it before a touch, since Unity reads input
+		// inside the frame, after Start.
+		internal static void StartNew()
+		{
+			foreach (Component c in Awoken())
+				if (!c.started && c.live) { c.started = true; Send(c, "Start"); }
 		}
 
 		static List<Component> Awoken()
