@@ -18,6 +18,8 @@ static class Boot
 	{
 		Host.PrefsPath = Path.Combine(Path.GetTempPath(), "game-test-" + Guid.NewGuid().ToString("N") + ".json");
 		Host.Reset();
+		// The same draws every run: spawn zones, loot and bug choices are random.
+		UnityEngine.Random.InitState(1);
 		NetworkController.BASE_URL = "http://127.0.0.1:9/api/1/";
 		FacebookAndroid.localUserId = FacebookAndroid.localUserName = FacebookAndroid.localAccessToken = FacebookAndroid.localFriends = "";
 		// A device's sign-in lives in statics that outlive a reset.
