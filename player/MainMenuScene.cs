@@ -72,7 +72,7 @@ public static class MainMenuScene
 		facebook.defaultAvatarTexture = new Texture2D(140, 140);
 		facebook.loginPopup = MenuPrefabs.Login();
 		facebook.connectPopup = MenuPrefabs.Connect();
-		facebook.congratLoginPopup = MenuPrefabs.Congrat();
+		facebook.congratLoginPopup = MenuPrefabs.Congrat(true);
 		facebook.askFriendsPopup = MenuPrefabs.AskFriends();
 		facebook.dailyPopup = MenuPrefabs.Daily();
 		facebook.inviteFriendTrigger = Trigger(fb, "InviteFriend");

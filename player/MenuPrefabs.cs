@@ -47,9 +47,12 @@ public static class MenuPrefabs
 		}));
 	}
 
-	public static GameObject Congrat()
+	/// <summary>Congratulations; after a Facebook sign-in (`login`) it also says the sign-in juice, which a returning player's
+	/// (FirstLoginPopup.LoginSecondTime) leaves out.</summary>
+	public static GameObject Congrat(bool login = false)
 	{
-		return Build.Once("CongratulationsPopup", () => Build.Popup<Popup>("CongratulationsPopup", (root, popup) =>
+		string name = login ? "CongratLoginPopup" : "CongratulationsPopup";
+		return Build.Once(name, () => Build.Popup<Popup>(name, (root, popup) =>
 		{
 			CongratulationsPopup c = root.AddComponent<CongratulationsPopup>();
 			c.description = Build.Label(root, "Description", "lbl_congratulations", 0, 150);
@@ -60,7 +63,13 @@ public static class MenuPrefabs
 			c.rays = Build.Texture(raysHolder, "Rays");
 			c.starsRq = Build.Child(raysHolder, "Stars").AddComponent<SetRenderQueue>();
 			c.congratSound = Resources.Load<AudioClip>("Sounds/Congrat");
-			Build.Button(root, "Ok", popup, "SM_ClosePopup", 0, -150, 200, 80);
+			UIButton ok = Build.Button(root, "Ok", popup, "SM_ClosePopup", 0, -150, 200, 80);
+			if (login)
+			{
+				FirstLoginPopup first = root.AddComponent<FirstLoginPopup>();
+				first.description = c.description;
+				first.btn = ok.gameObject;
+			}
 		}));
 	}
 
