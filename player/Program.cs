@@ -109,7 +109,15 @@ public static class Program
 			case "show":
 				Console.Write(Show());
 				break;
+			case "background":
+				Host.ApplicationPause(true);
+				break;
+			case "foreground":
+				Host.ApplicationPause(false);
+				break;
 			case "quit":
+				// A device pauses the app before it stops.
+				Host.ApplicationPause(true);
 				return false;
 			default:
 				Console.WriteLine("unknown command: " + words[0]);

@@ -116,6 +116,8 @@ public class MenuTests
 		Boot.Do("back");
 		Boot.Do("tap Yes");
 		Assert.True(Host.QuitRequested);
+		// The app was paused before it stopped, as on a device: the notifications are scheduled.
+		Assert.NotEmpty(LocalNotificationsManager.Instance.scheduled);
 	}
 
 	// ---- 3 Mission map ----
@@ -405,19 +407,19 @@ public class MenuTests
 	public void Notifications_GoingToTheBackgroundSchedulesThem_ComingBackClears()
 	{
 		Open(() => { PlayerPrefs.SetInt("Lives Count", 3); PlayerPrefs.SetString("Restore Timer Start", DateTime.Now.ToString()); });
-		Host.ApplicationPause(true);
+		Boot.Do("background");
 		Dictionary<int, LocalNotificationData> scheduled = LocalNotificationsManager.Instance.scheduled;
 		Assert.Equal(new[] { 1, 2, 3, 4, 5 }, scheduled.Keys.OrderBy(k => k));
 		Assert.InRange(scheduled[1].delay, 86400, 3 * 86400);
 		Assert.InRange(scheduled[4].delay, 1, 2 * 86400);
 		Assert.InRange(scheduled[5].delay, 2 * 1800 - 60, 2 * 1800);
-		Host.ApplicationPause(false);
+		Boot.Do("foreground");
 		Assert.Empty(scheduled);
 
 		// Switched off in the settings: nothing is scheduled.
 		Boot.Do("tap SettingsButton");
 		Boot.Do("tap Notifications");
-		Host.ApplicationPause(true);
+		Boot.Do("background");
 		Assert.Empty(LocalNotificationsManager.Instance.scheduled);
 	}
 

@@ -87,5 +87,10 @@ public class SdkTests
 		Assert.Equal(juice + GameSettings.Data.adRewardJuice, Inventory.Instance.Juice);
 		Assert.NotNull(PopupStack.CurrentPopup.GetComponent<CongratulationsPopup>());
 		Assert.Contains("+" + GameSettings.Data.adRewardJuice, Boot.Find("Reward").GetComponent<UILabel>().text);
+
+		// Quitting pauses the app first, as a device does, and Inventory saves the juice.
+		Boot.Do("quit");
+		Host.PrefsPath = Host.PrefsPath;
+		Assert.Equal(juice + GameSettings.Data.adRewardJuice, PlayerPrefsExt.GetInt("Juice"));
 	}
 }

@@ -24,6 +24,8 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			Debug.Log("Application.Quit");
+			// A device pauses the app before it stops.
+			Host.ApplicationPause(true);
 			Host.QuitRequested = true;
 		}
 	}
