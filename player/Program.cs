@@ -149,7 +149,7 @@ public static class Program
 		return (panel != null ? panel.depth * 1000 : 0) + (widget != null ? widget.depth : 0);
 	}
 
-	/// <summary>The screen as text: the scene, the open popups, the active labels and sprites.</summary>
+	/// <summary>The screen as text: the scene, the open popups, the active labels and sprites, the live bugs.</summary>
 	public static string Show()
 	{
 		StringBuilder text = new StringBuilder("scene: " + Application.loadedLevelName + "\n");
@@ -165,6 +165,9 @@ public static class Program
 				UISprite sprite = t.GetComponent<UISprite>();
 				if (sprite != null && sprite.enabled) text.Append("  sprite " + t.name + ": " + sprite.spriteName + "\n");
 			}
+		foreach (Enemy bug in Enemy.enemies.Values)
+			if (bug != null && bug.gameObject.activeInHierarchy && !bug.destroyed)
+				text.Append(string.Format(CultureInfo.InvariantCulture, "  bug {0}: {1:0} {2:0}\n", bug.name, bug.transform.position.x, bug.transform.position.y));
 		return text.ToString();
 	}
 }

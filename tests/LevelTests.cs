@@ -297,4 +297,15 @@ public class LevelTests
 		Assert.True(LevelController.Instance.Unpaused);
 		Assert.True(Boot.Until(() => Play.Bugs().Count > 0, 3), "the flies event did not start");
 	}
+
+	[Fact]
+	public void ShowListsTheBugsAndATapAtOneSquashesIt()
+	{
+		Boot.Level(1);
+		Assert.True(Play.Spawned("SmallBug"));
+		Enemy bug = Play.Bug("SmallBug");
+		string line = Program.Show().Split('\n').First(l => l.StartsWith("  bug " + bug.name + ": "));
+		Boot.Do("tap " + line.Substring(line.IndexOf(": ") + 2));
+		Assert.True(bug == null || bug.destroyed);
+	}
 }
