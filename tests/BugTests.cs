@@ -166,4 +166,16 @@ public class BugTests
 		Play.Tap(ground[0].x, ground[0].y);
 		Assert.Contains(Play.Bugs("Digger"), d => Vector2.Distance(d.transform.position, ground[0]) < 5);
 	}
+
+	[Fact]
+	public void AWaterBugSwimsAcrossTheWaterAndClimbsOut()
+	{
+		// Level 3: water at (250, 150), on the way from (500, 300) to the food.
+		Boot.Level(3);
+		Enemy bug = Helper.InstantiateBug(GamePrefabs.Bug("WaterSmallBug"), new Vector3(500, 300, 0), Quaternion.identity).GetComponent<Enemy>();
+		Assert.True(Boot.Until(() => bug.inWater, 8), "the bug did not reach the water");
+		Vector3 at = bug.transform.position;
+		Assert.True(Boot.Until(() => !bug.inWater, 5), "the bug stayed in the water at " + bug.transform.position);
+		Assert.True(Vector2.Distance(at, bug.transform.position) > 80);
+	}
 }

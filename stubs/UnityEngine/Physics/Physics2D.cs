@@ -1,6 +1,6 @@
-// Stand-in for the Unity engine (UnityEngine): Physics2D, plain 2D physics. Step (called by Host.Step each frame) moves the dynamic
-// bodies and sends OnTriggerEnter2D/Stay2D/Exit2D between overlapping colliders where one is a trigger and one has a Rigidbody2D.
-// No collision response.
+// Stand-in for the Unity engine (UnityEngine): Physics2D, plain 2D physics. Step (called by Host.Step each frame) moves the bodies
+// (a kinematic one by its velocity alone) and sends OnTriggerEnter2D/Stay2D/Exit2D between overlapping colliders where one is a
+// trigger and one has a Rigidbody2D. No collision response.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -58,15 +58,19 @@ namespace UnityEngine
 			var joints = Host.Live<SpringJoint2D>().Where(j => Working(j) && j.enabled).ToList();
 			foreach (Rigidbody2D b in Host.Live<Rigidbody2D>().ToList())
 			{
-				if (!Working(b) || b.isKinematic) { b.force = Vector2.zero; b.torque = 0f; continue; }
+				if (!Working(b)) { b.force = Vector2.zero; b.torque = 0f; continue; }
 				b.velocity += b.force / b.mass * dt;
 				b.angularVelocity += b.torque / b.inertia * Mathf.Rad2Deg * dt;
 				b.force = Vector2.zero;
 				b.torque = 0f;
-				b.velocity *= 1f / (1f + b.drag * dt);
-				b.angularVelocity *= 1f / (1f + b.angularDrag * dt);
-				foreach (SpringJoint2D j in joints)
-					if (j.gameObject == b.gameObject) j.Solve(b, dt);
+				// A kinematic body moves by its velocity alone: no drag or joints.
+				if (!b.isKinematic)
+				{
+					b.velocity *= 1f / (1f + b.drag * dt);
+					b.angularVelocity *= 1f / (1f + b.angularDrag * dt);
+					foreach (SpringJoint2D j in joints)
+						if (j.gameObject == b.gameObject) j.Solve(b, dt);
+				}
 				Transform t = b.transform;
 				if (b.velocity != Vector2.zero) t.position += (Vector3)(b.velocity * dt);
 				if (b.angularVelocity != 0f) t.rotation = Quaternion.Euler(0f, 0f, b.angularVelocity * dt) * t.rotation;

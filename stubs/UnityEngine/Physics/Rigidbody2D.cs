@@ -23,8 +23,10 @@ namespace UnityEngine
 		public void MovePosition(Vector2 p) { transform.position = new Vector3(p.x, p.y, transform.position.z); }
 		public void MoveRotation(float angle) { transform.rotation = Quaternion.Euler(0f, 0f, angle); }
 
+		// A kinematic body takes no force or impulse.
 		public void AddForce(Vector2 f, ForceMode2D mode = ForceMode2D.Force)
 		{
+			if (isKinematic) return;
 			if (mode == ForceMode2D.Impulse) velocity += f / mass;
 			else force += f;
 		}
@@ -39,6 +41,7 @@ namespace UnityEngine
 
 		public void AddTorque(float t, ForceMode2D mode = ForceMode2D.Force)
 		{
+			if (isKinematic) return;
 			if (mode == ForceMode2D.Impulse) angularVelocity += t / inertia * Mathf.Rad2Deg;
 			else torque += t;
 		}
