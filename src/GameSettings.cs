@@ -70,6 +70,8 @@ public class GameSettings : MonoBehaviour
 		}
 		_instance = this;
 		DontDestroyOnLoad(gameObject);
+		// Hooks the chapter star gates to OnGameSettingsLoaded before it fires.
+		LevelsSettings.Instance.Instantiate();
 	}
 
 	/// <summary>

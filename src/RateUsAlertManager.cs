@@ -3,8 +3,8 @@ using UnityEngine;
 /// <summary>
 /// The rate-us flow: whether the player may still rate the game, opening the store review page,
 /// and the Closed event when the rate-us popup closes (ChartboostTrigger shows an ad after it).
-/// Placed in MainMenu and kept across scenes: after a won level it opens the rate-us popup on the
-/// map once the menu's data is loaded.
+/// Placed in MainMenu and kept across scenes: after a won level it opens the rate-us popup back in
+/// the menu once its loading is done.
 /// </summary>
 public class RateUsAlertManager : MonoBehaviour
 {
@@ -35,7 +35,6 @@ public class RateUsAlertManager : MonoBehaviour
 		}
 		Instance = this;
 		DontDestroyOnLoad(gameObject);
-		Messenger.AddListener("DataLoaded", OnDataLoaded);
 	}
 
 	void OnDestroy()
@@ -43,16 +42,15 @@ public class RateUsAlertManager : MonoBehaviour
 		if (Instance != this)
 			return;
 		Instance = null;
-		Messenger.RemoveListener("DataLoaded", OnDataLoaded);
 	}
 
 	/// <summary>
-	/// Asks after a victory, once LevelController has made the "RateUsGate" key, while the player
-	/// can still rate.
+	/// Asks back in the menu after a victory, once LevelController has made the "RateUsGate" key,
+	/// while the player can still rate.
 	/// </summary>
-	void OnDataLoaded()
+	void Update()
 	{
-		if (!afterVictory || shown || !PlayerPrefsExt.HasKey("RateUsGate") || !CanRateUs() || PopupStack.Instance == null)
+		if (!afterVictory || shown || Application.loadedLevelName != "MainMenu" || !LoadingShader.Loaded || !PlayerPrefsExt.HasKey("RateUsGate") || !CanRateUs() || PopupStack.Instance == null)
 			return;
 		shown = true;
 		PopupStack.Instance.OpenPopup(NGUITools.AddChild(PopupStack.Instance.UIRoot, rateUsPopup));

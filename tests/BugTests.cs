@@ -168,6 +168,17 @@ public class BugTests
 	}
 
 	[Fact]
+	public void ALoneBombBugExplodesOnce()
+	{
+		// Level 6: the first bomb comes alone; its blast must not reach it before it is gone.
+		Boot.Level(6);
+		Assert.True(Play.Spawned("BombBug"));
+		Play.Tap(Play.Bug("BombBug").gameObject);
+		Boot.Frames(1);
+		Assert.Single(Object.FindObjectsOfType<SpriteRenderer>(), r => r.name.StartsWith("Crater"));
+	}
+
+	[Fact]
 	public void AWaterBugSwimsAcrossTheWaterAndClimbsOut()
 	{
 		// Level 3: water at (250, 150), on the way from (500, 300) to the food.

@@ -459,6 +459,24 @@ public class MenuTests
 		finally { Messenger.RemoveListener("ShowChartboost", count); }
 	}
 
+	// Only the kept copies of the services start: a return from a level loads no settings again (which would push the
+	// interstitial's time back each time).
+	[Fact]
+	public void Ads_TheSettingsLoadOnceALaunch_NotOnEachReturnFromALevel()
+	{
+		int loaded = 0;
+		Callback count = () => loaded++;
+		GameSettings.OnGameSettingsLoaded += count;
+		try
+		{
+			Open();
+			Assert.Equal(1, loaded);
+			Won(1);
+			Assert.Equal(1, loaded);
+		}
+		finally { GameSettings.OnGameSettingsLoaded -= count; }
+	}
+
 	/// <summary>From the main menu, level `id` played from the map and won (its objectives completed, as the dev popup's FinishLevel
 	/// does), then back to the map.</summary>
 	static void Won(int id)

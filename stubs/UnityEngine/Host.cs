@@ -73,6 +73,9 @@ namespace UnityEngine
 			stepping = true;
 			try
 			{
+				// What was destroyed since the last frame (by a touch, in an Awake while a scene loaded) is gone before this
+				// frame starts anything, as Unity destroys at the end of the frame that asked.
+				DestroyDying();
 				Time.Advance();
 				Input.down = Input.next;
 				Input.next = new HashSet<KeyCode>();
@@ -102,12 +105,7 @@ namespace UnityEngine
 					timed.Remove(t);
 					dying.Add(t.Value);
 				}
-				for (int n = 0; dying.Count > 0 && n < 10; n++)
-				{
-					Object[] now = dying.ToArray();
-					dying.Clear();
-					foreach (Object o in now) DestroyNow(o);
-				}
+				DestroyDying();
 				if (pendingScene != null)
 				{
 					string name = pendingScene;
@@ -119,6 +117,16 @@ namespace UnityEngine
 			{
 				Input.down.Clear();
 				stepping = false;
+			}
+		}
+
+		static void DestroyDying()
+		{
+			for (int n = 0; dying.Count > 0 && n < 10; n++)
+			{
+				Object[] now = dying.ToArray();
+				dying.Clear();
+				foreach (Object o in now) DestroyNow(o);
 			}
 		}
 
