@@ -97,7 +97,7 @@ static class Boot
 
 	/// <summary>
 	/// After Start/Fresh: the game's server on a free loopback port (a new one, or the running one if `same`), known to the
-	/// game, and a signed-out local Facebook user that the server knows.
+	/// game, and a signed-out local Facebook user that the server knows, as it knows his friend 1002 ("friend-token").
 	/// </summary>
 	public static void Server(bool same = false)
 	{
@@ -109,8 +109,8 @@ static class Boot
 			port = ((System.Net.IPEndPoint)probe.LocalEndpoint).Port;
 			probe.Stop();
 			// The server reads the Facebook user it knows from the environment at Start.
-			string[] names = { "FB_ACCESS_TOKEN", "FB_USER_ID", "FB_USER_NAME", "FB_FRIENDS" };
-			string[] values = { FacebookToken, "1001", FacebookUserName, "1002:Friend Two" };
+			string[] names = { "FB_ACCESS_TOKEN", "FB_USER_ID", "FB_USER_NAME", "FB_FRIENDS", "FB_USERS" };
+			string[] values = { FacebookToken, "1001", FacebookUserName, "1002:Friend Two", "friend-token:1002:Friend Two" };
 			for (int i = 0; i < names.Length; i++) System.Environment.SetEnvironmentVariable(names[i], values[i]);
 			server = GameServer.Start(port);
 			foreach (string name in names) System.Environment.SetEnvironmentVariable(name, null);

@@ -294,31 +294,6 @@ public class MenuTests
 	// ---- 18 Facebook ----
 
 	[Fact]
-	public void Facebook_LevelLeaderboardShowsTheScoresFromTheServer()
-	{
-		try
-		{
-			Open(() =>
-			{
-				Boot.Server();
-				SignedIn();
-				Stars("{\"1\":\"3\"}");
-				PlayerPrefs.SetString("Score for levels", "{\"1\":\"4321\"}");
-			});
-			Assert.True(Boot.Until(() => FacebookController.IsAuthenticated));
-			ToMap();
-			Boot.Do("tap Level 1");
-			Assert.True(Served(() => Boot.Find("Leaderboards").GetComponentsInChildren<Friend>().Length > 1, 8), Program.Show());
-			Friend row = Boot.Find("Leaderboards").GetComponentsInChildren<Friend>().First(f => f.name != "You");
-			Assert.Equal(Boot.FacebookUserName.Split(' ')[0], row.friendName.text);
-			Assert.Equal("4321", row.score.text);
-			Assert.True(Shown("InviteFriends"));
-			Assert.False(Shown("Connect"));
-		}
-		finally { SignedOut(); }
-	}
-
-	[Fact]
 	public void Facebook_DailyPopupOnTheMapListsTheFriendsToGift()
 	{
 		try

@@ -71,4 +71,38 @@ public class ServerTests
 			new StringContent(form, Encoding.UTF8, "application/x-www-form-urlencoded")).Result.Content.ReadAsStringAsync().Result;
 		Assert.Equal(Response.CODE_AUTHFAILURE, (int)text.hashtableFromJson()["c"]);
 	}
+
+	// A friend signs in on his device and posts his scores; the player's device then shows him on the map at his furthest
+	// level and in the level 1 intro's leaderboard, and the player only in his own "You" row.
+	[Fact]
+	public void FriendsSeeWhatAFriendPosted()
+	{
+		Boot.Start();
+		Boot.Server();
+		FacebookAndroid.localAccessToken = "friend-token";
+		FacebookAndroid.localUserId = "1002";
+		PlayerPrefs.SetString("Score for levels", "{\"1\":\"330\",\"2\":\"482\"}");
+		MainMenu();
+		// The map brings up LevelsSettings, which posts the stored scores at sign-in.
+		Boot.Do("tap Play");
+		FacebookController.Instance.LoginWithPlugin();
+		Assert.True(Boot.Answered(() => FacebookController.IsAuthenticated && FacebookController.Instance.GetComponents<Request>().Length == 0));
+
+		Boot.Start();
+		Boot.Server(true);
+		PlayerPrefs.SetString("Score for levels", "{\"1\":\"400\"}");
+		MainMenu();
+		FacebookController.Instance.LoginWithPlugin();
+		Assert.True(Boot.Answered(() => FacebookController.IsAuthenticated));
+		Boot.Do("tap Play");
+		Assert.True(Boot.Answered(() => Boot.Find("Level 2").GetComponentInChildren<UserPointer>() != null), Program.Show());
+		Assert.Null(Boot.Find("Level 1").GetComponentInChildren<UserPointer>());
+		Boot.Do("tap Level 1");
+		Assert.True(Boot.Answered(() => Boot.Find("Leaderboards").GetComponentsInChildren<Friend>().Length > 1), Program.Show());
+		Friend[] rows = Boot.Find("Leaderboards").GetComponentsInChildren<Friend>();
+		Assert.Equal(2, rows.Length);
+		Assert.Equal("330", Assert.Single(rows, f => f.name != "You").score.text);
+		Assert.NotNull(Boot.Find("InviteFriends"));
+		Assert.Null(Boot.Find("Connect"));
+	}
 }

@@ -43,19 +43,30 @@ public class GameServer
 	}
 
 	/// <summary>
-	/// Starts serving http://127.0.0.1:port/api/1/. The Facebook user it knows comes from the same settings the
-	/// start reads: FB_ACCESS_TOKEN, FB_USER_ID, FB_USER_NAME and FB_FRIENDS ("id:Name;id:Name").
+	/// Starts serving http://127.0.0.1:port/api/1/. The Facebook users it knows come from the same settings the
+	/// start reads: FB_ACCESS_TOKEN, FB_USER_ID, FB_USER_NAME and FB_FRIENDS ("id:Name;id:Name"), and from
+	/// FB_USERS ("token:id:Name;token:id:Name"): more users, each a friend of the others it names and of the
+	/// FB_* user where FB_FRIENDS names them.
 	/// </summary>
 	public static GameServer Start(int port)
 	{
 		GameServer server = new GameServer();
 		string token = Environment.GetEnvironmentVariable("FB_ACCESS_TOKEN");
 		string id = Environment.GetEnvironmentVariable("FB_USER_ID");
+		List<string> named = (Environment.GetEnvironmentVariable("FB_FRIENDS") ?? "")
+			.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(f => f.Split(':')[0]).ToList();
 		if (!string.IsNullOrEmpty(token) && !string.IsNullOrEmpty(id))
 		{
 			server.facebookTokens[token] = new[] { id, Environment.GetEnvironmentVariable("FB_USER_NAME") ?? id };
-			server.friends[id] = (Environment.GetEnvironmentVariable("FB_FRIENDS") ?? "")
-				.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(f => f.Split(':')[0]).ToList();
+			server.friends[id] = named;
+		}
+		string[][] more = (Environment.GetEnvironmentVariable("FB_USERS") ?? "")
+			.Split(';', StringSplitOptions.RemoveEmptyEntries).Select(u => u.Split(':')).ToArray();
+		foreach (string[] u in more)
+		{
+			server.facebookTokens[u[0]] = new[] { u[1], u[2] };
+			server.friends[u[1]] = more.Where(o => o != u).Select(o => o[1]).ToList();
+			if (named.Contains(u[1])) server.friends[u[1]].Add(id);
 		}
 		server.listener = new HttpListener();
 		server.listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
@@ -147,7 +158,8 @@ public class GameServer
 
 	JsonObject Leaderboards(User user, string level)
 	{
-		List<User> circle = users.Where(u => u == user || (friends.TryGetValue(user.facebookId, out var f) && f.Contains(u.facebookId))).ToList();
+		// The player's own row is the popup's "You"; the list holds only his friends.
+		List<User> circle = users.Where(u => friends.TryGetValue(user.facebookId, out var f) && f.Contains(u.facebookId)).ToList();
 		JsonArray levels = new JsonArray();
 		foreach (int id in circle.SelectMany(u => u.scores.Keys).Distinct().OrderBy(i => i))
 		{
