@@ -234,6 +234,7 @@ public class LevelTests
 		Boot.Do("tap GiveUp");
 		Assert.True(Boot.Until(() => Boot.Find("LoseScore") != null, 5), Program.Show());
 		Assert.Equal("100", Play.Text("LoseScore"));
+		Assert.Equal("LEVEL 1 FAILED", Play.Text("LoseTitle"));
 		Assert.Equal(lives - 1, LivesController.Instance.LivesCount);
 		Assert.Equal(5000, LevelsSettings.Instance.GetScore(1));
 

@@ -108,7 +108,7 @@ public class MenuTests
 		Assert.False(Shown("MissionMapView"));
 		Boot.Do("back");
 		Assert.Equal("ConfirmPopup", Popup());
-		Assert.Contains("lbl_quitApplication", Program.Show());
+		Assert.Contains("Quit the game?", Program.Show());
 		Boot.Do("back");
 		Assert.Null(Popup());
 		Assert.False(Host.QuitRequested);
@@ -149,12 +149,13 @@ public class MenuTests
 	[Fact]
 	public void LevelIntro_ShowsObjectives_PlayFadesMusicIntoLoadingThenGame()
 	{
-		Open();
+		Open(() => PlayerPrefs.SetString("Score for levels", "{\"1\":\"1200\"}"));
 		ToMap();
 		Boot.Do("tap Level 1");
 		Assert.Equal("WelcomeScreenPopup", Popup());
-		Assert.Contains("1", Text("Title"));
-		Assert.NotNull(Boot.Find("Counter"));
+		Assert.Equal("LEVEL 1", Text("Title"));
+		Assert.Equal("Best score: 1200", Text("BestScore"));
+		Assert.Equal("Squash 8 bugs", Text("Counter"));
 
 		AudioSource music = MusicController.Instance.GetComponent<AudioSource>();
 		Boot.Do("tap Play");
