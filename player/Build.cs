@@ -36,11 +36,13 @@ public static class Build
 		return Child(parent, name, x, y).AddComponent<T>();
 	}
 
+	/// <summary>A label; a text that is a key of the localisation table is shown in the chosen language (a UILocalize).</summary>
 	public static UILabel Label(GameObject parent, string name, string text = "", float x = 0f, float y = 0f, int depth = 2)
 	{
 		UILabel label = Add<UILabel>(parent, name, x, y);
 		label.text = text;
 		label.depth = depth;
+		if (Localization.Exists(text)) label.gameObject.AddComponent<UILocalize>().key = text;
 		return label;
 	}
 

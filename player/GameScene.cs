@@ -193,7 +193,7 @@ public static class GameScene
 		winLose.starSound = winLose.highscoreSound = winLose.winSound = winLose.loseSound = Resources.Load<AudioClip>("Sounds/Win");
 
 		GameObject win = winLose.win = Build.Child(go, "Win");
-		winLose.title = Build.Label(win, "WinTitle", "lbl_levelCompleted", 0, 300);
+		winLose.title = Build.Label(win, "WinTitle", "", 0, 300);
 		winLose.score = Build.Label(win, "WinScore", "", 0, 120);
 		winLose.stars = new UISprite[3];
 		for (int i = 0; i < 3; i++)

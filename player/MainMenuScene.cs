@@ -200,7 +200,7 @@ public static class MainMenuScene
 			background.width = 1024;
 			background.height = 768;
 			chapter.backgroundTextures.Add(background);
-			Build.Label(chapter.gameObject, "ChapterTitle", "Chapter " + (i + 1), 0, 330);
+			Build.Label(chapter.gameObject, "ChapterTitle", "lbl_chapter" + (i + 1), 0, 330);
 			chapter.gate = Build.Sprite(chapter.gameObject, "Gate", "gate", 500, 0, 2).gameObject;
 			chapter.gateLabel = Build.Label(chapter.gate, "GateStars");
 			map.chaptersArray[i] = chapter;

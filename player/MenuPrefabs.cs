@@ -55,7 +55,7 @@ public static class MenuPrefabs
 		return Build.Once(name, () => Build.Popup<Popup>(name, (root, popup) =>
 		{
 			CongratulationsPopup c = root.AddComponent<CongratulationsPopup>();
-			c.description = Build.Label(root, "Description", "lbl_congratulations", 0, 150);
+			c.description = Build.Label(root, "Description", login ? "" : "lbl_congratulations", 0, 150);
 			c.juicePic = Build.Sprite(root, "JuicePic", "juice");
 			c.cakePic = Build.Sprite(root, "CakePic", "cake");
 			c.rewardLabel = Build.Label(root, "Reward", "", 0, -60);
@@ -157,7 +157,7 @@ public static class MenuPrefabs
 
 	public static GameObject Connect()
 	{
-		return Confirm("ConnectPopup", true, (root, popup) => popup.lblText.text = Localization.Get("lbl_connectToFacebook"));
+		return Confirm("ConnectPopup", true, (root, popup) => popup.lblText.gameObject.AddComponent<UILocalize>().key = "lbl_connectToFacebook");
 	}
 
 	/// <summary>The daily popup: in-game friends to send gifts to, then the invite button, in a selection list whose child 3/0/2 is the lower splitter.</summary>

@@ -31,10 +31,11 @@ public class MenuTests
 		Ready();
 	}
 
-	// What a new process starts without: the ad trigger's once-per-process mark.
+	// What a new process starts without: the ad trigger's once-per-process mark, a chosen language.
 	static void NewProcess()
 	{
 		typeof(Prime31.ChartboostTrigger).GetField("created", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		Localization.language = "en";
 	}
 
 	static void Ready()
@@ -264,6 +265,7 @@ public class MenuTests
 		Boot.Do("tap Music");
 		Boot.Do("tap Language");
 		Assert.True(MusicController.Instance.GetComponent<AudioSource>().mute);
+		Assert.Equal("Einstellungen", Text("SettingsTitle"));
 
 		Restart();
 		Assert.True(MusicController.Instance.GetComponent<AudioSource>().mute);
@@ -273,6 +275,10 @@ public class MenuTests
 		Assert.False(Boot.Find("Music").GetComponent<Toggle>().thumb);
 		Assert.True(Boot.Find("Notifications").GetComponent<Toggle>().thumb);
 		Assert.Equal("Deutsch", Text("LanguageName"));
+		Assert.Equal("Einstellungen", Text("SettingsTitle"));
+		Boot.Do("back");
+		ToMap();
+		Assert.Contains("ChapterTitle: Kapitel 1", Program.Show());
 	}
 
 	[Fact]

@@ -1,5 +1,6 @@
 // Stand-in for NGUI: NGUITools (adding prefab clones under a parent, finding a component up the tree), NGUIMath (widget
-// bounds, pivot offsets) and Localization (texts from Resources/Localization.json if there is one, else the key).
+// bounds, pivot offsets) and Localization (texts from Resources/Localization.json if there is one, else the key; a new
+// language re-reads the UILocalize labels).
 using System.Collections.Generic;
 using System.Text.Json;
 using UnityEngine;
@@ -78,6 +79,7 @@ public static class Localization
 	static string mLanguage = "en";
 	static Dictionary<string, string> mTable;
 
+	// Setting it tells the enabled UILocalize labels, as NGUI broadcasts "OnLocalize".
 	public static string language
 	{
 		get { return mLanguage; }
@@ -85,6 +87,7 @@ public static class Localization
 		{
 			mLanguage = value;
 			mTable = null;
+			foreach (UILocalize loc in Object.FindObjectsOfType<UILocalize>()) loc.OnLocalize();
 		}
 	}
 
@@ -110,5 +113,11 @@ public static class Localization
 		}
 		string text;
 		return key != null && mTable.TryGetValue(key, out text) ? text : key;
+	}
+
+	// The table has a text for the key.
+	public static bool Exists(string key)
+	{
+		return Get(key) != key;
 	}
 }
