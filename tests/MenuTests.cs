@@ -31,10 +31,11 @@ public class MenuTests
 		Ready();
 	}
 
-	// What a new process starts without: the ad trigger's once-per-process mark.
+	// What a new process starts without: the ad trigger's once-per-process mark, a chosen language.
 	static void NewProcess()
 	{
 		typeof(Prime31.ChartboostTrigger).GetField("created", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).SetValue(null, false);
+		Localization.language = "en";
 	}
 
 	static void Ready()
@@ -108,7 +109,7 @@ public class MenuTests
 		Assert.False(Shown("MissionMapView"));
 		Boot.Do("back");
 		Assert.Equal("ConfirmPopup", Popup());
-		Assert.Contains("lbl_quitApplication", Program.Show());
+		Assert.Contains("Quit the game?", Program.Show());
 		Boot.Do("back");
 		Assert.Null(Popup());
 		Assert.False(Host.QuitRequested);
@@ -151,12 +152,13 @@ public class MenuTests
 	[Fact]
 	public void LevelIntro_ShowsObjectives_PlayFadesMusicIntoLoadingThenGame()
 	{
-		Open();
+		Open(() => PlayerPrefs.SetString("Score for levels", "{\"1\":\"1200\"}"));
 		ToMap();
 		Boot.Do("tap Level 1");
 		Assert.Equal("WelcomeScreenPopup", Popup());
-		Assert.Contains("1", Text("Title"));
-		Assert.NotNull(Boot.Find("Counter"));
+		Assert.Equal("LEVEL 1", Text("Title"));
+		Assert.Equal("Best score: 1200", Text("BestScore"));
+		Assert.Equal("Squash 8 bugs", Text("Counter"));
 
 		AudioSource music = MusicController.Instance.GetComponent<AudioSource>();
 		Boot.Do("tap Play");
@@ -265,6 +267,7 @@ public class MenuTests
 		Boot.Do("tap Music");
 		Boot.Do("tap Language");
 		Assert.True(MusicController.Instance.GetComponent<AudioSource>().mute);
+		Assert.Equal("Einstellungen", Text("SettingsTitle"));
 
 		Restart();
 		Assert.True(MusicController.Instance.GetComponent<AudioSource>().mute);
@@ -274,6 +277,10 @@ public class MenuTests
 		Assert.False(Boot.Find("Music").GetComponent<Toggle>().thumb);
 		Assert.True(Boot.Find("Notifications").GetComponent<Toggle>().thumb);
 		Assert.Equal("Deutsch", Text("LanguageName"));
+		Assert.Equal("Einstellungen", Text("SettingsTitle"));
+		Boot.Do("back");
+		ToMap();
+		Assert.Contains("ChapterTitle: Kapitel 1", Program.Show());
 	}
 
 	[Fact]
