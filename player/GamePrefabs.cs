@@ -55,13 +55,17 @@ public static class GamePrefabs
 	}
 
 	// The plate: child 0 the food sprite, child 1 the sprite behind it (fades on a bite), child 2 one collider for each
-	// bite stage, named "<food>Collider" (the name the bugs check).
+	// bite stage, named "<food>Collider" (the name the bugs check). The root's own collider, the size of the last stage, takes
+	// a tap on the food (its set-up menu).
 	static GameObject Food(string name)
 	{
 		return Build.Once("Food" + name, () =>
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<UIWidget>();
+			CircleCollider2D tap = go.AddComponent<CircleCollider2D>();
+			tap.radius = 50;
+			tap.isTrigger = true;
 			Food food = go.AddComponent<Food>();
 			food.maxHp = 500;
 			food.sprites = new Sprite[6];

@@ -297,4 +297,19 @@ public class LevelTests
 		Assert.True(LevelController.Instance.Unpaused);
 		Assert.True(Boot.Until(() => Play.Bugs().Count > 0, 3), "the flies event did not start");
 	}
+
+	[Fact]
+	public void PointTapsReachTheWaterAndTheFood()
+	{
+		// Level 3's water area lies at 250 150: a tap in its middle splashes there.
+		Boot.Level(3);
+		Play.Tap(250, 150);
+		Assert.Contains(Object.FindObjectsOfType<Splash>(), s => s.name.StartsWith("WaterSplash") && s.gameObject.activeInHierarchy
+			&& Vector2.Distance(s.transform.position, new Vector2(250, 150)) < 1);
+
+		// A tap on the food opens its set-up menu.
+		Play.Tap(0, 0);
+		Assert.True(PauseButton.Instance.withSetupMenu);
+		Assert.NotNull(Boot.Find("SetupTitle"));
+	}
 }

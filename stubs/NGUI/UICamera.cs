@@ -19,25 +19,38 @@ public class UICamera : MonoBehaviour
 	public static GameObject hoveredObject;
 	public static MouseOrTouch currentTouch = new MouseOrTouch();
 
-	// The topmost object with an enabled Collider2D at the point: highest UIPanel depth, then highest UIWidget depth, then
-	// the most recently created.
+	// The topmost object with an enabled Collider2D at the point, by NGUI's raycast depth (see RaycastDepth), then the most
+	// recently created.
 	static GameObject Hit(Vector3 worldPoint)
 	{
 		Collider2D best = null;
-		int bestPanel = 0, bestWidget = 0;
+		int bestDepth = 0;
 		foreach (Collider2D c in Physics2D.OverlapPointAll(worldPoint).OrderBy(c => c.serial))
 		{
-			UIPanel p = NGUITools.FindInParents<UIPanel>(c.gameObject);
-			UIWidget w = c.GetComponent<UIWidget>();
-			int pd = p != null ? p.depth : 0, wd = w != null ? w.depth : 0;
-			if (best == null || pd > bestPanel || (pd == bestPanel && wd >= bestWidget))
+			int d = RaycastDepth(c.gameObject);
+			if (best == null || d >= bestDepth)
 			{
 				best = c;
-				bestPanel = pd;
-				bestWidget = wd;
+				bestDepth = d;
 			}
 		}
 		return best != null ? best.gameObject : null;
+	}
+
+	// As NGUI ranks a collider's object: its widget's depth plus 1000 times its panel's; with no widget, the lowest of its
+	// child widgets', or 0 if it has none.
+	static int RaycastDepth(GameObject go)
+	{
+		UIWidget w = go.GetComponent<UIWidget>();
+		if (w != null) return Depth(w);
+		UIWidget[] widgets = go.GetComponentsInChildren<UIWidget>();
+		return widgets.Length == 0 ? 0 : widgets.Min(Depth);
+	}
+
+	static int Depth(UIWidget w)
+	{
+		UIPanel p = NGUITools.FindInParents<UIPanel>(w.gameObject);
+		return (p != null ? p.depth * 1000 : 0) + w.depth;
 	}
 
 	// The camera of the UICamera under the same root as the object, else the first active UICamera's, else Camera.main.
