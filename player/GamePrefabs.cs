@@ -439,7 +439,7 @@ public static class GamePrefabs
 				return top;
 			});
 			loot.aliveDuration = 6; loot.dropDuration = 0.3f; loot.blinkStartTime = 4; loot.blinkDuration = 0.2f; loot.moveDuration = 0.5f;
-			loot.moveRadius = 30; loot.scaleDuration = 0.3f; loot.maxAngle = 30; loot.maxDistance = 60;
+			loot.moveRadius = 30; loot.scaleDuration = 0.3f; loot.maxAngle = 30; loot.maxDistance = 1.2f;
 			return go;
 		});
 	}
@@ -607,10 +607,10 @@ public static class GamePrefabs
 			UIWidget area = go.AddComponent<UIWidget>();
 			area.width = Screen.width;
 			area.height = Screen.height;
-			// The fingers take every tap on the ground while they last; the katana only draws.
-			if (p != PowerUp.Katana) go.AddComponent<BoxCollider2D>().size = new Vector2(Screen.width, Screen.height);
 			if (p == PowerUp.GodFinger)
 			{
+				// The god finger takes every tap on the ground while it lasts (the thunder finger's go to the bugs).
+				go.AddComponent<BoxCollider2D>().size = new Vector2(Screen.width, Screen.height);
 				GodFinger god = go.AddComponent<GodFinger>();
 				god.maxTaps = 5;
 				god.fingerExplosion = Build.Once("GodFingerExplosion", () =>

@@ -66,22 +66,52 @@ public class PowerUpTests
 		Boot.Level(2);
 		System.Func<int> stock = () => Inventory.Instance.GetAmount(PowerUp.Freeze) + Inventory.Instance.GetAmount(PowerUp.Napalm);
 		int before = stock();
+		Vector3 died = Vector3.zero;
 		Assert.True(Boot.Until(() =>
 		{
 			if (Object.FindObjectOfType<BotLoot>() != null) return true;
 			Enemy next = Play.Bugs().FirstOrDefault(e => e.transform.position.magnitude < 400);
-			if (next != null) Play.Tap(next.gameObject);
+			if (next != null)
+			{
+				died = next.transform.position;
+				Play.Tap(next.gameObject);
+			}
 			return false;
 		}, 30), "no loot dropped");
 		BotLoot loot = Object.FindObjectOfType<BotLoot>();
 		PowerUp kind = loot.powerUpName;
 		int had = Inventory.Instance.GetAmount(kind);
 		Boot.Frames(0.5f);
-		Play.Tap(loot.gameObject);
+		// The bubble lands near its bug, and a tap on its point picks it up.
+		Vector3 at = loot.transform.position;
+		Assert.True(Vector2.Distance(at, died) < 150, "dropped at " + at + " by a bug at " + died);
+		Play.Tap(at.x, at.y);
 		Assert.True(loot == null || !loot.gameObject.activeInHierarchy);
 		Assert.NotNull(Object.FindObjectOfType<TopLoot>());
 		Assert.True(Boot.Until(() => stock() == before + 1, 2));
 		Assert.Equal(had + 1, Inventory.Instance.GetAmount(kind));
 		Assert.NotNull(Boot.Find(kind + "Button"));
 	}
+
+	// A touch on the point where the object is, through the hit test.
+	static void TapOn(string name)
+	{
+		Vector3 at = Boot.Find(name).transform.position;
+		Play.Tap(at.x, at.y);
+	}
+
+	[Fact]
+	public void AThunderFingerTapOnABugKillsIt()
+	{
+		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.ThunderFinger, 1));
+		TapOn("ThunderFingerButton");
+		Assert.True(AvailabilityController.Instance.CurrentlyOn(PowerUp.ThunderFinger));
+		System.Func<Enemy, bool> inSight = b => Mathf.Abs(b.transform.position.x) < 460 && Mathf.Abs(b.transform.position.y) < 330;
+		Assert.True(Boot.Until(() => Play.Bugs().Any(inSight), 10));
+		Enemy bug = Play.Bugs().First(inSight);
+		Play.Tap(bug.transform.position.x, bug.transform.position.y);
+		Boot.Frames(0.5f);
+		Assert.True(bug == null || bug.destroyed);
+	}
+
 }
