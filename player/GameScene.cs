@@ -119,9 +119,11 @@ public static class GameScene
 		new GameObject("UnityAdsController").AddComponent<UnityAdsController>().gameId = "unity-ads-game";
 	}
 
-	// The power-up buttons under "PowerUpsPanel": the table power-ups in a row at the bottom, each with its slot.
+	// The power-up buttons under "PowerUpsPanel": the table power-ups in a row at the bottom, each with its slot. The panel is
+	// at scale 0.5, as src reads it (it halves a button's local position into the world and doubles a world point into it).
 	static void PowerUpButtons(GameObject panel)
 	{
+		panel.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
 		PowerUp[] order = { PowerUp.Freeze, PowerUp.Napalm, PowerUp.GodFinger, PowerUp.ThunderFinger, PowerUp.Katana, PowerUp.Mine,
 			PowerUp.Shield, PowerUp.ElectricShield, PowerUp.SlowShield, PowerUp.RadarShield, PowerUp.Frog1, PowerUp.Frog2, PowerUp.Frog3 };
 		PlatePowerUpSlot plate = Build.Add<PlatePowerUpSlot>(panel, "PlateSlot");
@@ -131,7 +133,7 @@ public static class GameScene
 		{
 			PowerUp p = order[i];
 			bool table = p == PowerUp.Mine || p >= PowerUp.Frog1 && p <= PowerUp.Frog3;
-			UIButton button = Build.Button(panel, p + "Button", null, null, -480 + 80 * i, -340, 70, 70);
+			UIButton button = Build.Button(panel, p + "Button", null, null, -960 + 160 * i, -680, 140, 140);
 			PowerUpButton b = button.gameObject.AddComponent<PowerUpButton>();
 			b.powerUp = p;
 			b.IsTablePowerUp = table;
@@ -145,8 +147,8 @@ public static class GameScene
 			}
 			else if (p.ToString().Contains("Shield")) b.slot = plate;
 			b.timer = Build.Sprite(button.gameObject, "Timer", "timer", 0, 0, 4).gameObject;
-			b.amountLabel = Build.Label(button.gameObject, "Amount", "", 25, -25, 5);
-			b.priceLabel = Build.Label(button.gameObject, "Price", "", 0, -40, 5);
+			b.amountLabel = Build.Label(button.gameObject, "Amount", "", 50, -50, 5);
+			b.priceLabel = Build.Label(button.gameObject, "Price", "", 0, -80, 5);
 			b.miniStorePopup = GamePrefabs.MiniStore();
 		}
 	}

@@ -100,7 +100,9 @@ public class PowerUpButton : MonoBehaviour
 		if (draggable && LevelController.Instance != null && LevelController.Instance.Unpaused)
 		{
 			dragged = true;
-			transform.localPosition += new Vector3(delta.x, delta.y, 0);
+			// The delta is in screen pixels, a world unit each under the game camera; the button's panel is scaled, so the
+			// button is moved in the world to stay under the finger.
+			transform.position += new Vector3(delta.x, delta.y, 0);
 		}
 	}
 

@@ -114,4 +114,14 @@ public class PowerUpTests
 		Assert.True(bug == null || bug.destroyed);
 	}
 
+	[Fact]
+	public void AMineLiesWhereItIsDropped()
+	{
+		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.Mine, 1));
+		Boot.Do("drag MineButton 300 250");
+		Mine mine = Object.FindObjectOfType<Mine>();
+		Assert.NotNull(mine);
+		Assert.True(Vector2.Distance(mine.transform.position, new Vector2(300, 250)) < 1, "at " + mine.transform.position);
+	}
+
 }
