@@ -538,13 +538,16 @@ public static class GamePrefabs
 		});
 	}
 
-	// The frog: child 0 the tongue, child 1 the body with the animator.
+	// The frog: child 0 the tongue, child 1 the body with the animator; its reach is a trigger, and its body turns and jumps.
 	static GameObject Frog()
 	{
 		return Build.Once("Frog", () =>
 		{
 			GameObject go = new GameObject("Frog");
-			go.AddComponent<CircleCollider2D>().radius = 200;
+			CircleCollider2D reach = go.AddComponent<CircleCollider2D>();
+			reach.radius = 200;
+			reach.isTrigger = true;
+			go.AddComponent<Rigidbody2D>();
 			Renderer(go, "FrogTongue");
 			Renderer(go, "FrogBody").gameObject.AddComponent<Animator>();
 			Frog frog = go.AddComponent<Frog>();

@@ -54,6 +54,7 @@ public static class GameScene
 		alert.alpha = 0f;
 		UIButton pause = Build.Button(hud, "Pause", null, null, -450, 330);
 		pause.gameObject.AddComponent<PauseButton>();
+		MainMenuScene.Dev(hud, 450, 330);
 
 		// The objective bar: child 0 is the objectives' frame (hidden on boss levels).
 		GameObject levelBar = Build.Child(hud, "LevelBar", 0, 330);

@@ -126,9 +126,7 @@ public static class MainMenuScene
 		FacebookButton fbButton = Build.Add<FacebookButton>(menu, "FacebookButton", 0, -320);
 		fbButton.fbButton = Build.Button(fbButton.gameObject, "Facebook", fbButton, "OnFacebookButtonEvent", 0, 0, 300, 80).gameObject;
 		fbButton.fbButton.AddComponent<UIButtonScale>();
-		DevButton dev = Build.Add<DevButton>(menu, "DevButton", -450, -330);
-		dev.devPopup = MenuPrefabs.Dev();
-		Build.Button(dev.gameObject, "Dev", dev, "OnDevPopup");
+		Dev(menu, -450, -330);
 		Build.Label(menu, "BuildVersion", "", 400, -360).color = new Color(1f, 1f, 1f, 0f);
 		Build.Label(menu, "FPS", "", -400, 360).gameObject.AddComponent<FPSLabel>();
 
@@ -147,6 +145,14 @@ public static class MainMenuScene
 		Build.Collider(cover.gameObject, cover.width, cover.height);
 		Build.Label(shader.transform.GetChild(0).gameObject, "LoadingLabel", "lbl_loading");
 		shader.AddComponent<LoadingShader>();
+	}
+
+	/// <summary>The developer button ("Dev") that opens the DevPopup (the main menu's, and a level's HUD).</summary>
+	public static void Dev(GameObject parent, float x, float y)
+	{
+		DevButton dev = Build.Add<DevButton>(parent, "DevButton", x, y);
+		dev.devPopup = MenuPrefabs.Dev();
+		Build.Button(dev.gameObject, "Dev", dev, "OnDevPopup");
 	}
 
 	static AnaliticsEventTrigger Trigger(GameObject go, string eventName)

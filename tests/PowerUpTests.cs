@@ -115,6 +115,25 @@ public class PowerUpTests
 	}
 
 	[Fact]
+	public void TheFrogEatsABugAndJumpsAwayWhenTheDevPopupFinishesTheLevel()
+	{
+		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.Frog2, 1));
+		TapOn("Frog2Button");
+		Frog frog = Object.FindObjectOfType<Frog>();
+		Assert.NotNull(frog);
+		// Once it is ready, a bug in front of it (it faces away from the food).
+		Assert.True(Play.Spawned("SmallBug"));
+		Boot.Frames(1);
+		Play.Bug("SmallBug").transform.position = frog.transform.position + frog.transform.right * 120;
+		Assert.True(Boot.Until(() => frog.killedEnemies == 1, 5));
+
+		TapOn("Dev");
+		TapOn("FinishLevel");
+		Assert.True(Boot.Until(() => Boot.Find("WinScore") != null, 10), Program.Show());
+		Assert.Equal(1000f, frog.rigidbody2D.velocity.magnitude, 0);
+	}
+
+	[Fact]
 	public void AMineLiesWhereItIsDropped()
 	{
 		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.Mine, 1));
