@@ -675,13 +675,24 @@ public static class GamePrefabs
 		}, 45));
 	}
 
-	/// <summary>The mini store opened from a level when juice runs short: the way to the juice store, and close.</summary>
+	/// <summary>
+	/// The mini store opened from a level when juice runs short: the menu's store view (StoreScreen) in the popup, with the
+	/// view manager whose pressable state StoreScreen reads; its Back closes the popup.
+	/// </summary>
 	public static GameObject MiniStore()
 	{
 		return Build.Once("NewMiniStore", () => Build.Popup<Popup>("NewMiniStore", (root, popup) =>
 		{
+			MainViewManager manager = root.AddComponent<MainViewManager>();
+			manager.pressableAvaibling = root.AddComponent<PressableAvaibling>();
+			GameObject view = Build.Child(root, "StoreView");
+			MainMenuScene.Store(view, manager, manager.pressableAvaibling);
+			// The list's panel above the popup's.
+			view.GetComponent<StoreScreen>().storeTab.GetComponent<UIPanel>().depth = 51;
+			UIButton back = view.transform.Find("Back").GetComponent<UIButton>();
+			back.onClick.Clear();
+			Build.On(back.onClick, popup, "SM_ClosePopup");
 			Build.Label(root, "MiniStoreTitle", "lbl_notEnoughJuice", 0, 150);
-			Build.Button(root, "Close", popup, "SM_ClosePopup", 300, 200);
 		}, 50));
 	}
 

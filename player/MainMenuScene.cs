@@ -242,7 +242,7 @@ public static class MainMenuScene
 		refresh.loadingCover.SetActive(false);
 	}
 
-	static void Store(GameObject view, MainViewManager manager, PressableAvaibling press)
+	public static void Store(GameObject view, MainViewManager manager, PressableAvaibling press)
 	{
 		StoreScreen store = view.AddComponent<StoreScreen>();
 		store.storeItem = MenuPrefabs.StoreItem();

@@ -143,4 +143,33 @@ public class PowerUpTests
 		Assert.True(Vector2.Distance(mine.transform.position, new Vector2(300, 250)) < 1, "at " + mine.transform.position);
 	}
 
+	[Fact]
+	public void TheMiniStoreListsTheJuicePacksAndAPurchaseFailsCleanly()
+	{
+		Boot.Level(1, () =>
+		{
+			// The store asks the server for the catalogue when it opens, and billing for the prices.
+			Boot.Server();
+			Inventory.Instance.UnlockAndAdd(PowerUp.Freeze);
+			Inventory.Instance.Add(PowerUp.Freeze, -5);
+			Inventory.Instance.SetJuice(0);
+		});
+		TapOn("FreezeButton");
+		Assert.NotNull(Boot.Find("NewMiniStore(Clone)"));
+		Assert.True(LevelController.Instance.Paused);
+		StoreItem[] rows = Boot.Find("StoreGrid").GetComponentsInChildren<StoreItem>();
+		Assert.Equal(new[] { "+100", "+550", "+1200", "No ads" }, rows.Select(r => r.title.text));
+		Assert.Equal("0", Play.Text("StoreJuice"));
+		Assert.True(Boot.Answered(() => rows[0].currency.text != ""));
+
+		// Billing answers unpaid: the overlay goes and nothing is bought.
+		Boot.Do("tap Buy");
+		Assert.True(Boot.Until(() => !ShopManager.Instance.isWaitingResponse && Boot.Find("StoreOverlay") == null, 5));
+		Assert.Equal(0, Inventory.Instance.Juice);
+		Assert.NotNull(Boot.Find("NewMiniStore(Clone)"));
+
+		TapOn("Back");
+		Assert.Null(Boot.Find("NewMiniStore(Clone)"));
+		Assert.True(LevelController.Instance.Unpaused);
+	}
 }
