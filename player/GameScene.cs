@@ -15,6 +15,8 @@ public static class GameScene
 		// The camera: world units are pixels, the food at the origin.
 		GameObject root = MainMenuScene.UI("Game Camera");
 		Camera.main.gameObject.AddComponent<CameraShake>();
+		// The level's music, as the menu has its own.
+		new GameObject("MusicController").AddComponent<MusicController>().music = Resources.Load<AudioClip>("Music/" + Application.loadedLevelName);
 
 		// The background layers (LevelLoader sets their sprite) and the plate under the food.
 		new GameObject("GameBackground").AddComponent<SpriteRenderer>();

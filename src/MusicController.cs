@@ -47,8 +47,11 @@ public class MusicController : MonoBehaviour
 		_source.loop = true;
 		_source.volume = 0f;
 		_source.mute = GameSettings.Instance.GetBoolOption(GameSettings.Options.MUSIC_MUTE);
-		if (music != null)
+		// Nothing is heard here: the music played is logged.
+		if (music != null) {
 			_source.Play();
+			Debug.Log("Music: " + music.name);
+		}
 		FadeIn();
 	}
 

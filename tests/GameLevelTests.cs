@@ -17,6 +17,7 @@ public class GameLevelTests
 		Boot.Do("tap Play");
 		Assert.True(Boot.Until(() => Application.loadedLevelName == "Game" && Boot.Find("ObjectiveCounter") != null));
 		Assert.Equal("8", Boot.Find("ObjectiveCounter").GetComponent<UILabel>().text);
+		Assert.Equal("Game", MusicController.Instance.music.name);
 
 		// Squash each bug as it comes, until the results popup shows.
 		Assert.True(Boot.Until(() =>
