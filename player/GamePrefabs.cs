@@ -55,13 +55,17 @@ public static class GamePrefabs
 	}
 
 	// The plate: child 0 the food sprite, child 1 the sprite behind it (fades on a bite), child 2 one collider for each
-	// bite stage, named "<food>Collider" (the name the bugs check).
+	// bite stage, named "<food>Collider" (the name the bugs check). The root's own collider, the size of the last stage, takes
+	// a tap on the food (its set-up menu).
 	static GameObject Food(string name)
 	{
 		return Build.Once("Food" + name, () =>
 		{
 			GameObject go = new GameObject(name);
 			go.AddComponent<UIWidget>();
+			CircleCollider2D tap = go.AddComponent<CircleCollider2D>();
+			tap.radius = 50;
+			tap.isTrigger = true;
 			Food food = go.AddComponent<Food>();
 			food.maxHp = 500;
 			food.sprites = new Sprite[6];
@@ -435,7 +439,7 @@ public static class GamePrefabs
 				return top;
 			});
 			loot.aliveDuration = 6; loot.dropDuration = 0.3f; loot.blinkStartTime = 4; loot.blinkDuration = 0.2f; loot.moveDuration = 0.5f;
-			loot.moveRadius = 30; loot.scaleDuration = 0.3f; loot.maxAngle = 30; loot.maxDistance = 60;
+			loot.moveRadius = 30; loot.scaleDuration = 0.3f; loot.maxAngle = 30; loot.maxDistance = 1.2f;
 			return go;
 		});
 	}
@@ -534,13 +538,16 @@ public static class GamePrefabs
 		});
 	}
 
-	// The frog: child 0 the tongue, child 1 the body with the animator.
+	// The frog: child 0 the tongue, child 1 the body with the animator; its reach is a trigger, and its body turns and jumps.
 	static GameObject Frog()
 	{
 		return Build.Once("Frog", () =>
 		{
 			GameObject go = new GameObject("Frog");
-			go.AddComponent<CircleCollider2D>().radius = 200;
+			CircleCollider2D reach = go.AddComponent<CircleCollider2D>();
+			reach.radius = 200;
+			reach.isTrigger = true;
+			go.AddComponent<Rigidbody2D>();
 			Renderer(go, "FrogTongue");
 			Renderer(go, "FrogBody").gameObject.AddComponent<Animator>();
 			Frog frog = go.AddComponent<Frog>();
@@ -603,10 +610,10 @@ public static class GamePrefabs
 			UIWidget area = go.AddComponent<UIWidget>();
 			area.width = Screen.width;
 			area.height = Screen.height;
-			// The fingers take every tap on the ground while they last; the katana only draws.
-			if (p != PowerUp.Katana) go.AddComponent<BoxCollider2D>().size = new Vector2(Screen.width, Screen.height);
 			if (p == PowerUp.GodFinger)
 			{
+				// The god finger takes every tap on the ground while it lasts (the thunder finger's go to the bugs).
+				go.AddComponent<BoxCollider2D>().size = new Vector2(Screen.width, Screen.height);
 				GodFinger god = go.AddComponent<GodFinger>();
 				god.maxTaps = 5;
 				god.fingerExplosion = Build.Once("GodFingerExplosion", () =>
@@ -668,13 +675,24 @@ public static class GamePrefabs
 		}, 45));
 	}
 
-	/// <summary>The mini store opened from a level when juice runs short: the way to the juice store, and close.</summary>
+	/// <summary>
+	/// The mini store opened from a level when juice runs short: the menu's store view (StoreScreen) in the popup, with the
+	/// view manager whose pressable state StoreScreen reads; its Back closes the popup.
+	/// </summary>
 	public static GameObject MiniStore()
 	{
 		return Build.Once("NewMiniStore", () => Build.Popup<Popup>("NewMiniStore", (root, popup) =>
 		{
+			MainViewManager manager = root.AddComponent<MainViewManager>();
+			manager.pressableAvaibling = root.AddComponent<PressableAvaibling>();
+			GameObject view = Build.Child(root, "StoreView");
+			MainMenuScene.Store(view, manager, manager.pressableAvaibling);
+			// The list's panel above the popup's.
+			view.GetComponent<StoreScreen>().storeTab.GetComponent<UIPanel>().depth = 51;
+			UIButton back = view.transform.Find("Back").GetComponent<UIButton>();
+			back.onClick.Clear();
+			Build.On(back.onClick, popup, "SM_ClosePopup");
 			Build.Label(root, "MiniStoreTitle", "lbl_notEnoughJuice", 0, 150);
-			Build.Button(root, "Close", popup, "SM_ClosePopup", 300, 200);
 		}, 50));
 	}
 

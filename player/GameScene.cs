@@ -15,6 +15,8 @@ public static class GameScene
 		// The camera: world units are pixels, the food at the origin.
 		GameObject root = MainMenuScene.UI("Game Camera");
 		Camera.main.gameObject.AddComponent<CameraShake>();
+		// The level's music, as the menu has its own.
+		new GameObject("MusicController").AddComponent<MusicController>().music = Resources.Load<AudioClip>("Music/" + Application.loadedLevelName);
 
 		// The background layers (LevelLoader sets their sprite) and the plate under the food.
 		new GameObject("GameBackground").AddComponent<SpriteRenderer>();
@@ -54,6 +56,7 @@ public static class GameScene
 		alert.alpha = 0f;
 		UIButton pause = Build.Button(hud, "Pause", null, null, -450, 330);
 		pause.gameObject.AddComponent<PauseButton>();
+		MainMenuScene.Dev(hud, 450, 330);
 
 		// The objective bar: child 0 is the objectives' frame (hidden on boss levels).
 		GameObject levelBar = Build.Child(hud, "LevelBar", 0, 330);
@@ -119,9 +122,11 @@ public static class GameScene
 		new GameObject("UnityAdsController").AddComponent<UnityAdsController>().gameId = "unity-ads-game";
 	}
 
-	// The power-up buttons under "PowerUpsPanel": the table power-ups in a row at the bottom, each with its slot.
+	// The power-up buttons under "PowerUpsPanel": the table power-ups in a row at the bottom, each with its slot. The panel is
+	// at scale 0.5, as src reads it (it halves a button's local position into the world and doubles a world point into it).
 	static void PowerUpButtons(GameObject panel)
 	{
+		panel.transform.localScale = new Vector3(0.5f, 0.5f, 1f);
 		PowerUp[] order = { PowerUp.Freeze, PowerUp.Napalm, PowerUp.GodFinger, PowerUp.ThunderFinger, PowerUp.Katana, PowerUp.Mine,
 			PowerUp.Shield, PowerUp.ElectricShield, PowerUp.SlowShield, PowerUp.RadarShield, PowerUp.Frog1, PowerUp.Frog2, PowerUp.Frog3 };
 		PlatePowerUpSlot plate = Build.Add<PlatePowerUpSlot>(panel, "PlateSlot");
@@ -131,7 +136,7 @@ public static class GameScene
 		{
 			PowerUp p = order[i];
 			bool table = p == PowerUp.Mine || p >= PowerUp.Frog1 && p <= PowerUp.Frog3;
-			UIButton button = Build.Button(panel, p + "Button", null, null, -480 + 80 * i, -340, 70, 70);
+			UIButton button = Build.Button(panel, p + "Button", null, null, -960 + 160 * i, -680, 140, 140);
 			PowerUpButton b = button.gameObject.AddComponent<PowerUpButton>();
 			b.powerUp = p;
 			b.IsTablePowerUp = table;
@@ -145,8 +150,8 @@ public static class GameScene
 			}
 			else if (p.ToString().Contains("Shield")) b.slot = plate;
 			b.timer = Build.Sprite(button.gameObject, "Timer", "timer", 0, 0, 4).gameObject;
-			b.amountLabel = Build.Label(button.gameObject, "Amount", "", 25, -25, 5);
-			b.priceLabel = Build.Label(button.gameObject, "Price", "", 0, -40, 5);
+			b.amountLabel = Build.Label(button.gameObject, "Amount", "", 50, -50, 5);
+			b.priceLabel = Build.Label(button.gameObject, "Price", "", 0, -80, 5);
 			b.miniStorePopup = GamePrefabs.MiniStore();
 		}
 	}

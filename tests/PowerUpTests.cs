@@ -66,22 +66,110 @@ public class PowerUpTests
 		Boot.Level(2);
 		System.Func<int> stock = () => Inventory.Instance.GetAmount(PowerUp.Freeze) + Inventory.Instance.GetAmount(PowerUp.Napalm);
 		int before = stock();
+		Vector3 died = Vector3.zero;
 		Assert.True(Boot.Until(() =>
 		{
 			if (Object.FindObjectOfType<BotLoot>() != null) return true;
 			Enemy next = Play.Bugs().FirstOrDefault(e => e.transform.position.magnitude < 400);
-			if (next != null) Play.Tap(next.gameObject);
+			if (next != null)
+			{
+				died = next.transform.position;
+				Play.Tap(next.gameObject);
+			}
 			return false;
 		}, 30), "no loot dropped");
 		BotLoot loot = Object.FindObjectOfType<BotLoot>();
 		PowerUp kind = loot.powerUpName;
 		int had = Inventory.Instance.GetAmount(kind);
 		Boot.Frames(0.5f);
-		Play.Tap(loot.gameObject);
+		// The bubble lands near its bug, and a tap on its point picks it up.
+		Vector3 at = loot.transform.position;
+		Assert.True(Vector2.Distance(at, died) < 150, "dropped at " + at + " by a bug at " + died);
+		Play.Tap(at.x, at.y);
 		Assert.True(loot == null || !loot.gameObject.activeInHierarchy);
 		Assert.NotNull(Object.FindObjectOfType<TopLoot>());
 		Assert.True(Boot.Until(() => stock() == before + 1, 2));
 		Assert.Equal(had + 1, Inventory.Instance.GetAmount(kind));
 		Assert.NotNull(Boot.Find(kind + "Button"));
+	}
+
+	// A touch on the point where the object is, through the hit test.
+	static void TapOn(string name)
+	{
+		Vector3 at = Boot.Find(name).transform.position;
+		Play.Tap(at.x, at.y);
+	}
+
+	[Fact]
+	public void AThunderFingerTapOnABugKillsIt()
+	{
+		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.ThunderFinger, 1));
+		TapOn("ThunderFingerButton");
+		Assert.True(AvailabilityController.Instance.CurrentlyOn(PowerUp.ThunderFinger));
+		System.Func<Enemy, bool> inSight = b => Mathf.Abs(b.transform.position.x) < 460 && Mathf.Abs(b.transform.position.y) < 330;
+		Assert.True(Boot.Until(() => Play.Bugs().Any(inSight), 10));
+		Enemy bug = Play.Bugs().First(inSight);
+		Play.Tap(bug.transform.position.x, bug.transform.position.y);
+		Boot.Frames(0.5f);
+		Assert.True(bug == null || bug.destroyed);
+	}
+
+	[Fact]
+	public void TheFrogEatsABugAndJumpsAwayWhenTheDevPopupFinishesTheLevel()
+	{
+		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.Frog2, 1));
+		TapOn("Frog2Button");
+		Frog frog = Object.FindObjectOfType<Frog>();
+		Assert.NotNull(frog);
+		// Once it is ready, a bug in front of it (it faces away from the food).
+		Assert.True(Play.Spawned("SmallBug"));
+		Boot.Frames(1);
+		Play.Bug("SmallBug").transform.position = frog.transform.position + frog.transform.right * 120;
+		Assert.True(Boot.Until(() => frog.killedEnemies == 1, 5));
+
+		TapOn("Dev");
+		TapOn("FinishLevel");
+		Assert.True(Boot.Until(() => Boot.Find("WinScore") != null, 10), Program.Show());
+		Assert.Equal(1000f, frog.rigidbody2D.velocity.magnitude, 0);
+	}
+
+	[Fact]
+	public void AMineLiesWhereItIsDropped()
+	{
+		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.Mine, 1));
+		Boot.Do("drag MineButton 300 250");
+		Mine mine = Object.FindObjectOfType<Mine>();
+		Assert.NotNull(mine);
+		Assert.True(Vector2.Distance(mine.transform.position, new Vector2(300, 250)) < 1, "at " + mine.transform.position);
+	}
+
+	[Fact]
+	public void TheMiniStoreListsTheJuicePacksAndAPurchaseFailsCleanly()
+	{
+		Boot.Level(1, () =>
+		{
+			// The store asks the server for the catalogue when it opens, and billing for the prices.
+			Boot.Server();
+			Inventory.Instance.UnlockAndAdd(PowerUp.Freeze);
+			Inventory.Instance.Add(PowerUp.Freeze, -5);
+			Inventory.Instance.SetJuice(0);
+		});
+		TapOn("FreezeButton");
+		Assert.NotNull(Boot.Find("NewMiniStore(Clone)"));
+		Assert.True(LevelController.Instance.Paused);
+		StoreItem[] rows = Boot.Find("StoreGrid").GetComponentsInChildren<StoreItem>();
+		Assert.Equal(new[] { "+100", "+550", "+1200", "No ads" }, rows.Select(r => r.title.text));
+		Assert.Equal("0", Play.Text("StoreJuice"));
+		Assert.True(Boot.Answered(() => rows[0].currency.text != ""));
+
+		// Billing answers unpaid: the overlay goes and nothing is bought.
+		Boot.Do("tap Buy");
+		Assert.True(Boot.Until(() => !ShopManager.Instance.isWaitingResponse && Boot.Find("StoreOverlay") == null, 5));
+		Assert.Equal(0, Inventory.Instance.Juice);
+		Assert.NotNull(Boot.Find("NewMiniStore(Clone)"));
+
+		TapOn("Back");
+		Assert.Null(Boot.Find("NewMiniStore(Clone)"));
+		Assert.True(LevelController.Instance.Unpaused);
 	}
 }
