@@ -250,12 +250,16 @@ public static class MainMenuScene
 		scroll.baseClipRegion = new Vector4(0, 0, 800, 560);
 		scroll.gameObject.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
 		store.storeTab = scroll.gameObject;
-		store.grid = Build.Add<UITable>(scroll.gameObject, "StoreGrid").gameObject;
+		// A list: one row a line, the rows' centres on the view's middle.
+		UITable grid = Build.Add<UITable>(scroll.gameObject, "StoreGrid", -300);
+		grid.columns = 1;
+		store.grid = grid.gameObject;
 		store.lastEmptyItem = Build.Child(store.grid, "LastEmptyItem");
 
 		// The free juice tab: watch a video (juice only), like us, rate us, offers.
-		GameObject free = Build.Add<UITable>(view, "FreeJuiceTab", 0, -40).gameObject;
-		store.freeJuiceTab = free;
+		UITable freeTable = Build.Add<UITable>(view, "FreeJuiceTab", -300, 200);
+		freeTable.columns = 1;
+		GameObject free = store.freeJuiceTab = freeTable.gameObject;
 		WatchVideoItem video = FreeItem<WatchVideoItem>(free, "WatchVideo", "WatchVideo", store, press);
 		AdvertisementTrigger ad = video.gameObject.AddComponent<AdvertisementTrigger>();
 		ad.regionId = "rewardedVideo";

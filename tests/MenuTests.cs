@@ -522,4 +522,51 @@ public class MenuTests
 		Boot.Frames(0.5f);
 		Assert.True(Shown("MainMenuView") && !Shown("MissionMapView"));
 	}
+
+	// ---- Menu popups and lists, at the points they lie on the screen ----
+
+	static bool OnScreen(Vector3 p) { return Mathf.Abs(p.x) < Screen.width / 2 && Mathf.Abs(p.y) < Screen.height / 2; }
+
+	static void Tap(Vector3 p) { Boot.Do(FormattableString.Invariant($"tap {p.x} {p.y}")); }
+
+	[Fact]
+	public void Store_RowsLieInAListOnScreen_APointTapOnBuyStartsThatPurchase()
+	{
+		string bought = null;
+		ShopManager.ProductPurchasedAction heard = product => bought = product.sku;
+		ShopManager.OnProductNameChanged += heard;
+		try
+		{
+			Open(() => Boot.Server());
+			Boot.Do("tap StoreButton");
+			Boot.Frames(1);
+			Vector3 buy = Boot.Find("StoreGrid").GetComponentsInChildren<StoreItem>()[1].transform.Find("Buy").position;
+			Assert.True(OnScreen(buy), buy.ToString());
+			Tap(buy);
+			Assert.True(Served(() => bought != null, 6));
+			Assert.Equal("juice_medium", bought);
+		}
+		finally { ShopManager.OnProductNameChanged -= heard; }
+	}
+
+	[Fact]
+	public void FreeJuice_ItemsLieInAListOnScreen_APointTapDoesThatItem()
+	{
+		Open();
+		Boot.Do("tap StoreButton");
+		Boot.Do("tap FreeJuiceToggle");
+		Vector3 like = Boot.Find("LikeUs").transform.position;
+		Assert.True(OnScreen(like) && OnScreen(Boot.Find("GameOffer").transform.position));
+		Assert.NotEqual(like, Boot.Find("RateUs").transform.position);
+		Tap(like);
+		Assert.Equal(350, Inventory.Instance.Juice);
+		Assert.False(Shown("LikeUs"));
+		// The list closes up: rate us now lies where like us was.
+		Assert.Equal(like, Boot.Find("RateUs").transform.position);
+		Boot.Frames(3);
+		Boot.Do("tap Ok");
+		Tap(like);
+		Assert.Equal(400, Inventory.Instance.Juice);
+		Assert.False(Shown("RateUs"));
+	}
 }

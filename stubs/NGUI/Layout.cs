@@ -43,11 +43,16 @@ public class UIGrid : MonoBehaviour
 }
 
 // Children in rows of columns (0 = one row), each cell as wide and high as the largest widget box in its column and
-// row, plus padding; top-left first.
+// row, plus padding; top-left first. It lays them out when it starts, as NGUI's does.
 public class UITable : MonoBehaviour
 {
 	public int columns;
 	public Vector2 padding = Vector2.zero;
+
+	protected void Start()
+	{
+		Reposition();
+	}
 
 	public virtual void Reposition()
 	{
