@@ -369,8 +369,10 @@ public static class MainMenuScene
 		UIPanel panel = Build.Panel(parent, name, 21);
 		panel.baseClipRegion = new Vector4(0, 0, 700, 500);
 		panel.gameObject.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Horizontal;
-		GameObject grid = Build.Add<UIGrid>(panel.gameObject, name + "Pages").gameObject;
-		grid.AddComponent<UICenterOnChild>();
+		// A page a view's width apart, so a page's collider stays clear of the arrows when it is beside the view.
+		UIGrid grid = Build.Add<UIGrid>(panel.gameObject, name + "Pages");
+		grid.cellWidth = 700;
+		grid.gameObject.AddComponent<UICenterOnChild>();
 		indicator = Build.Add<UITable>(parent, name + "Indicator", 0, -300).gameObject;
 		return panel.gameObject;
 	}

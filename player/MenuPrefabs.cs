@@ -353,12 +353,14 @@ public static class MenuPrefabs
 		}));
 	}
 
-	/// <summary>A Bugopedia page (InfoPage, or PowerUpPage for the power-ups tab).</summary>
+	/// <summary>A Bugopedia page (InfoPage, or PowerUpPage for the power-ups tab); a swipe on it drags its tab's pages.</summary>
 	public static GameObject Page<T>(string name) where T : InfoPage
 	{
 		return Build.Once(name, () => Host.Prefab(() =>
 		{
 			GameObject root = new GameObject(name);
+			Build.Collider(root, 400, 400);
+			root.AddComponent<UIDragScrollView>();
 			T page = root.AddComponent<T>();
 			page.title = Build.Label(root, "Title", "", 0, 200);
 			page.textBody = Build.Label(root, "Body", "", 0, -100);

@@ -392,6 +392,19 @@ public class MenuTests
 		Assert.True(dots[0].value);
 		Assert.False(Shown("PreviousPage"));
 
+		// A swipe to the left on the page in view turns to the next one.
+		UICamera.TouchDown(Vector3.zero);
+		Host.Step();
+		for (int i = 1; i <= 6; i++)
+		{
+			UICamera.TouchMove(new Vector3(-80 * i, 0, 0));
+			Host.Step();
+		}
+		UICamera.TouchUp();
+		Boot.Frames(0.5f);
+		Assert.True(dots[1].value);
+		Assert.True(Shown("PreviousPage") && Shown("NextPage"));
+
 		Boot.Do("tap Bugs");
 		Boot.Frames(0.5f);
 		Assert.False(Shown("HintsTab"));
