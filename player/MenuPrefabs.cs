@@ -85,7 +85,7 @@ public static class MenuPrefabs
 		}));
 	}
 
-	/// <summary>Get lives from the map or the level intro: a video for a life.</summary>
+	/// <summary>Get lives from the map or the level intro: a video for a life, or ask the friends for lives.</summary>
 	public static GameObject GetLives()
 	{
 		return Build.Once("GetLivesPopup", () => Build.Popup<Popup>("GetLivesPopup", (root, popup) =>
@@ -94,7 +94,9 @@ public static class MenuPrefabs
 			Build.Label(root, "Title", "lbl_getLives", 0, 200);
 			AdvertisementTrigger ad = root.AddComponent<AdvertisementTrigger>();
 			ad.regionId = "rewardedVideo";
-			Build.Button(root, "WatchVideo", ad, "ShowAd", 0, -150, 200, 80);
+			Build.Button(root, "WatchVideo", ad, "ShowAd", -150, -150, 200, 80);
+			UIButton ask = Build.Button(root, "AskFriends", null, null, 150, -150, 200, 80);
+			Build.On(ask.onClick, ask.gameObject.AddComponent<AskForLivesButton>(), "AskForLives");
 			Build.Button(root, "Close", press, "OnClose", 300, 200);
 		}));
 	}
@@ -111,19 +113,21 @@ public static class MenuPrefabs
 			ask.friend = Host.Prefab(() => SelectionRow<AskedFriend>("AskedFriend"));
 			Build.Label(root, "Title", "lbl_askForLives", 0, 250);
 			selection.button = Build.Button(root, "AskForALife", ask, "OnAskForALifeEvent", 0, -250, 200, 80).gameObject;
-			selection.selectAllToggle = Build.Button(root, "SelectAll", null, null, -200, 200).gameObject.AddComponent<UIToggle>();
+			selection.selectAllToggle = Build.Button(root, "SelectAll", selection, "SelectAllItems", -200, 200).gameObject.AddComponent<UIToggle>();
 			SelectionList(root, selection);
 			Build.Button(root, "Close", press, "OnClose", 300, 250);
 		}));
 	}
 
-	/// <summary>A friend row of a selection list (AskedFriend or FriendDailyGift): name, avatar, a check box; it drags the list.</summary>
+	/// <summary>A friend row of a selection list (AskedFriend or FriendDailyGift): name, avatar, a check box that a tap flips;
+	/// it drags the list.</summary>
 	static GameObject SelectionRow<T>(string name) where T : AskedFriend
 	{
 		UISprite row = Build.Sprite(null, name, "friend_row");
 		Build.Collider(row.gameObject, 500, 80);
 		row.gameObject.AddComponent<UIDragScrollView>();
-		row.gameObject.AddComponent<SelectionItem>().checkBox = Build.Sprite(row.gameObject, "CheckBox", "check", 200).gameObject.AddComponent<UIToggle>();
+		SelectionItem item = row.gameObject.AddComponent<SelectionItem>();
+		item.checkBox = Build.Button(row.gameObject, "CheckBox", item, "ChangeState", 200, 0, 60, 60).gameObject.AddComponent<UIToggle>();
 		T friend = row.gameObject.AddComponent<T>();
 		friend.friendName = Build.Label(row.gameObject, "Name");
 		friend.avatar = Build.Texture(row.gameObject, "Avatar", -200);
@@ -137,8 +141,14 @@ public static class MenuPrefabs
 		scroll.baseClipRegion = new Vector4(0, 0, 600, 300);
 		selection.scrollView = scroll.gameObject.AddComponent<UIScrollView>();
 		selection.scrollView.movement = UIScrollView.Movement.Vertical;
-		GameObject table = Build.Add<UITable>(scroll.gameObject, "FriendsTable").gameObject;
-		selection.table = Build.Add<UIGrid>(table, "FriendsGrid").gameObject;
+		// A list: a row (80 high) a line from the top of the view, the rows' centres on its middle.
+		UITable list = Build.Add<UITable>(scroll.gameObject, "FriendsTable", -250, 150);
+		list.columns = 1;
+		GameObject table = list.gameObject;
+		UIGrid grid = Build.Add<UIGrid>(table, "FriendsGrid");
+		grid.arrangement = UIGrid.Arrangement.Vertical;
+		grid.cellHeight = 80;
+		selection.table = grid.gameObject;
 		selection.upSplitter = Build.Sprite(table, "UpSplitter", "splitter").gameObject;
 		selection.downSplitter = Build.Sprite(table, "DownSplitter", "splitter").gameObject;
 		selection.scrollBar = Build.Add<UISlider>(root, "ScrollBar", 320, 0);
@@ -171,7 +181,7 @@ public static class MenuPrefabs
 			daily.ingamefriend = Host.Prefab(() => SelectionRow<FriendDailyGift>("IngameFriend"));
 			daily.invitablefriend = Friend("InvitableFriend");
 			Build.Label(root, "Title", "lbl_dailyGift", 0, 250);
-			daily.selectAllToggle = selection.selectAllToggle = Build.Button(root, "SelectAll", null, null, -200, 200).gameObject.AddComponent<UIToggle>();
+			daily.selectAllToggle = selection.selectAllToggle = Build.Button(root, "SelectAll", selection, "SelectAllItems", -200, 200).gameObject.AddComponent<UIToggle>();
 			SelectionList(root, selection);
 			daily.inviteFriendsBtn = Build.Button(selection.table, "InviteFriends", daily, "OnInviteFriendsEvent", 0, 0, 200, 80).gameObject;
 			selection.button = Build.Button(root, "SendGifts", daily, "OnSendGiftsEvent", 0, -250, 200, 80).gameObject;

@@ -543,6 +543,49 @@ public class MenuTests
 	static void Tap(Vector3 p) { Boot.Do(FormattableString.Invariant($"tap {p.x} {p.y}")); }
 
 	[Fact]
+	public void Facebook_GiftsAndAsksForLivesGoOnlyToTheFriendsLeftChecked()
+	{
+		string sent = null;
+		Action<string> heard = url => sent = url;
+		FacebookManager.dialogCompletedWithUrlEvent += heard;
+		try
+		{
+			Open(() => { Boot.Server(); FacebookAndroid.localFriends = "1002:Friend Two;1003:Friend Three"; SignedIn(); });
+			Assert.True(Boot.Until(() => FacebookController.IsAuthenticated && FacebookController.Instance.ingameFriends.Count == 2));
+			ToMap();
+			Assert.True(Boot.Answered(() => Popup() == "DailyPopup"), Program.Show());
+			SelectionItem[] rows = PopupStack.CurrentPopup.GetComponentsInChildren<SelectionItem>();
+			Tap(rows[0].checkBox.transform.position);
+			Boot.Do("tap SendGifts");
+			Assert.True(Boot.Until(() => sent != null));
+			Assert.EndsWith("&to%5B0%5D=1003", sent);
+
+			// The get-lives popup asks the friends (signed in without the friends permission, the first ask grants it).
+			Boot.Do("tap More");
+			Boot.Do("tap GetLives");
+			Boot.Do("tap AskFriends");
+			Boot.Frames(1);
+			Boot.Do("tap AskFriends");
+			Assert.True(Boot.Until(() => Popup() == "AskFriendsPopup"), Program.Show());
+			rows = PopupStack.CurrentPopup.GetComponentsInChildren<SelectionItem>();
+			Assert.Equal(2, rows.Length);
+			Boot.Do("tap SelectAll");
+			Assert.False(Shown("AskForALife"));
+			Boot.Do("tap SelectAll");
+			Tap(rows[1].checkBox.transform.position);
+			sent = null;
+			Boot.Do("tap AskForALife");
+			Assert.True(Boot.Until(() => sent != null));
+			Assert.EndsWith("&to%5B0%5D=1002", sent);
+		}
+		finally
+		{
+			FacebookManager.dialogCompletedWithUrlEvent -= heard;
+			SignedOut();
+		}
+	}
+
+	[Fact]
 	public void Store_RowsLieInAListOnScreen_APointTapOnBuyStartsThatPurchase()
 	{
 		string bought = null;

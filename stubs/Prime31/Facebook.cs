@@ -1,6 +1,7 @@
 // Stand-in for the Prime31 Facebook plugin (Android) and its core types (P31Error, HTTPVerb): a plain sign-in as the local user
 // that the start configures (FacebookAndroid.localUserId/localUserName/localAccessToken/localFriends "id:Name;id:Name").
 // With no access token set, login, reauthorization, dialogs and Graph requests fail. Events and callbacks fire from the frame loop (Host.Later).
+// An app request logs the ids it goes to.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -120,6 +121,7 @@ public static class FacebookAndroid
 				string to;
 				if (options != null && options.TryGetValue("to", out to))
 				{
+					Debug.Log("Facebook: app request to " + to);
 					string[] ids = to.Split(new char[] { ',', ' ' }, StringSplitOptions.RemoveEmptyEntries);
 					for (int i = 0; i < ids.Length; i++)
 						url += "&to%5B" + i + "%5D=" + ids[i];
