@@ -297,15 +297,18 @@ public static class MainMenuScene
 		return toggle;
 	}
 
-	// A switch of the settings popup: a slider with the game's Toggle; a tap flips it and tells the popup.
+	// A switch of the settings popup: a slider with the game's Toggle and its Thumb; a tap flips it, and so does a drag that
+	// ends past the middle (Thumb), each telling the popup through Toggle.onChange.
 	static Toggle Switch(GameObject parent, string name, SettingsPopup settings, string method, float y)
 	{
 		UIButton button = Build.Button(parent, name, null, null, 150, y, 160, 60);
-		button.gameObject.AddComponent<UISlider>();
+		UISlider slider = button.gameObject.AddComponent<UISlider>();
 		Toggle toggle = button.gameObject.AddComponent<Toggle>();
 		toggle.background = Build.Sprite(button.gameObject, name + "Background", "switch_bg", 0, 0, 2);
+		button.gameObject.AddComponent<Thumb>().slider = slider;
+		Build.On(button.onClick, toggle, "ExecOnChange");
 		Build.On(button.onClick, toggle, "Click");
-		Build.On(button.onClick, settings, method);
+		Build.On(toggle.onChange, settings, method);
 		Build.Label(parent, name + "Label", "lbl_" + name.ToLower(), -150, y);
 		return toggle;
 	}

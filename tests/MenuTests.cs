@@ -543,6 +543,25 @@ public class MenuTests
 	static void Tap(Vector3 p) { Boot.Do(FormattableString.Invariant($"tap {p.x} {p.y}")); }
 
 	[Fact]
+	public void Settings_ADragThatEndsPastTheMiddleFlipsASwitch()
+	{
+		Open();
+		Boot.Do("tap SettingsButton");
+		Boot.Frames(0.5f);
+		Toggle sound = Boot.Find("Sound").GetComponent<Toggle>();
+		Boot.Do("drag Sound 60 40");
+		Assert.False(sound.thumb);
+		Assert.True(GameSettings.Instance.GetBoolOption(GameSettings.Options.SOUND_MUTE));
+		Boot.Do("drag Sound 240 40");
+		Assert.True(sound.thumb);
+		Assert.False(GameSettings.Instance.GetBoolOption(GameSettings.Options.SOUND_MUTE));
+		// Left on the side it was on: no change.
+		Boot.Do("drag Sound 200 40");
+		Assert.True(sound.thumb);
+		Assert.False(GameSettings.Instance.GetBoolOption(GameSettings.Options.SOUND_MUTE));
+	}
+
+	[Fact]
 	public void Facebook_GiftsAndAsksForLivesGoOnlyToTheFriendsLeftChecked()
 	{
 		string sent = null;

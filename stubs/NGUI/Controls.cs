@@ -1,5 +1,5 @@
 // Stand-in for NGUI: UIButton, UIButtonScale, UIToggle, UISlider and UIEventTrigger. They answer the touch messages that
-// UICamera sends (OnClick, OnPress, OnDragOut) by running their EventDelegate lists.
+// UICamera sends (OnClick, OnPress, OnDrag, OnDragOut) by running their EventDelegate lists.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -101,10 +101,17 @@ public class UIToggle : MonoBehaviour
 	}
 }
 
+// A drag on the slider's own widget sets the value from the touch's place along it, left (0) to right (1).
 public class UISlider : MonoBehaviour
 {
 	public List<EventDelegate> onChange = new List<EventDelegate>();
 	float mValue = 1f;
+
+	protected void OnDrag(Vector2 delta)
+	{
+		Vector3[] corners = GetComponent<UIWidget>().worldCorners;
+		value = (UICamera.currentCamera.ScreenToWorldPoint(UICamera.currentTouch.pos).x - corners[0].x) / (corners[2].x - corners[0].x);
+	}
 
 	public float value
 	{
