@@ -103,7 +103,6 @@ public static class MainMenuScene
 
 		GameObject root = UI();
 		PopupStack stack = root.GetComponent<PopupStack>();
-		GameObject settings = Settings(root);
 		GameObject bugopedia = Bugopedia(root);
 
 		GameObject views = Build.Child(root, "MainViewManager");
@@ -114,6 +113,7 @@ public static class MainMenuScene
 		manager.storeView = View(views, "StoreView");
 		manager.creditsView = View(views, "CreditsView");
 		manager.defaultView = manager.mainMenuView;
+		manager.settingsPopup = Settings();
 
 		// The main menu: play (the map), store, credits, settings, Bugopedia, Facebook, dev.
 		GameObject menu = manager.mainMenuView;
@@ -121,7 +121,7 @@ public static class MainMenuScene
 		Build.Button(menu, "Play", manager, "OnMissionMapEvent", 0, 0, 300, 120);
 		Build.Button(menu, "StoreButton", manager, "OnStoreEvent", -250, -200);
 		Build.Button(menu, "Credits", manager, "OnCreditsEvent", 250, -200);
-		Build.On(Build.Button(menu, "SettingsButton", null, null, 450, 330).onClick, stack, "OpenPopup", settings);
+		Build.Button(menu, "SettingsButton", manager, "OnSettingsEvent", 450, 330);
 		Build.On(Build.Button(menu, "BugopediaButton", null, null, -450, 330).onClick, stack, "OpenPopup", bugopedia);
 		FacebookButton fbButton = Build.Add<FacebookButton>(menu, "FacebookButton", 0, -320);
 		fbButton.fbButton = Build.Button(fbButton.gameObject, "Facebook", fbButton, "OnFacebookButtonEvent", 0, 0, 300, 80).gameObject;
@@ -132,7 +132,7 @@ public static class MainMenuScene
 		Build.Label(menu, "BuildVersion", "", 400, -360).color = new Color(1f, 1f, 1f, 0f);
 		Build.Label(menu, "FPS", "", -400, 360).gameObject.AddComponent<FPSLabel>();
 
-		MissionMap(manager.missionMapView, manager, stack, settings, bugopedia);
+		MissionMap(manager.missionMapView, manager, stack, bugopedia);
 		Store(manager.storeView, manager, press);
 
 		Build.Label(manager.creditsView, "Credits", "lbl_credits", 0, 100);
@@ -165,7 +165,7 @@ public static class MainMenuScene
 		return view;
 	}
 
-	static void MissionMap(GameObject view, MainViewManager manager, PopupStack stack, GameObject settings, GameObject bugopedia)
+	static void MissionMap(GameObject view, MainViewManager manager, PopupStack stack, GameObject bugopedia)
 	{
 		MissionMapView map = view.AddComponent<MissionMapView>();
 		map.missionButton = MenuPrefabs.MissionButton();
@@ -221,7 +221,7 @@ public static class MainMenuScene
 		Build.Label(map.timer, "LivesTimerTime");
 		Build.Button(hud, "Back", manager, "OnMainMenuEventFromMap", -450, 330);
 		Build.Button(hud, "StoreButton", manager, "OnStoreEvent", 450, 330);
-		Build.On(Build.Button(hud, "SettingsButton", null, null, 450, -330).onClick, stack, "OpenPopup", settings);
+		Build.Button(hud, "SettingsButton", manager, "OnSettingsEvent", 450, -330);
 		Build.On(Build.Button(hud, "BugopediaButton", null, null, 330, -330).onClick, stack, "OpenPopup", bugopedia);
 		UIButton freeJuice = Build.Button(hud, "FreeJuice", map, "ShowRewardAdPopup", -450, -330);
 		map.freeJucieBtn = freeJuice.gameObject;
@@ -313,33 +313,34 @@ public static class MainMenuScene
 		return toggle;
 	}
 
-	static GameObject Settings(GameObject root)
+	// The settings popup, a prefab: each open is a fresh copy, which reads the settings and the sign-in as it starts. The
+	// Facebook name and avatar are in the logout block, shown only while signed in.
+	static GameObject Settings()
 	{
-		GameObject go = Build.Panel(root, "SettingsPopup", 20).gameObject;
-		Popup popup = go.AddComponent<Popup>();
-		popup.destroyOnClose = false;
+		return Build.Once("SettingsPopup", () => Build.Popup<Popup>("SettingsPopup", Settings, 20));
+	}
+
+	static void Settings(GameObject go, Popup popup)
+	{
 		SettingsPopup settings = go.AddComponent<SettingsPopup>();
-		Build.Sprite(go, "SettingsBackground", "popup_background", 0, 0, 0);
 		Build.Label(go, "SettingsTitle", "lbl_settings", 0, 300);
 		Build.Button(go, "Close", popup, "SM_ClosePopup", 400, 300);
 		settings.languageLabel = Build.Label(Build.Button(go, "Language", settings, "ChangeLanguage", 150, 200, 200, 60).gameObject, "LanguageName");
 		settings.musToggle = Switch(go, "Music", settings, "SwitchMusTheme", 120).gameObject;
 		settings.soundToggle = Switch(go, "Sound", settings, "SwitchSound", 40);
 		settings.notificationsToggle = Switch(go, "Notifications", settings, "SwitchNotifications", -40);
-		settings.textureMyAvatar = Build.Texture(go, "MyAvatar", -250, -140);
-		settings.labelFbName = Build.Label(go, "FacebookName", "", -100, -140);
 		settings.fbLoginBlock = Build.Child(go, "FacebookLogin", 150, -140);
 		Build.Button(settings.fbLoginBlock, "Login", settings, "OnFacebookLoginEvent", 0, 0, 200, 60);
 		settings.fbLogoutBlock = Build.Child(go, "FacebookLogout", 150, -140);
 		Build.Button(settings.fbLogoutBlock, "Logout", settings, "OnFacebookLogoutEvent", 0, 0, 200, 60);
+		settings.textureMyAvatar = Build.Texture(settings.fbLogoutBlock, "MyAvatar", -400);
+		settings.labelFbName = Build.Label(settings.fbLogoutBlock, "FacebookName", "", -250);
 		Build.Button(go, "RestorePurchases", settings, "OnRestorePurchase", -150, -240, 240, 60);
 		Build.Button(go, "ResetProgress", settings, "ShowConfirm", 150, -240, 240, 60);
 		settings.resetProgressPopup = MenuPrefabs.Confirm("ResetProgressPopup");
 		settings.devPopup = MenuPrefabs.Dev();
 		settings.overlay = Build.Sprite(go, "SettingsOverlay", "overlay", 0, 0, 10).gameObject;
 		Build.Collider(settings.overlay, UnityEngine.Screen.width, UnityEngine.Screen.height);
-		go.SetActive(false);
-		return go;
 	}
 
 	// Bugopedia: three tabs of pages (hints, power-ups, bugs), each a scroll view whose child 0 is the grid of pages,

@@ -1,7 +1,8 @@
 using UnityEngine;
 
 /// <summary>
-/// The main menu scene's view manager: main menu, mission map, store and credits.
+/// The main menu scene's view manager: main menu, mission map, store and credits; it also opens
+/// the settings popup.
 /// </summary>
 public class MainViewManager : BaseViewManager
 {
@@ -11,6 +12,8 @@ public class MainViewManager : BaseViewManager
 	public GameObject missionMapView;
 	public GameObject storeView;
 	public GameObject creditsView;
+	// Settings popup prefab: a fresh copy for each open.
+	public GameObject settingsPopup;
 
 	public PressableAvaibling pressableAvaibling;
 
@@ -47,6 +50,11 @@ public class MainViewManager : BaseViewManager
 	public void OnCreditsEvent()
 	{
 		ShowView(creditsView);
+	}
+
+	public void OnSettingsEvent()
+	{
+		PopupStack.Instance.OpenPopup(NGUITools.AddChild(PopupStack.Instance.UIRoot, settingsPopup));
 	}
 
 	public void OnMainMenuEvent()

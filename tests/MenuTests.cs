@@ -543,6 +543,27 @@ public class MenuTests
 	static void Tap(Vector3 p) { Boot.Do(FormattableString.Invariant($"tap {p.x} {p.y}")); }
 
 	[Fact]
+	public void Settings_AFreshCopyAfterSigningInFromIt_ShowsLogoutAndTheName_UntilLogout()
+	{
+		try
+		{
+			Open(() => Boot.Server());
+			Boot.Do("tap SettingsButton");
+			Assert.True(Shown("Login") && !Shown("FacebookName"));
+			Boot.Do("tap Login");
+			Boot.Do("tap Yes");
+			Assert.True(Served(() => Popup() == "CongratLoginPopup"), Program.Show());
+			Boot.Do("tap Ok");
+			Boot.Do("tap SettingsButton");
+			Assert.True(Shown("Logout") && !Shown("Login"));
+			Assert.Equal(Boot.FacebookUserName.Split(' ')[0], Text("FacebookName"));
+			Boot.Do("tap Logout");
+			Assert.True(Shown("Login") && !Shown("FacebookName"));
+		}
+		finally { SignedOut(); }
+	}
+
+	[Fact]
 	public void Settings_ADragThatEndsPastTheMiddleFlipsASwitch()
 	{
 		Open();
