@@ -103,7 +103,6 @@ public static class MainMenuScene
 
 		GameObject root = UI();
 		PopupStack stack = root.GetComponent<PopupStack>();
-		GameObject settings = Settings(root);
 		GameObject bugopedia = Bugopedia(root);
 
 		GameObject views = Build.Child(root, "MainViewManager");
@@ -114,6 +113,7 @@ public static class MainMenuScene
 		manager.storeView = View(views, "StoreView");
 		manager.creditsView = View(views, "CreditsView");
 		manager.defaultView = manager.mainMenuView;
+		manager.settingsPopup = Settings();
 
 		// The main menu: play (the map), store, credits, settings, Bugopedia, Facebook, dev.
 		GameObject menu = manager.mainMenuView;
@@ -121,7 +121,7 @@ public static class MainMenuScene
 		Build.Button(menu, "Play", manager, "OnMissionMapEvent", 0, 0, 300, 120);
 		Build.Button(menu, "StoreButton", manager, "OnStoreEvent", -250, -200);
 		Build.Button(menu, "Credits", manager, "OnCreditsEvent", 250, -200);
-		Build.On(Build.Button(menu, "SettingsButton", null, null, 450, 330).onClick, stack, "OpenPopup", settings);
+		Build.Button(menu, "SettingsButton", manager, "OnSettingsEvent", 450, 330);
 		Build.On(Build.Button(menu, "BugopediaButton", null, null, -450, 330).onClick, stack, "OpenPopup", bugopedia);
 		FacebookButton fbButton = Build.Add<FacebookButton>(menu, "FacebookButton", 0, -320);
 		fbButton.fbButton = Build.Button(fbButton.gameObject, "Facebook", fbButton, "OnFacebookButtonEvent", 0, 0, 300, 80).gameObject;
@@ -130,7 +130,7 @@ public static class MainMenuScene
 		Build.Label(menu, "BuildVersion", "", 400, -360).color = new Color(1f, 1f, 1f, 0f);
 		Build.Label(menu, "FPS", "", -400, 360).gameObject.AddComponent<FPSLabel>();
 
-		MissionMap(manager.missionMapView, manager, stack, settings, bugopedia);
+		MissionMap(manager.missionMapView, manager, stack, bugopedia);
 		Store(manager.storeView, manager, press);
 
 		Build.Label(manager.creditsView, "Credits", "lbl_credits", 0, 100);
@@ -171,7 +171,7 @@ public static class MainMenuScene
 		return view;
 	}
 
-	static void MissionMap(GameObject view, MainViewManager manager, PopupStack stack, GameObject settings, GameObject bugopedia)
+	static void MissionMap(GameObject view, MainViewManager manager, PopupStack stack, GameObject bugopedia)
 	{
 		MissionMapView map = view.AddComponent<MissionMapView>();
 		map.missionButton = MenuPrefabs.MissionButton();
@@ -227,7 +227,7 @@ public static class MainMenuScene
 		Build.Label(map.timer, "LivesTimerTime");
 		Build.Button(hud, "Back", manager, "OnMainMenuEventFromMap", -450, 330);
 		Build.Button(hud, "StoreButton", manager, "OnStoreEvent", 450, 330);
-		Build.On(Build.Button(hud, "SettingsButton", null, null, 450, -330).onClick, stack, "OpenPopup", settings);
+		Build.Button(hud, "SettingsButton", manager, "OnSettingsEvent", 450, -330);
 		Build.On(Build.Button(hud, "BugopediaButton", null, null, 330, -330).onClick, stack, "OpenPopup", bugopedia);
 		UIButton freeJuice = Build.Button(hud, "FreeJuice", map, "ShowRewardAdPopup", -450, -330);
 		map.freeJucieBtn = freeJuice.gameObject;
@@ -256,12 +256,16 @@ public static class MainMenuScene
 		scroll.baseClipRegion = new Vector4(0, 0, 800, 560);
 		scroll.gameObject.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Vertical;
 		store.storeTab = scroll.gameObject;
-		store.grid = Build.Add<UITable>(scroll.gameObject, "StoreGrid").gameObject;
+		// A list: one row a line, the rows' centres on the view's middle.
+		UITable grid = Build.Add<UITable>(scroll.gameObject, "StoreGrid", -300);
+		grid.columns = 1;
+		store.grid = grid.gameObject;
 		store.lastEmptyItem = Build.Child(store.grid, "LastEmptyItem");
 
 		// The free juice tab: watch a video (juice only), like us, rate us, offers.
-		GameObject free = Build.Add<UITable>(view, "FreeJuiceTab", 0, -40).gameObject;
-		store.freeJuiceTab = free;
+		UITable freeTable = Build.Add<UITable>(view, "FreeJuiceTab", -300, 200);
+		freeTable.columns = 1;
+		GameObject free = store.freeJuiceTab = freeTable.gameObject;
 		WatchVideoItem video = FreeItem<WatchVideoItem>(free, "WatchVideo", "WatchVideo", store, press);
 		AdvertisementTrigger ad = video.gameObject.AddComponent<AdvertisementTrigger>();
 		ad.regionId = "rewardedVideo";
@@ -299,46 +303,50 @@ public static class MainMenuScene
 		return toggle;
 	}
 
-	// A switch of the settings popup: a slider with the game's Toggle; a tap flips it and tells the popup.
+	// A switch of the settings popup: a slider with the game's Toggle and its Thumb; a tap flips it, and so does a drag that
+	// ends past the middle (Thumb), each telling the popup through Toggle.onChange.
 	static Toggle Switch(GameObject parent, string name, SettingsPopup settings, string method, float y)
 	{
 		UIButton button = Build.Button(parent, name, null, null, 150, y, 160, 60);
-		button.gameObject.AddComponent<UISlider>();
+		UISlider slider = button.gameObject.AddComponent<UISlider>();
 		Toggle toggle = button.gameObject.AddComponent<Toggle>();
 		toggle.background = Build.Sprite(button.gameObject, name + "Background", "switch_bg", 0, 0, 2);
+		button.gameObject.AddComponent<Thumb>().slider = slider;
+		Build.On(button.onClick, toggle, "ExecOnChange");
 		Build.On(button.onClick, toggle, "Click");
-		Build.On(button.onClick, settings, method);
+		Build.On(toggle.onChange, settings, method);
 		Build.Label(parent, name + "Label", "lbl_" + name.ToLower(), -150, y);
 		return toggle;
 	}
 
-	static GameObject Settings(GameObject root)
+	// The settings popup, a prefab: each open is a fresh copy, which reads the settings and the sign-in as it starts. The
+	// Facebook name and avatar are in the logout block, shown only while signed in.
+	static GameObject Settings()
 	{
-		GameObject go = Build.Panel(root, "SettingsPopup", 20).gameObject;
-		Popup popup = go.AddComponent<Popup>();
-		popup.destroyOnClose = false;
+		return Build.Once("SettingsPopup", () => Build.Popup<Popup>("SettingsPopup", Settings, 20));
+	}
+
+	static void Settings(GameObject go, Popup popup)
+	{
 		SettingsPopup settings = go.AddComponent<SettingsPopup>();
-		Build.Sprite(go, "SettingsBackground", "popup_background", 0, 0, 0);
 		Build.Label(go, "SettingsTitle", "lbl_settings", 0, 300);
 		Build.Button(go, "Close", popup, "SM_ClosePopup", 400, 300);
 		settings.languageLabel = Build.Label(Build.Button(go, "Language", settings, "ChangeLanguage", 150, 200, 200, 60).gameObject, "LanguageName");
 		settings.musToggle = Switch(go, "Music", settings, "SwitchMusTheme", 120).gameObject;
 		settings.soundToggle = Switch(go, "Sound", settings, "SwitchSound", 40);
 		settings.notificationsToggle = Switch(go, "Notifications", settings, "SwitchNotifications", -40);
-		settings.textureMyAvatar = Build.Texture(go, "MyAvatar", -250, -140);
-		settings.labelFbName = Build.Label(go, "FacebookName", "", -100, -140);
 		settings.fbLoginBlock = Build.Child(go, "FacebookLogin", 150, -140);
 		Build.Button(settings.fbLoginBlock, "Login", settings, "OnFacebookLoginEvent", 0, 0, 200, 60);
 		settings.fbLogoutBlock = Build.Child(go, "FacebookLogout", 150, -140);
 		Build.Button(settings.fbLogoutBlock, "Logout", settings, "OnFacebookLogoutEvent", 0, 0, 200, 60);
+		settings.textureMyAvatar = Build.Texture(settings.fbLogoutBlock, "MyAvatar", -400);
+		settings.labelFbName = Build.Label(settings.fbLogoutBlock, "FacebookName", "", -250);
 		Build.Button(go, "RestorePurchases", settings, "OnRestorePurchase", -150, -240, 240, 60);
 		Build.Button(go, "ResetProgress", settings, "ShowConfirm", 150, -240, 240, 60);
 		settings.resetProgressPopup = MenuPrefabs.Confirm("ResetProgressPopup");
 		settings.devPopup = MenuPrefabs.Dev();
 		settings.overlay = Build.Sprite(go, "SettingsOverlay", "overlay", 0, 0, 10).gameObject;
 		Build.Collider(settings.overlay, UnityEngine.Screen.width, UnityEngine.Screen.height);
-		go.SetActive(false);
-		return go;
 	}
 
 	// Bugopedia: three tabs of pages (hints, power-ups, bugs), each a scroll view whose child 0 is the grid of pages,
@@ -371,8 +379,10 @@ public static class MainMenuScene
 		UIPanel panel = Build.Panel(parent, name, 21);
 		panel.baseClipRegion = new Vector4(0, 0, 700, 500);
 		panel.gameObject.AddComponent<UIScrollView>().movement = UIScrollView.Movement.Horizontal;
-		GameObject grid = Build.Add<UIGrid>(panel.gameObject, name + "Pages").gameObject;
-		grid.AddComponent<UICenterOnChild>();
+		// A page a view's width apart, so a page's collider stays clear of the arrows when it is beside the view.
+		UIGrid grid = Build.Add<UIGrid>(panel.gameObject, name + "Pages");
+		grid.cellWidth = 700;
+		grid.gameObject.AddComponent<UICenterOnChild>();
 		indicator = Build.Add<UITable>(parent, name + "Indicator", 0, -300).gameObject;
 		return panel.gameObject;
 	}

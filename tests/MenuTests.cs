@@ -376,6 +376,19 @@ public class MenuTests
 		Assert.True(dots[0].value);
 		Assert.False(Shown("PreviousPage"));
 
+		// A swipe to the left on the page in view turns to the next one.
+		UICamera.TouchDown(Vector3.zero);
+		Host.Step();
+		for (int i = 1; i <= 6; i++)
+		{
+			UICamera.TouchMove(new Vector3(-80 * i, 0, 0));
+			Host.Step();
+		}
+		UICamera.TouchUp();
+		Boot.Frames(0.5f);
+		Assert.True(dots[1].value);
+		Assert.True(Shown("PreviousPage") && Shown("NextPage"));
+
 		Boot.Do("tap Bugs");
 		Boot.Frames(0.5f);
 		Assert.False(Shown("HintsTab"));
@@ -523,5 +536,135 @@ public class MenuTests
 		Boot.Do("tap Back");
 		Boot.Frames(0.5f);
 		Assert.True(Shown("MainMenuView") && !Shown("MissionMapView"));
+	}
+
+	// ---- Menu popups and lists, at the points they lie on the screen ----
+
+	static bool OnScreen(Vector3 p) { return Mathf.Abs(p.x) < Screen.width / 2 && Mathf.Abs(p.y) < Screen.height / 2; }
+
+	static void Tap(Vector3 p) { Boot.Do(FormattableString.Invariant($"tap {p.x} {p.y}")); }
+
+	[Fact]
+	public void Settings_AFreshCopyAfterSigningInFromIt_ShowsLogoutAndTheName_UntilLogout()
+	{
+		try
+		{
+			Open(() => Boot.Server());
+			Boot.Do("tap SettingsButton");
+			Assert.True(Shown("Login") && !Shown("FacebookName"));
+			Boot.Do("tap Login");
+			Boot.Do("tap Yes");
+			Assert.True(Served(() => Popup() == "CongratLoginPopup"), Program.Show());
+			Boot.Do("tap Ok");
+			Boot.Do("tap SettingsButton");
+			Assert.True(Shown("Logout") && !Shown("Login"));
+			Assert.Equal(Boot.FacebookUserName.Split(' ')[0], Text("FacebookName"));
+			Boot.Do("tap Logout");
+			Assert.True(Shown("Login") && !Shown("FacebookName"));
+		}
+		finally { SignedOut(); }
+	}
+
+	[Fact]
+	public void Settings_ADragThatEndsPastTheMiddleFlipsASwitch()
+	{
+		Open();
+		Boot.Do("tap SettingsButton");
+		Boot.Frames(0.5f);
+		Toggle sound = Boot.Find("Sound").GetComponent<Toggle>();
+		Boot.Do("drag Sound 60 40");
+		Assert.False(sound.thumb);
+		Assert.True(GameSettings.Instance.GetBoolOption(GameSettings.Options.SOUND_MUTE));
+		Boot.Do("drag Sound 240 40");
+		Assert.True(sound.thumb);
+		Assert.False(GameSettings.Instance.GetBoolOption(GameSettings.Options.SOUND_MUTE));
+		// Left on the side it was on: no change.
+		Boot.Do("drag Sound 200 40");
+		Assert.True(sound.thumb);
+		Assert.False(GameSettings.Instance.GetBoolOption(GameSettings.Options.SOUND_MUTE));
+	}
+
+	[Fact]
+	public void Facebook_GiftsAndAsksForLivesGoOnlyToTheFriendsLeftChecked()
+	{
+		string sent = null;
+		Action<string> heard = url => sent = url;
+		FacebookManager.dialogCompletedWithUrlEvent += heard;
+		try
+		{
+			Open(() => { Boot.Server(); FacebookAndroid.localFriends = "1002:Friend Two;1003:Friend Three"; SignedIn(); });
+			Assert.True(Boot.Until(() => FacebookController.IsAuthenticated && FacebookController.Instance.ingameFriends.Count == 2));
+			ToMap();
+			Assert.True(Boot.Answered(() => Popup() == "DailyPopup"), Program.Show());
+			SelectionItem[] rows = PopupStack.CurrentPopup.GetComponentsInChildren<SelectionItem>();
+			Tap(rows[0].checkBox.transform.position);
+			Boot.Do("tap SendGifts");
+			Assert.True(Boot.Until(() => sent != null));
+			Assert.EndsWith("&to%5B0%5D=1003", sent);
+
+			// The get-lives popup asks the friends (signed in without the friends permission, the first ask grants it).
+			Boot.Do("tap More");
+			Boot.Do("tap GetLives");
+			Boot.Do("tap AskFriends");
+			Boot.Frames(1);
+			Boot.Do("tap AskFriends");
+			Assert.True(Boot.Until(() => Popup() == "AskFriendsPopup"), Program.Show());
+			rows = PopupStack.CurrentPopup.GetComponentsInChildren<SelectionItem>();
+			Assert.Equal(2, rows.Length);
+			Boot.Do("tap SelectAll");
+			Assert.False(Shown("AskForALife"));
+			Boot.Do("tap SelectAll");
+			Tap(rows[1].checkBox.transform.position);
+			sent = null;
+			Boot.Do("tap AskForALife");
+			Assert.True(Boot.Until(() => sent != null));
+			Assert.EndsWith("&to%5B0%5D=1002", sent);
+		}
+		finally
+		{
+			FacebookManager.dialogCompletedWithUrlEvent -= heard;
+			SignedOut();
+		}
+	}
+
+	[Fact]
+	public void Store_RowsLieInAListOnScreen_APointTapOnBuyStartsThatPurchase()
+	{
+		string bought = null;
+		ShopManager.ProductPurchasedAction heard = product => bought = product.sku;
+		ShopManager.OnProductNameChanged += heard;
+		try
+		{
+			Open(() => Boot.Server());
+			Boot.Do("tap StoreButton");
+			Boot.Frames(1);
+			Vector3 buy = Boot.Find("StoreGrid").GetComponentsInChildren<StoreItem>()[1].transform.Find("Buy").position;
+			Assert.True(OnScreen(buy), buy.ToString());
+			Tap(buy);
+			Assert.True(Served(() => bought != null, 6));
+			Assert.Equal("juice_medium", bought);
+		}
+		finally { ShopManager.OnProductNameChanged -= heard; }
+	}
+
+	[Fact]
+	public void FreeJuice_ItemsLieInAListOnScreen_APointTapDoesThatItem()
+	{
+		Open();
+		Boot.Do("tap StoreButton");
+		Boot.Do("tap FreeJuiceToggle");
+		Vector3 like = Boot.Find("LikeUs").transform.position;
+		Assert.True(OnScreen(like) && OnScreen(Boot.Find("GameOffer").transform.position));
+		Assert.NotEqual(like, Boot.Find("RateUs").transform.position);
+		Tap(like);
+		Assert.Equal(350, Inventory.Instance.Juice);
+		Assert.False(Shown("LikeUs"));
+		// The list closes up: rate us now lies where like us was.
+		Assert.Equal(like, Boot.Find("RateUs").transform.position);
+		Boot.Frames(3);
+		Boot.Do("tap Ok");
+		Tap(like);
+		Assert.Equal(400, Inventory.Instance.Juice);
+		Assert.False(Shown("RateUs"));
 	}
 }
