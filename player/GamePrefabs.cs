@@ -313,10 +313,10 @@ public static class GamePrefabs
 		};
 	}
 
-	// A level's "Loot" tutorial names the level that introduces a power-up; it has no view of its own here.
+	// A level's "Loot" tutorial names the level that introduces a power-up and shows its first-time hint.
 	public static GameObject[] Tutorials()
 	{
-		return new[] { Build.Once("LootTutorial", () => { GameObject go = new GameObject("LootTutorial"); go.AddComponent<DestroyOnRestart>(); return go; }) };
+		return new[] { Build.Once("LootTutorial", () => { GameObject go = new GameObject("LootTutorial"); go.AddComponent<DestroyOnRestart>(); go.AddComponent<LootTutorial>(); return go; }) };
 	}
 
 	// Water areas: the tap area, and the colliders that drown a bug ("WaterCollider", "WaterColliderSmall").

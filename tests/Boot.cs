@@ -46,6 +46,8 @@ static class Boot
 		Start();
 		if (!Until(() => Application.loadedLevelName == "MainMenu")) throw new Exception("no main menu");
 		Frames(3);
+		// A player who has seen the power-up hints (a test of one deletes its key in `before`).
+		foreach (PowerUp p in Enum.GetValues(typeof(PowerUp))) PlayerPrefs.SetInt(p + "HintUsed", 1);
 		if (before != null) before();
 		SceneLoader.LoadLevel(id);
 		if (!Until(() => Application.loadedLevelName == "Game" && LevelController.Instance != null && LevelEvent.events.Count > 0))

@@ -297,4 +297,31 @@ public class LevelTests
 		Assert.True(LevelController.Instance.Unpaused);
 		Assert.True(Boot.Until(() => Play.Bugs().Count > 0, 3), "the flies event did not start");
 	}
+
+	[Fact]
+	public void APowerUpsFirstHintPausesTheLevelOnceAndAWinRecordsIt()
+	{
+		// Level 2 has Freeze's Loot tutorial; this player has not seen that hint.
+		Boot.Level(2, () => PlayerPrefs.DeleteKey("FreezeHintUsed"));
+		Assert.True(Boot.Until(() => Boot.Find("HintPopup(Clone)") != null, 1), Program.Show());
+		Assert.Equal("HINT_FREEZE_TITLE", Play.Text("Title"));
+		Assert.True(LevelController.Instance.Paused);
+		Boot.Do("tap Close");
+		Assert.True(LevelController.Instance.Unpaused);
+
+		Assert.True(Boot.Until(() =>
+		{
+			Enemy bug = Play.Bugs().FirstOrDefault(e => Helper.OnScreen(e.transform.position));
+			if (bug != null) Play.Tap(bug.gameObject);
+			return Boot.Find("WinScore") != null;
+		}, 60), Program.Show());
+		Assert.Equal(1, PlayerPrefs.GetInt("FreezeHintUsed"));
+
+		// Played again, the level shows no hint.
+		Boot.Frames(5);
+		Boot.Do("tap RestartLevel");
+		Boot.Frames(1);
+		Assert.Null(Boot.Find("HintPopup(Clone)"));
+		Assert.True(LevelController.Instance.Unpaused);
+	}
 }

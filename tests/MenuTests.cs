@@ -465,6 +465,8 @@ public class MenuTests
 		Boot.Do("tap Level " + id);
 		Boot.Do("tap Play");
 		Assert.True(Boot.Until(() => Application.loadedLevelName == "Game" && LevelController.Instance != null && LevelEvent.events.Count > 0));
+		// A level's first power-up hint holds it until closed.
+		if (Boot.Until(() => Boot.Find("HintPopup(Clone)") != null, 0.5f)) Boot.Do("tap Close");
 		Objective.CompleteAll();
 		Assert.True(Boot.Until(() => Shown("WinLosePopup")));
 		Boot.Frames(5);
