@@ -172,6 +172,7 @@ public static class GamePrefabs
 			case "FriendlyBug": return Bug<FriendlyBug>(name, (go, b) =>
 			{
 				b.tapTutorial = SpriteObject("FriendlyBugTapTutorial", 3f);
+				b.tapTutorial.AddComponent<FriendlyBugTapTutorial>();
 				b.turns = 2;
 				b.animCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
 				b.flyAwaySound = Resources.Load<AudioClip>("Sounds/FlyAway");
