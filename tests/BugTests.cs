@@ -166,4 +166,29 @@ public class BugTests
 		Play.Tap(ground[0].x, ground[0].y);
 		Assert.Contains(Play.Bugs("Digger"), d => Vector2.Distance(d.transform.position, ground[0]) < 5);
 	}
+	[Fact]
+	public void Level9BringsThreeFriendlyBugsWhoseKillsLoseItWithOneTapTutorial()
+	{
+		Boot.Level(9, () => Inventory.Instance.Add(PowerUp.Shield, 9));
+		Boot.Frames(0.2f);
+		Boot.Do("tap Close");
+		int tutorials = 0;
+		FriendlyBugTapTutorial shown = null;
+		Assert.True(Boot.Until(() =>
+		{
+			Play.Shield();
+			Enemy friendly = Play.Bugs("FriendlyBug").FirstOrDefault(b => Helper.OnScreen(b.transform.position));
+			if (friendly != null)
+			{
+				Play.Tap(friendly.gameObject);
+				FriendlyBugTapTutorial tutorial = Object.FindObjectOfType<FriendlyBugTapTutorial>();
+				if (tutorial != null && tutorial != shown) tutorials++;
+				shown = tutorial;
+			}
+			return FriendlyBug.KilledAll;
+		}, 40), FriendlyBug.killed + " killed");
+		Assert.Equal(1, tutorials);
+		Assert.Equal(1, PlayerPrefs.GetInt("friendly_bug_tap_tutorial"));
+		Assert.True(Boot.Until(() => Boot.Find("FriendlyDead") != null, 10), Program.Show());
+	}
 }
