@@ -18,6 +18,7 @@ public static class GamePrefabs
 		foreach (string food in foods) Host.RegisterPrefab("Game/Food/" + food, () => Food(food));
 		foreach (string bug in bugs) Host.RegisterPrefab("Game/Actions/" + bug + "Spawner", () => Spawner<Spawner>(bug + "Spawner", Bug(bug)));
 		Host.RegisterPrefab("Game/Actions/SmallBugSpawner", () => Spawner<SmallBugSpawner>("SmallBugSpawner", Bug("SmallBug")));
+		Host.RegisterPrefab("Game/Actions/IncognitoSpawner", () => Spawner<IncognitoSpawner>("IncognitoSpawner", Bug("Incognito")));
 		Host.RegisterPrefab("Game/Actions/TrainSpawner", () => Build.Once("Actions/TrainSpawner", () =>
 		{
 			TrainSpawner train = new GameObject("TrainSpawner").AddComponent<TrainSpawner>();
@@ -147,7 +148,11 @@ public static class GamePrefabs
 			}, 25, true);
 			case "Splitter": return Bug<Splitter>(name, (go, b) => { b.toSpawn = Bug("SmallBug"); b.spawnCount = 2; b.distanceCoef = 1; });
 			case "BigMamma": return Bug<BigMamma>(name, (go, b) => { b.toSpawn = Bug("Splitter"); b.spawnCount = 2; b.distanceCoef = 1; b.hp = 200; }, 45);
-			case "Incognito": return Bug<Incognito>(name, (go, b) => b.bugs = new[] { Bug("SmallBug"), Bug("StrongBug") });
+			case "Incognito": return Bug<Incognito>(name, (go, b) =>
+			{
+				b.bugs = new[] { Bug("SmallBug"), Bug("StrongBug") };
+				go.GetComponent<Animator>().AddEvent("Tapped", 0.5f, "Spawn");
+			});
 			case "SlugBug": return Bug<SlugBug>(name, (go, b) =>
 			{
 				b.slideDuration = 0.5f; b.waitDuration = 1f; b.minSlide = 100; b.maxSlide = 200; b.crackSound = Resources.Load<AudioClip>("Sounds/Crack");

@@ -166,6 +166,23 @@ public class BugTests
 		Play.Tap(ground[0].x, ground[0].y);
 		Assert.Contains(Play.Bugs("Digger"), d => Vector2.Distance(d.transform.position, ground[0]) < 5);
 	}
+
+	[Fact]
+	public void ATappedIncognitoLetsOutItsBugAndGoes()
+	{
+		// Level 6: Incognitos from the left, each hiding a small bug.
+		Boot.Level(6);
+		Assert.True(Play.Spawned("Incognito"));
+		Enemy incognito = Play.Bug("Incognito");
+		int small = Play.Bugs("SmallBug").Count;
+		Play.Tap(incognito.gameObject);
+		Assert.Contains(Play.Bugs("SmallBug"), b => Vector2.Distance(b.transform.position, incognito.transform.position) < 5);
+		Assert.Equal(small + 1, Play.Bugs("SmallBug").Count);
+		Assert.False(Gone(incognito));
+		// It goes at the end of its "Tapped" animation.
+		Assert.True(Boot.Until(() => Gone(incognito), 1));
+	}
+
 	[Fact]
 	public void Level9BringsThreeFriendlyBugsWhoseKillsLoseItWithOneTapTutorial()
 	{
