@@ -609,8 +609,8 @@ public static class GamePrefabs
 			UIWidget area = go.AddComponent<UIWidget>();
 			area.width = Screen.width;
 			area.height = Screen.height;
-			// The fingers take every tap on the ground while they last; the katana only draws.
-			if (p != PowerUp.Katana) go.AddComponent<BoxCollider2D>().size = new Vector2(Screen.width, Screen.height);
+			// The fingers take every touch on the ground while they last.
+			go.AddComponent<BoxCollider2D>().size = new Vector2(Screen.width, Screen.height);
 			if (p == PowerUp.GodFinger)
 			{
 				GodFinger god = go.AddComponent<GodFinger>();
@@ -641,9 +641,12 @@ public static class GamePrefabs
 			}
 			else
 			{
-				// The katana: a replacable finger effect (it takes the timer) drawing its blade trail.
-				go.AddComponent<ReplacablePowerUp>();
-				go.AddComponent<KatanaTrail>().trails = new List<PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base> { Build.Add<PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base>(go, "KatanaBlade") };
+				// The katana: its blade trail, a child that follows the finger.
+				Katana katana = go.AddComponent<Katana>();
+				katana.duration = 8; katana.radius = 50;
+				PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base blade = Build.Add<PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base>(go, "KatanaBlade");
+				katana.trail = blade.gameObject.AddComponent<KatanaTrail>();
+				katana.trail.trails = new List<PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base> { blade };
 			}
 			return go;
 		});

@@ -84,4 +84,36 @@ public class PowerUpTests
 		Assert.Equal(had + 1, Inventory.Instance.GetAmount(kind));
 		Assert.NotNull(Boot.Find(kind + "Button"));
 	}
+
+	[Fact]
+	public void TheKatanaCutsTheBugsItIsDraggedAcrossAndEndsOnItsTimer()
+	{
+		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.Katana, 1));
+		System.Func<Enemy, bool> inSight = b => Mathf.Abs(b.transform.position.x) < 460 && Mathf.Abs(b.transform.position.y) < 330;
+		Assert.True(Boot.Until(() => Play.Bugs().Count(inSight) >= 2, 10));
+		Boot.Do("tap KatanaButton");
+		Katana katana = Object.FindObjectOfType<Katana>();
+		Assert.True(AvailabilityController.Instance.CurrentlyOn(PowerUp.Katana));
+
+		// The finger goes down on one bug and slides to another: the blade follows it and cuts both, and goes on release.
+		Enemy[] bugs = Play.Bugs().Where(inSight).Take(2).ToArray();
+		Vector3 from = bugs[0].transform.position, to = bugs[1].transform.position;
+		UICamera.TouchDown(from);
+		Host.Step();
+		for (int i = 1; i <= 6; i++)
+		{
+			UICamera.TouchMove(Vector3.Lerp(from, to, i / 6f));
+			Host.Step();
+		}
+		Assert.True(Vector2.Distance(katana.trail.transform.position, to) < 1);
+		Assert.All(katana.trail.trails, t => Assert.True(t.Emit));
+		UICamera.TouchUp();
+		Host.Step();
+		Assert.All(bugs, b => Assert.True(b == null || b.destroyed || !b.gameObject.activeInHierarchy));
+		Assert.All(katana.trail.trails, t => Assert.False(t.Emit));
+
+		// Its timer runs 8 s.
+		Assert.True(Boot.Until(() => katana == null, 9));
+		Assert.False(AvailabilityController.Instance.CurrentlyOn(PowerUp.Katana));
+	}
 }
