@@ -324,4 +324,24 @@ public class LevelTests
 		Assert.Null(Boot.Find("HintPopup(Clone)"));
 		Assert.True(LevelController.Instance.Unpaused);
 	}
+
+	[Fact]
+	public void Level10IsWonWhenItsWormDiesAndTheResultsShowTheSavedBest()
+	{
+		Boot.Level(10, () => Inventory.Instance.Add(PowerUp.Shield, 9));
+		Assert.True(Play.Spawned("MexicanWorm", 6, 10));
+		WormPart head = Play.Bugs("MexicanWorm").Cast<WormPart>().OrderBy(p => p.Id).First();
+		var body = new List<WormPart>();
+		for (WormPart part = head.nextPart; part != null; part = part.nextPart) body.Add(part);
+		foreach (WormPart part in body)
+		{
+			Assert.False(Objective.Completed);
+			Assert.True(Boot.Until(() => { Play.Shield(); return Helper.OnScreen(part.transform.position); }, 10));
+			Play.Tap(part.gameObject);
+		}
+		Assert.True(Objective.Completed);
+		Assert.True(Boot.Until(() => Boot.Find("WinScore") != null, 20), Program.Show());
+		Boot.Frames(5);
+		Assert.Equal(LevelsSettings.Instance.GetScore(10).ToString(), Play.Text("WinScore"));
+	}
 }
