@@ -1,3 +1,5 @@
+using System.Linq;
+
 /// <summary>
 /// Spawner of Incognitos; each one it spawns hides a bug of the action's type (Incognito.SetType),
 /// which comes out when the Incognito is tapped.
@@ -15,6 +17,6 @@ public class IncognitoSpawner : Spawner
 	public override void OnSpawnTime()
 	{
 		base.OnSpawnTime();
-		spawnedEnemies[spawnedEnemies.Count - 1].SendMessage("SetType", type);
+		spawnedEnemies.Last().SendMessage("SetType", type);
 	}
 }

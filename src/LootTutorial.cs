@@ -5,8 +5,8 @@ using System.Collections;
 /// A level's "Loot" tutorial: the first-time hint of a power-up (Hint_&lt;type&gt;_Title). Once the level
 /// runs it pauses it and shows the hint as TipGenerator does, resuming when the hint closes. A win
 /// records the hint as used ("&lt;type&gt;HintUsed", LevelController.powerUpHintShowed), and a used hint
-/// is not shown again. One power-up hint a level: the level's other Loot tutorials wait for their
-/// own level run.
+/// is not shown again. One hint a level run (powerUpHintShowed holds one): while it holds another
+/// power-up, this tutorial shows nothing.
 /// </summary>
 public class LootTutorial : MonoBehaviour
 {
