@@ -18,6 +18,7 @@ public static class GamePrefabs
 		foreach (string food in foods) Host.RegisterPrefab("Game/Food/" + food, () => Food(food));
 		foreach (string bug in bugs) Host.RegisterPrefab("Game/Actions/" + bug + "Spawner", () => Spawner<Spawner>(bug + "Spawner", Bug(bug)));
 		Host.RegisterPrefab("Game/Actions/SmallBugSpawner", () => Spawner<SmallBugSpawner>("SmallBugSpawner", Bug("SmallBug")));
+		Host.RegisterPrefab("Game/Actions/IncognitoSpawner", () => Spawner<IncognitoSpawner>("IncognitoSpawner", Bug("Incognito")));
 		Host.RegisterPrefab("Game/Actions/TrainSpawner", () => Build.Once("Actions/TrainSpawner", () =>
 		{
 			TrainSpawner train = new GameObject("TrainSpawner").AddComponent<TrainSpawner>();
@@ -151,7 +152,11 @@ public static class GamePrefabs
 			}, 25, true);
 			case "Splitter": return Bug<Splitter>(name, (go, b) => { b.toSpawn = Bug("SmallBug"); b.spawnCount = 2; b.distanceCoef = 1; });
 			case "BigMamma": return Bug<BigMamma>(name, (go, b) => { b.toSpawn = Bug("Splitter"); b.spawnCount = 2; b.distanceCoef = 1; b.hp = 200; }, 45);
-			case "Incognito": return Bug<Incognito>(name, (go, b) => b.bugs = new[] { Bug("SmallBug"), Bug("StrongBug") });
+			case "Incognito": return Bug<Incognito>(name, (go, b) =>
+			{
+				b.bugs = new[] { Bug("SmallBug"), Bug("StrongBug") };
+				go.GetComponent<Animator>().AddEvent("Tapped", 0.5f, "Spawn");
+			});
 			case "SlugBug": return Bug<SlugBug>(name, (go, b) =>
 			{
 				b.slideDuration = 0.5f; b.waitDuration = 1f; b.minSlide = 100; b.maxSlide = 200; b.crackSound = Resources.Load<AudioClip>("Sounds/Crack");
@@ -176,6 +181,7 @@ public static class GamePrefabs
 			case "FriendlyBug": return Bug<FriendlyBug>(name, (go, b) =>
 			{
 				b.tapTutorial = SpriteObject("FriendlyBugTapTutorial", 3f);
+				b.tapTutorial.AddComponent<FriendlyBugTapTutorial>();
 				b.turns = 2;
 				b.animCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
 				b.flyAwaySound = Resources.Load<AudioClip>("Sounds/FlyAway");
@@ -317,10 +323,10 @@ public static class GamePrefabs
 		};
 	}
 
-	// A level's "Loot" tutorial names the level that introduces a power-up; it has no view of its own here.
+	// A level's "Loot" tutorial names the level that introduces a power-up and shows its first-time hint.
 	public static GameObject[] Tutorials()
 	{
-		return new[] { Build.Once("LootTutorial", () => { GameObject go = new GameObject("LootTutorial"); go.AddComponent<DestroyOnRestart>(); return go; }) };
+		return new[] { Build.Once("LootTutorial", () => { GameObject go = new GameObject("LootTutorial"); go.AddComponent<DestroyOnRestart>(); go.AddComponent<LootTutorial>(); return go; }) };
 	}
 
 	// Water areas: the tap area, and the colliders that drown a bug ("WaterCollider", "WaterColliderSmall").
@@ -610,10 +616,10 @@ public static class GamePrefabs
 			UIWidget area = go.AddComponent<UIWidget>();
 			area.width = Screen.width;
 			area.height = Screen.height;
+			// The god finger and the katana take every touch on the ground while they last (the thunder finger's go to the bugs).
+			if (p != PowerUp.ThunderFinger) go.AddComponent<BoxCollider2D>().size = new Vector2(Screen.width, Screen.height);
 			if (p == PowerUp.GodFinger)
 			{
-				// The god finger takes every tap on the ground while it lasts (the thunder finger's go to the bugs).
-				go.AddComponent<BoxCollider2D>().size = new Vector2(Screen.width, Screen.height);
 				GodFinger god = go.AddComponent<GodFinger>();
 				god.maxTaps = 5;
 				god.fingerExplosion = Build.Once("GodFingerExplosion", () =>
@@ -642,9 +648,12 @@ public static class GamePrefabs
 			}
 			else
 			{
-				// The katana: a replacable finger effect (it takes the timer) drawing its blade trail.
-				go.AddComponent<ReplacablePowerUp>();
-				go.AddComponent<KatanaTrail>().trails = new List<PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base> { Build.Add<PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base>(go, "KatanaBlade") };
+				// The katana: its blade trail, a child that follows the finger.
+				Katana katana = go.AddComponent<Katana>();
+				katana.duration = 8; katana.radius = 50;
+				PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base blade = Build.Add<PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base>(go, "KatanaBlade");
+				katana.trail = blade.gameObject.AddComponent<KatanaTrail>();
+				katana.trail.trails = new List<PigeonCoopToolkit.Effects.Trails.TrailRenderer_Base> { blade };
 			}
 			return go;
 		});

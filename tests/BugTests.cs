@@ -189,4 +189,46 @@ public class BugTests
 		Assert.True(Boot.Until(() => !bug.inWater, 5), "the bug stayed in the water at " + bug.transform.position);
 		Assert.True(Vector2.Distance(at, bug.transform.position) > 80);
 	}
+
+	[Fact]
+	public void ATappedIncognitoLetsOutItsBugAndGoes()
+	{
+		// Level 6: Incognitos from the left, each hiding a small bug.
+		Boot.Level(6);
+		Assert.True(Play.Spawned("Incognito"));
+		Enemy incognito = Play.Bug("Incognito");
+		int small = Play.Bugs("SmallBug").Count;
+		Play.Tap(incognito.gameObject);
+		Assert.Contains(Play.Bugs("SmallBug"), b => Vector2.Distance(b.transform.position, incognito.transform.position) < 5);
+		Assert.Equal(small + 1, Play.Bugs("SmallBug").Count);
+		Assert.False(Gone(incognito));
+		// It goes at the end of its "Tapped" animation.
+		Assert.True(Boot.Until(() => Gone(incognito), 1));
+	}
+
+	[Fact]
+	public void Level9BringsThreeFriendlyBugsWhoseKillsLoseItWithOneTapTutorial()
+	{
+		Boot.Level(9, () => Inventory.Instance.Add(PowerUp.Shield, 9));
+		Boot.Frames(0.2f);
+		Boot.Do("tap Close");
+		int tutorials = 0;
+		FriendlyBugTapTutorial shown = null;
+		Assert.True(Boot.Until(() =>
+		{
+			Play.Shield();
+			Enemy friendly = Play.Bugs("FriendlyBug").FirstOrDefault(b => Helper.OnScreen(b.transform.position));
+			if (friendly != null)
+			{
+				Play.Tap(friendly.gameObject);
+				FriendlyBugTapTutorial tutorial = Object.FindObjectOfType<FriendlyBugTapTutorial>();
+				if (tutorial != null && tutorial != shown) tutorials++;
+				shown = tutorial;
+			}
+			return FriendlyBug.KilledAll;
+		}, 40), FriendlyBug.killed + " killed");
+		Assert.Equal(1, tutorials);
+		Assert.Equal(1, PlayerPrefs.GetInt("friendly_bug_tap_tutorial"));
+		Assert.True(Boot.Until(() => Boot.Find("FriendlyDead") != null, 10), Program.Show());
+	}
 }

@@ -324,4 +324,51 @@ public class LevelTests
 		Assert.True(PauseButton.Instance.withSetupMenu);
 		Assert.NotNull(Boot.Find("SetupTitle"));
 	}
+
+	[Fact]
+	public void APowerUpsFirstHintPausesTheLevelOnceAndAWinRecordsIt()
+	{
+		// Level 2 has Freeze's Loot tutorial; this player has not seen that hint.
+		Boot.Level(2, () => PlayerPrefs.DeleteKey("FreezeHintUsed"));
+		Assert.True(Boot.Until(() => Boot.Find("HintPopup(Clone)") != null, 1), Program.Show());
+		Assert.Equal("FREEZE", Play.Text("Title"));
+		Assert.True(LevelController.Instance.Paused);
+		Boot.Do("tap Close");
+		Assert.True(LevelController.Instance.Unpaused);
+
+		Assert.True(Boot.Until(() =>
+		{
+			Enemy bug = Play.Bugs().FirstOrDefault(e => Helper.OnScreen(e.transform.position));
+			if (bug != null) Play.Tap(bug.gameObject);
+			return Boot.Find("WinScore") != null;
+		}, 60), Program.Show());
+		Assert.Equal(1, PlayerPrefs.GetInt("FreezeHintUsed"));
+
+		// Played again, the level shows no hint.
+		Boot.Frames(5);
+		Boot.Do("tap RestartLevel");
+		Boot.Frames(1);
+		Assert.Null(Boot.Find("HintPopup(Clone)"));
+		Assert.True(LevelController.Instance.Unpaused);
+	}
+
+	[Fact]
+	public void Level10IsWonWhenItsWormDiesAndTheResultsShowTheSavedBest()
+	{
+		Boot.Level(10, () => Inventory.Instance.Add(PowerUp.Shield, 9));
+		Assert.True(Play.Spawned("MexicanWorm", 6, 10));
+		WormPart head = Play.Bugs("MexicanWorm").Cast<WormPart>().OrderBy(p => p.Id).First();
+		var body = new List<WormPart>();
+		for (WormPart part = head.nextPart; part != null; part = part.nextPart) body.Add(part);
+		foreach (WormPart part in body)
+		{
+			Assert.False(Objective.Completed);
+			Assert.True(Boot.Until(() => { Play.Shield(); return Helper.OnScreen(part.transform.position); }, 10));
+			Play.Tap(part.gameObject);
+		}
+		Assert.True(Objective.Completed);
+		Assert.True(Boot.Until(() => Boot.Find("WinScore") != null, 20), Program.Show());
+		Boot.Frames(5);
+		Assert.Equal(LevelsSettings.Instance.GetScore(10).ToString(), Play.Text("WinScore"));
+	}
 }
