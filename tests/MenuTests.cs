@@ -643,7 +643,7 @@ public class MenuTests
 			Vector3 buy = Boot.Find("StoreGrid").GetComponentsInChildren<StoreItem>()[1].transform.Find("Buy").position;
 			Assert.True(OnScreen(buy), buy.ToString());
 			Tap(buy);
-			Assert.True(Served(() => bought != null, 6));
+			Assert.True(Boot.Answered(() => bought != null));
 			Assert.Equal("juice_medium", bought);
 		}
 		finally { ShopManager.OnProductNameChanged -= heard; }

@@ -160,11 +160,14 @@ public class PowerUpTests
 		StoreItem[] rows = Boot.Find("StoreGrid").GetComponentsInChildren<StoreItem>();
 		Assert.Equal(new[] { "+100", "+550", "+1200", "No ads" }, rows.Select(r => r.title.text));
 		Assert.Equal("0", Play.Text("StoreJuice"));
-		Assert.True(Boot.Answered(() => rows[0].currency.text != ""));
+		// Buy once the catalogue is fetched again and billing has priced it.
+		Assert.True(Boot.Answered(() => NetworkController.Instance.GetComponent<Request>() == null));
+		Boot.Frames(0.1f);
+		Assert.NotEqual("", rows[0].currency.text);
 
 		// Billing answers unpaid: the overlay goes and nothing is bought.
 		Boot.Do("tap Buy");
-		Assert.True(Boot.Until(() => !ShopManager.Instance.isWaitingResponse && Boot.Find("StoreOverlay") == null, 5));
+		Assert.True(Boot.Answered(() => !ShopManager.Instance.isWaitingResponse && Boot.Find("StoreOverlay") == null));
 		Assert.Equal(0, Inventory.Instance.Juice);
 		Assert.NotNull(Boot.Find("NewMiniStore(Clone)"));
 
