@@ -24,7 +24,8 @@ public static class MainMenuScene
 	}
 
 	// The first scene, loaded once: it also holds the shop, which lives across scenes and can't meet a copy of itself
-	// (a copy's OnEnable would reach for the store components that only the first one adds).
+	// (a copy's OnEnable would reach for the store components that only the first one adds), and the ad trigger, which
+	// must be listening before the settings load on this scene's first frame.
 	public static void InitLoading()
 	{
 		new GameObject("OBBDownloader").AddComponent<OBBDownloader>();
@@ -35,6 +36,9 @@ public static class MainMenuScene
 		shop.purchaseInitiatedAnalyticsTrigger = Trigger(shopObject, "PurchaseInitiated");
 		shop.purchaseAnalyticsTrigger = Trigger(shopObject, "Purchase");
 		shop.firstPurchaseAnalyticsTrigger = Trigger(shopObject, "FirstPurchase");
+		Prime31.ChartboostTrigger chartboost = new GameObject("ChartboostTrigger").AddComponent<Prime31.ChartboostTrigger>();
+		chartboost.androidAppID = chartboost.iOSAppID = "chartboost-app";
+		chartboost.androidAppSignature = chartboost.iOSAppSignature = "chartboost-signature";
 	}
 
 	public static void Loading()
@@ -86,9 +90,6 @@ public static class MainMenuScene
 		ProgressSyncer syncer = new GameObject("ProgressSyncer").AddComponent<ProgressSyncer>();
 		syncer.getProgressDataUrl = "user/progress";
 		syncer.setProgressDataUrl = "user/progress/update";
-		Prime31.ChartboostTrigger chartboost = new GameObject("ChartboostTrigger").AddComponent<Prime31.ChartboostTrigger>();
-		chartboost.androidAppID = chartboost.iOSAppID = "chartboost-app";
-		chartboost.androidAppSignature = chartboost.iOSAppSignature = "chartboost-signature";
 
 		GameObject notifications = new GameObject("LocalNotificationsManager");
 		notifications.AddComponent<LocalNotificationsManager>();

@@ -421,7 +421,7 @@ public class MenuTests
 	// ---- 23 Ads ----
 
 	[Fact]
-	public void Ads_InterstitialAfterEnoughSessions_NoneOnceNoAdsIsOwned()
+	public void Ads_InterstitialAfterEnoughSessions_NoneBeforeTheStartDelay_NoneOnceNoAdsIsOwned()
 	{
 		int shown = 0;
 		Callback count = () => shown++;
@@ -440,12 +440,20 @@ public class MenuTests
 			Boot.Frames(0.5f);
 			Assert.Equal(1, shown);
 
+			// The next session, one game played and the start delay still running: neither rule lets one through.
+			Restart();
+			Won(6);
+			Assert.Equal("RateUsPopup", Popup());
+			Boot.Do("tap Close");
+			Boot.Frames(0.5f);
+			Assert.Equal(1, shown);
+
 			// No-ads owned (a purchase can't succeed here; ShopManager sets this on the grant): the next won level's
 			// rate-us popup, in a new session, brings none.
 			PlayerPrefs.SetInt("ChartboostGamesPlayed", 2);
 			PlayerPrefs.SetInt("NoAdsBought", 1);
 			Restart();
-			Won(6);
+			Won(7);
 			Assert.Equal("RateUsPopup", Popup());
 			Boot.Do("tap Close");
 			Boot.Frames(0.5f);
