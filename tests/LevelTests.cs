@@ -371,4 +371,25 @@ public class LevelTests
 		Boot.Frames(5);
 		Assert.Equal(LevelsSettings.Instance.GetScore(10).ToString(), Play.Text("WinScore"));
 	}
+
+	[Fact]
+	public void Level11sVillageWormLetsOutSmallBugsFromADeadPart_AndTheLevelIsWonWhenItDies()
+	{
+		Boot.Level(11, () => Inventory.Instance.Add(PowerUp.Shield, 9));
+		Assert.True(Play.Spawned("VillageWorm", 6, 10));
+		WormPart head = Play.Bugs("VillageWorm").Cast<WormPart>().OrderBy(p => p.Id).First();
+		var body = new List<WormPart>();
+		for (WormPart part = head.nextPart; part != null; part = part.nextPart) body.Add(part);
+		for (int i = 0; i < body.Count; i++)
+		{
+			Assert.False(Objective.Completed);
+			Assert.True(Boot.Until(() => { Play.Shield(); return Helper.OnScreen(body[i].transform.position); }, 10));
+			int small = Play.Bugs("SmallBug").Count;
+			Play.Tap(body[i].gameObject);
+			// A part that dies while more than three are left lets out 6 to 9 small bugs.
+			if (i == 0) Assert.InRange(Play.Bugs("SmallBug").Count - small, 6, 9);
+		}
+		Assert.True(Objective.Completed);
+		Assert.True(Boot.Until(() => Boot.Find("WinScore") != null, 20), Program.Show());
+	}
 }

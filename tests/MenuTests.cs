@@ -418,6 +418,16 @@ public class MenuTests
 		Assert.Empty(LocalNotificationsManager.Instance.scheduled);
 	}
 
+	[Fact]
+	public void GameCompleted_OpensOnTheMapAfterTheLastLevel_NotBefore()
+	{
+		Open(() => Stars("{\"1\":\"3\",\"2\":\"3\",\"3\":\"3\",\"4\":\"3\",\"5\":\"3\",\"6\":\"3\",\"7\":\"3\",\"8\":\"3\",\"9\":\"3\"}"));
+		Won(10);
+		Assert.NotEqual("GameCompletedPopup", Popup());
+		Won(11);
+		Assert.Equal("GameCompletedPopup", Popup());
+	}
+
 	// ---- 23 Ads ----
 
 	[Fact]
@@ -506,7 +516,7 @@ public class MenuTests
 		Assert.True(Boot.Until(() => Application.loadedLevelName == "Loading"));
 		Ready();
 		Assert.True(Shown("MissionMapView"));
-		Assert.False(Locked(10));
+		Assert.False(Locked(11));
 		Assert.False(Shown("Gate"));
 	}
 
