@@ -47,6 +47,22 @@ static class Play
 		if (!AvailabilityController.Instance.ShieldOn() && Boot.Find("ShieldButton") != null) Boot.Do("tap ShieldButton");
 	}
 
+	/// <summary>A worm's body parts from the head's next to the tail.</summary>
+	public static List<WormPart> Body(string worm)
+	{
+		WormPart head = Bugs(worm).Cast<WormPart>().OrderBy(p => p.Id).First();
+		var body = new List<WormPart>();
+		for (WormPart part = head.nextPart; part != null; part = part.nextPart) body.Add(part);
+		return body;
+	}
+
+	/// <summary>Waits under a shield until the bug is on screen, then taps it.</summary>
+	public static void TapOnScreen(Enemy bug)
+	{
+		Assert.True(Boot.Until(() => { Shield(); return Helper.OnScreen(bug.transform.position); }, 10));
+		Tap(bug.gameObject);
+	}
+
 	public static void Tap(float x, float y)
 	{
 		Boot.Do("tap " + x.ToString(System.Globalization.CultureInfo.InvariantCulture) + " " + y.ToString(System.Globalization.CultureInfo.InvariantCulture));
@@ -357,14 +373,10 @@ public class LevelTests
 	{
 		Boot.Level(10, () => Inventory.Instance.Add(PowerUp.Shield, 9));
 		Assert.True(Play.Spawned("MexicanWorm", 6, 10));
-		WormPart head = Play.Bugs("MexicanWorm").Cast<WormPart>().OrderBy(p => p.Id).First();
-		var body = new List<WormPart>();
-		for (WormPart part = head.nextPart; part != null; part = part.nextPart) body.Add(part);
-		foreach (WormPart part in body)
+		foreach (WormPart part in Play.Body("MexicanWorm"))
 		{
 			Assert.False(Objective.Completed);
-			Assert.True(Boot.Until(() => { Play.Shield(); return Helper.OnScreen(part.transform.position); }, 10));
-			Play.Tap(part.gameObject);
+			Play.TapOnScreen(part);
 		}
 		Assert.True(Objective.Completed);
 		Assert.True(Boot.Until(() => Boot.Find("WinScore") != null, 20), Program.Show());
@@ -377,17 +389,14 @@ public class LevelTests
 	{
 		Boot.Level(11, () => Inventory.Instance.Add(PowerUp.Shield, 9));
 		Assert.True(Play.Spawned("VillageWorm", 6, 10));
-		WormPart head = Play.Bugs("VillageWorm").Cast<WormPart>().OrderBy(p => p.Id).First();
-		var body = new List<WormPart>();
-		for (WormPart part = head.nextPart; part != null; part = part.nextPart) body.Add(part);
-		for (int i = 0; i < body.Count; i++)
+		List<WormPart> body = Play.Body("VillageWorm");
+		foreach (WormPart part in body)
 		{
 			Assert.False(Objective.Completed);
-			Assert.True(Boot.Until(() => { Play.Shield(); return Helper.OnScreen(body[i].transform.position); }, 10));
 			int small = Play.Bugs("SmallBug").Count;
-			Play.Tap(body[i].gameObject);
+			Play.TapOnScreen(part);
 			// A part that dies while more than three are left lets out 6 to 9 small bugs.
-			if (i == 0) Assert.InRange(Play.Bugs("SmallBug").Count - small, 6, 9);
+			if (ReferenceEquals(part, body[0])) Assert.InRange(Play.Bugs("SmallBug").Count - small, 6, 9);
 		}
 		Assert.True(Objective.Completed);
 		Assert.True(Boot.Until(() => Boot.Find("WinScore") != null, 20), Program.Show());

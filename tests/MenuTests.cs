@@ -439,23 +439,25 @@ public class MenuTests
 		Open(() => { Stars("{\"1\":\"3\",\"2\":\"3\",\"3\":\"3\",\"4\":\"3\"}"); PlayerPrefs.SetInt("ChartboostGamesPlayed", 2); });
 		Restart();
 		Restart();
+		// A won level's rate-us popup opens on the map and is closed, which is when an interstitial may come.
+		Action<int> wonAndRateUsClosed = id =>
+		{
+			Won(id);
+			Assert.Equal("RateUsPopup", Popup());
+			Boot.Do("tap Close");
+			Boot.Frames(0.5f);
+		};
 		Messenger.AddListener("ShowChartboost", count);
 		try
 		{
 			// Third session (more than chartboostAdSessionShow): level 5 (the rate-us gate) won as the third game
 			// opens the rate-us popup on the map, and closing it brings an interstitial.
-			Won(5);
-			Assert.Equal("RateUsPopup", Popup());
-			Boot.Do("tap Close");
-			Boot.Frames(0.5f);
+			wonAndRateUsClosed(5);
 			Assert.Equal(1, shown);
 
 			// The next session, one game played and the start delay still running: neither rule lets one through.
 			Restart();
-			Won(6);
-			Assert.Equal("RateUsPopup", Popup());
-			Boot.Do("tap Close");
-			Boot.Frames(0.5f);
+			wonAndRateUsClosed(6);
 			Assert.Equal(1, shown);
 
 			// No-ads owned (a purchase can't succeed here; ShopManager sets this on the grant): the next won level's
@@ -463,10 +465,7 @@ public class MenuTests
 			PlayerPrefs.SetInt("ChartboostGamesPlayed", 2);
 			PlayerPrefs.SetInt("NoAdsBought", 1);
 			Restart();
-			Won(7);
-			Assert.Equal("RateUsPopup", Popup());
-			Boot.Do("tap Close");
-			Boot.Frames(0.5f);
+			wonAndRateUsClosed(7);
 			Assert.Equal(1, shown);
 		}
 		finally { Messenger.RemoveListener("ShowChartboost", count); }
