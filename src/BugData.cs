@@ -36,6 +36,9 @@ public class BugData : JsonInterface {
 		if (json.Contains("speed"))
 			speed = json.GetFloat("speed");
 
+		if (json.Contains("rotation_speed"))
+			rotationSpeed = json.GetFloat("rotation_speed");
+
 		if (json.Contains("min_ground_time"))
 			minGroundTime = json.GetFloat("min_ground_time");
 
@@ -74,6 +77,8 @@ public class BugData : JsonInterface {
 		json["hp"] = hp;
 
 		json["parts_number"] = partsNumber;
+
+		json["distance"] = distance;
 
 		json["speed"] = speed;
 

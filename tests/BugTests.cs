@@ -231,4 +231,17 @@ public class BugTests
 		Assert.Equal(1, PlayerPrefs.GetInt("friendly_bug_tap_tutorial"));
 		Assert.True(Boot.Until(() => Boot.Find("FriendlyDead") != null, 10), Program.Show());
 	}
+
+	[Fact]
+	public void ABugsDataGivesItsTurnSpeed()
+	{
+		Boot.Level(1);
+		BugData data = new BugData();
+		data.FromJson("{\"bug_name\":\"SmallBug\",\"speed\":80,\"rotation_speed\":120}".hashtableFromJson());
+		DataLoader.Instance.bugs.RemoveAll(b => b.bugName == "SmallBug");
+		DataLoader.Instance.bugs.Add(data);
+		Enemy bug = Helper.InstantiateBug(GamePrefabs.Bug("SmallBug"), new Vector3(0, 500, 0), Quaternion.identity).GetComponent<Enemy>();
+		Assert.Equal(80f, bug._speed);
+		Assert.Equal(120f, bug._rotationSpeed);
+	}
 }
