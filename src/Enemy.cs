@@ -243,6 +243,7 @@ public abstract class Enemy : PauseBehaviour {
 
 		fsa = new FiniteStateAutomaton(this);
 
+		pathIndex = 0;
 		if (path == null) {
 			TargetFood();
 		}

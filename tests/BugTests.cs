@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
@@ -243,5 +244,27 @@ public class BugTests
 		Enemy bug = Helper.InstantiateBug(GamePrefabs.Bug("SmallBug"), new Vector3(0, 500, 0), Quaternion.identity).GetComponent<Enemy>();
 		Assert.Equal(80f, bug._speed);
 		Assert.Equal(120f, bug._rotationSpeed);
+	}
+
+	[Fact]
+	public void APooledBugOutAgainWithANewPathWalksItFromItsFirstPoint()
+	{
+		Boot.Level(1);
+		Enemy bug = Helper.InstantiateBug(GamePrefabs.Bug("SmallBug"), new Vector3(-300, 300, 0), Quaternion.identity).GetComponent<Enemy>();
+		bug.poollable = true;
+		bug.SetupPath(new List<Vector2> { new Vector2(-300, 150), new Vector2(-150, 150) });
+		Host.Step();
+		Assert.Equal(new Vector2(-300, 150), bug.Target);
+		Assert.True(Boot.Until(() => bug.Target == Vector2.zero, 10), "the first path was not walked: at " + bug.transform.position);
+
+		// Back in its pool, then out again at the right with a path of three points.
+		bug.gameObject.SetActive(false);
+		bug.transform.localPosition = new Vector3(300, 300, 0);
+		List<Vector2> path = new List<Vector2> { new Vector2(300, 150), new Vector2(150, 150), new Vector2(150, 0) };
+		bug.SetupPath(path);
+		bug.gameObject.SetActive(true);
+		Assert.Equal(path[0], bug.Target);
+		Assert.True(Boot.Until(() => bug.Target != path[0], 10), "stuck at " + bug.transform.position);
+		Assert.Equal(path[1], bug.Target);
 	}
 }
