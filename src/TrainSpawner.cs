@@ -95,7 +95,7 @@ public class TrainSpawner : SmallBugSpawner {
 				}
 			}
         }
-		else {
+		else if (skip != null) {
 			skip.Remove(startingLimit - customLimit);
 		}
 		customLimit--;

@@ -267,4 +267,16 @@ public class BugTests
 		Assert.True(Boot.Until(() => bug.Target != path[0], 10), "stuck at " + bug.transform.position);
 		Assert.Equal(path[1], bug.Target);
 	}
+
+	[Fact]
+	public void ATrainWithNoBugsListedSpawnsNothing()
+	{
+		Boot.Level(1);
+		TrainSpawner train = Object.Instantiate(Resources.Load<GameObject>("Game/Actions/TrainSpawner")).GetComponent<TrainSpawner>();
+		train.Init("{\"name\":\"TrainSpawner\",\"limit\":2,\"zones\":[{\"side\":\"top\"}]}".hashtableFromJson().toObject<ActionData>());
+		int bugs = Play.Bugs().Count;
+		train.OnSpawnTime();
+		train.OnSpawnTime();
+		Assert.Equal(bugs, Play.Bugs().Count);
+	}
 }
