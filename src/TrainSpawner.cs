@@ -47,9 +47,9 @@ public class TrainSpawner : SmallBugSpawner {
 			}
 			//generate
 			int probabilitySum = bugsProbability.Sum();
-			// Weights 3 and 1 give rolls 0 to 4; rolls up to 3 pick the first type, 4 picks the
+			// Weights 3 and 1 give rolls 1 to 4; rolls up to 3 pick the first type, 4 picks the
 			// second.
-			int roll = Random.Range(0, probabilitySum + 1);
+			int roll = Random.Range(1, probabilitySum + 1);
 			int index = 0;
 			string type = bugs[index];
 			int probability = bugsProbability[index];
