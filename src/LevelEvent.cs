@@ -171,7 +171,7 @@ public class LevelEvent : PauseBehaviour
 
 	private void SetupActions()
 	{
-		List<int> lootData = Helper.GetRandomArray(limit, lootAmount);
+		List<int> lootData = Helper.GetRandomArray(fixedLimit, lootAmount);
 		foreach (ActionData action in actionsNodes)
 		{
 			// TermiteSpawner loads the TermiteHoleSpawner prefab.

@@ -401,4 +401,33 @@ public class LevelTests
 		Assert.True(Objective.Completed);
 		Assert.True(Boot.Until(() => Boot.Find("WinScore") != null, 20), Program.Show());
 	}
+
+	[Fact]
+	public void AFinishEventThatComesAgainPutsItsLootOnEachWavesBugs()
+	{
+		// Level 3 (survive) without its own spawners: a finish event of two bugs, both with loot, that comes again when both are dead.
+		Boot.Level(3);
+		foreach (Spawner spawner in Spawner.spawners.ToList()) Object.Destroy(spawner.gameObject);
+		LootGenerator.Instance.Load("{\"amount\":0,\"types\":[{\"type\":\"Freeze\",\"probability\":1}]}".toObject<LootData>());
+		LevelEvent finish = new GameObject("finish").AddComponent<LevelEvent>();
+		finish.Setup(("{\"name\":\"finish\",\"next_event\":\"finish\",\"when_left\":0,\"loot\":{\"amount\":2},\"actions\":[{\"name\":\"SmallBugSpawner\"," +
+			"\"limit\":2,\"start_delay\":0.1,\"spawn_delay\":0.1,\"zones\":[{\"side\":\"top\"}]}]}").toObject<EventData>());
+		finish.StartEvent();
+
+		// Four waves: each bug squashed as it comes drops its loot.
+		int bugs = 0, loot = 0;
+		Boot.Until(() =>
+		{
+			foreach (Enemy bug in Play.Bugs())
+			{
+				int before = Loot.lootObjects.Count;
+				Play.Tap(bug.gameObject);
+				bugs++;
+				if (Loot.lootObjects.Count > before) loot++;
+			}
+			return bugs >= 8;
+		}, 10);
+		Assert.Equal(8, bugs);
+		Assert.Equal(8, loot);
+	}
 }
