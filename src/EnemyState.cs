@@ -259,7 +259,7 @@ public class MoveState : EnemyState
 		float sign = Mathf.Sign(Vector3.Cross(from, direction).z);
 		// Caps the turn per frame at the remaining angle, so the bug never turns past its target
 		// direction.
-		float rotateAngle = Mathf.Min(angle, sign * enemy._rotationSpeed * Time.deltaTime * LevelController.Instance.speed);
+		float rotateAngle = sign * Mathf.Min(angle, enemy._rotationSpeed * Time.deltaTime * LevelController.Instance.speed);
 
 		enemy.rigidbody2D.MoveRotation(enemy.transform.eulerAngles.z + rotateAngle);
 		enemy.rigidbody2D.velocity = enemy.transform.right * enemy._speed * LevelController.Instance.speed;
@@ -374,7 +374,7 @@ public class StoppedState : KinematicState
 				
 				float angle = Vector2.Angle(direction, from);
 				float sign = Mathf.Sign(Vector3.Cross(from, direction).z);
-				float rotateAngle = Mathf.Min(angle, sign * backRotationSpeed * Time.deltaTime * LevelController.Instance.speed);
+				float rotateAngle = sign * Mathf.Min(angle, backRotationSpeed * Time.deltaTime * LevelController.Instance.speed);
 				
 				enemy.transform.Rotate(new Vector3(0, 0, rotateAngle));
 				enemy.rigidbody2D.velocity = enemy.transform.right * movingBackSpeed * LevelController.Instance.speed;
