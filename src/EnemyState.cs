@@ -422,7 +422,8 @@ public class TimerState : UnguidedState
 			if(timer >= timerMax)
 			{
 				timer = 0;
-				if(OnTimer != null) OnTimer();
+				// With a state to go on to, leaving this one runs the callback.
+				if(OnTimer != null && state == null) OnTimer();
 				if(state != null) fsa.SetState(state);
 				OnTimerAction(fsa);
 			}
@@ -434,8 +435,7 @@ public class TimerState : UnguidedState
 	public override void OnStateFinishing(FiniteStateAutomaton fsa)
 	{
 		base.OnStateFinishing(fsa);
-		// The callback also runs when the state is left early, so it can run twice if it fired and
-		// then moved on.
+		// The callback also runs when the state is left early.
 		if(OnTimer != null) OnTimer();
 	}
 
