@@ -50,8 +50,9 @@ public class Food : PauseBehaviour {
 		}
 		else
 		{
-			// A second Food destroys its object, but the rest of Awake still runs on it.
+			// A second Food destroys its object and leaves the first one as it is.
 			Destroy(gameObject);
+			return;
 		}
 
 		spriteRenderer = transform.GetChild(0).GetComponent<SpriteRenderer>();
