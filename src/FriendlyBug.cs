@@ -335,8 +335,8 @@ public class FriendlyBug : Enemy
             renderer.sortingLayerName = "Top objects";
         SortingLayerName = "Top objects";
 
-        // Stores the speed so FlyAway multiplies the pre-flight speed, not an already raised one.
-        previosSpeed = _speed;
+        // Stores the speed once, so FlyAway multiplies the pre-flight speed, not an already raised one.
+        if (previosSpeed == 0) previosSpeed = _speed;
 
         animator.SetBool("Fly", true);
         TweenScale component = TweenScale.Begin(visualObject, 0.8f, visualObject.transform.localScale * 1.2f);
