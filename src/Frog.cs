@@ -274,9 +274,8 @@ public class Frog : PowerUpObject
             float angle = Vector2.Angle(dir, forward);
             float sign = Mathf.Sign(Vector3.Cross(forward, dir).z);
 
-            // Min with a negative value lets counter-clockwise turns through at full speed,
-            // without clamping to the remaining angle.
-            float change = Mathf.Min(angle, sign * rotationSpeed * (Time.deltaTime / Time.timeScale));
+            // At most the angle left, in either direction.
+            float change = sign * Mathf.Min(angle, rotationSpeed * (Time.deltaTime / Time.timeScale));
             rigidbody2D.MoveRotation(transform.eulerAngles.z + change);
 
             return Mathf.Abs(angle);
@@ -469,6 +468,7 @@ public class EatState : FrogState
             }
             else
             {
+                frog.target = null;
                 fsa.SetState(frog.waitState);
             }              
         }
@@ -554,14 +554,12 @@ public class FrogJumpState : FrogState
 
         float offset = 200;
 
-        // The frog is destroyed only when it is more than 200 units past half the screen width and
-        // half the screen height, measured from the world origin.
-        if (Mathf.Abs(frog.transform.position.x) - offset > Screen.width / 2)
+        // The frog is destroyed once it is more than 200 units past half the screen width or half
+        // the screen height, measured from the world origin.
+        if (Mathf.Abs(frog.transform.position.x) - offset > Screen.width / 2
+            || Mathf.Abs(frog.transform.position.y) - offset > Screen.height / 2)
         {
-            if (Mathf.Abs(frog.transform.position.y) - offset > Screen.height / 2)
-            {
-                Object.Destroy(frog.gameObject);
-            }
+            Object.Destroy(frog.gameObject);
         }
 
         return StateResult.KeepCurrentState;

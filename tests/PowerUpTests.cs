@@ -134,6 +134,23 @@ public class PowerUpTests
 	}
 
 	[Fact]
+	public void AFullFrogJumpsAwayAndIsGoneOnceOffTheScreen()
+	{
+		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.Frog2, 1));
+		TapOn("Frog2Button");
+		Frog frog = Object.FindObjectOfType<Frog>();
+		// The bugs are kept in front of it (it sits below the food facing down) until it has eaten its fill.
+		Assert.True(Boot.Until(() =>
+		{
+			foreach (Enemy bug in Play.Bugs())
+				if (bug.gameObject != frog.target) bug.transform.position = frog.transform.position + frog.transform.right * 120;
+			return frog.killedEnemies == frog.maxEnemies;
+		}, 30), frog.killedEnemies + " eaten");
+		// It jumps away downward, off the bottom edge only.
+		Assert.True(Boot.Until(() => frog == null, 2), "the frog is still at " + frog.transform.position);
+	}
+
+	[Fact]
 	public void AMineLiesWhereItIsDropped()
 	{
 		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.Mine, 1));
@@ -207,4 +224,5 @@ public class PowerUpTests
 		Assert.True(Boot.Until(() => katana == null, 9));
 		Assert.False(AvailabilityController.Instance.CurrentlyOn(PowerUp.Katana));
 	}
+
 }
