@@ -20,8 +20,8 @@ public class GodFinger : ReplacablePowerUp {
 		// The fill drops by 1/(2*maxTaps) each tap. For maxTaps 10, the third tap gives 17/20.
 		timerSprite.fillAmount = (float)(2 * maxTaps - tapped) / (float)(2 * maxTaps);
 		GodfingerTap();
-		// Finishes on tap maxTaps-1, so maxTaps-1 taps are actually used.
-		if (tapped == maxTaps - 1) {
+		// Finishes on tap maxTaps, after its blast.
+		if (tapped == maxTaps) {
 			timerSprite.transform.parent.SendMessage("OnTimerOff");
 			timerSprite.fillAmount = 0;
 			DestroyReplacable();

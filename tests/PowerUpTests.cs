@@ -225,4 +225,19 @@ public class PowerUpTests
 		Assert.False(AvailabilityController.Instance.CurrentlyOn(PowerUp.Katana));
 	}
 
+	[Fact]
+	public void TheGodFingerBlastsOnEachTapUpToItsMaximum()
+	{
+		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.GodFinger, 1));
+		Boot.Do("tap GodFingerButton");
+		int taps = Object.FindObjectOfType<GodFinger>().maxTaps;
+		for (int i = 0; i < taps; i++)
+		{
+			Assert.True(AvailabilityController.Instance.CurrentlyOn(PowerUp.GodFinger), "over after " + i + " taps");
+			Vector2 at = new Vector2(-300, -200 + 30 * i);
+			Play.Tap(at.x, at.y);
+			Assert.Contains(Object.FindObjectsOfType<GodFingerExplosion>(), e => Vector2.Distance(e.transform.position, at) < 1);
+		}
+		Assert.False(AvailabilityController.Instance.CurrentlyOn(PowerUp.GodFinger));
+	}
 }
