@@ -240,4 +240,17 @@ public class PowerUpTests
 		}
 		Assert.False(AvailabilityController.Instance.CurrentlyOn(PowerUp.GodFinger));
 	}
+
+	[Fact]
+	public void ParticlesKeptAtFullSpeedUnderASlowShieldPlayOnWhenItEnds()
+	{
+		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.SlowShield, 1));
+		ParticleSystem particles = new GameObject("Sparks").AddComponent<ParticleSystem>();
+		particles.gameObject.AddComponent<ParticleTimeScaler>();
+		Boot.Do("tap SlowShieldButton");
+		Assert.Equal(0.5f, Time.timeScale);
+		Assert.True(Boot.Until(() => Time.timeScale == 1f, 15));
+		Boot.Frames(0.1f);
+		Assert.True(particles.isPlaying);
+	}
 }

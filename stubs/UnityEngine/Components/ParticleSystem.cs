@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): ParticleSystem. Draws nothing; it plays for duration and stays alive a start lifetime
-// longer (forever when looping), on scaled time plus whatever Simulate adds.
+// longer (forever when looping), on scaled time plus whatever Simulate adds. As in Unity, Simulate leaves it paused where
+// the simulation ends, and Play resumes it from there.
 namespace UnityEngine
 {
 	public class ParticleSystem : Component
@@ -10,7 +11,7 @@ namespace UnityEngine
 		public float startLifetime = 5f;
 		public float playbackSpeed = 1f;
 
-		bool playing;
+		bool playing, paused;
 		float startedAt, extra;
 
 		void Awake()
@@ -21,13 +22,15 @@ namespace UnityEngine
 		void Restart()
 		{
 			playing = true;
+			paused = false;
 			startedAt = Time.time;
 			extra = 0f;
 		}
 
-		float elapsed { get { return (Time.time - startedAt) * playbackSpeed + extra; } }
+		float elapsed { get { return (paused ? 0f : (Time.time - startedAt) * playbackSpeed) + extra; } }
 
-		public bool isPlaying { get { return playing && (loop || elapsed < duration); } }
+		public bool isPlaying { get { return playing && !paused && (loop || elapsed < duration); } }
+		public bool isPaused { get { return paused; } }
 		public bool isStopped { get { return !IsAlive(false); } }
 		public int particleCount { get { return IsAlive(false) ? 1 : 0; } }
 
@@ -44,13 +47,19 @@ namespace UnityEngine
 
 		public void Play(bool withChildren = true)
 		{
-			if (!isPlaying) Restart();
+			if (paused)
+			{
+				paused = false;
+				startedAt = Time.time;
+			}
+			else if (!isPlaying) Restart();
 			if (withChildren) ForChildren(p => p.Play(false));
 		}
 
 		public void Stop(bool withChildren = true)
 		{
 			playing = false;
+			paused = false;
 			if (withChildren) ForChildren(p => p.Stop(false));
 		}
 
@@ -59,7 +68,8 @@ namespace UnityEngine
 		public void Simulate(float t, bool withChildren = true, bool restart = true)
 		{
 			if (restart) Restart();
-			extra += t;
+			extra = elapsed + t;
+			paused = true;
 			if (withChildren) ForChildren(p => p.Simulate(t, false, restart));
 		}
 
