@@ -198,6 +198,8 @@ public class LevelController : MonoBehaviour
 		levelTimer = 0;
 		failReason = string.Empty;
 		score = 0;
+		comboScoreForLevel = 0;
+		enemiesDeadCount = 0;
 		saveMeUsed = false;
 		
 		// RateUs

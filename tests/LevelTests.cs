@@ -401,4 +401,20 @@ public class LevelTests
 		Assert.True(Objective.Completed);
 		Assert.True(Boot.Until(() => Boot.Find("WinScore") != null, 20), Program.Show());
 	}
+
+	[Fact]
+	public void RestartClearsTheCombosOfTheEarlierRun()
+	{
+		Boot.Level(1);
+		Assert.True(Play.Spawned("SmallBug", 2));
+		System.Threading.Thread.Sleep(600);
+		Enemy first = Play.Bugs("SmallBug")[0], second = Play.Bugs("SmallBug")[1];
+		Play.Tap(first.gameObject);
+		Play.Tap(second.gameObject);
+		Assert.Equal(30, LevelController.Instance.ComboScoreForLevel);
+
+		Boot.Do("tap Pause");
+		Boot.Do("tap Restart");
+		Assert.Equal(0, LevelController.Instance.ComboScoreForLevel);
+	}
 }
