@@ -438,6 +438,7 @@ public class LevelController : MonoBehaviour
 
     void ResetScaleAndFade()
     {
+        delay = 0;
         GameObject plate = GameObject.FindGameObjectWithTag("Plate");
         GameObject fall = GameObject.FindGameObjectWithTag("PlateFall").transform.GetChild(0).gameObject;
         fall.SetActive(false);
@@ -453,7 +454,7 @@ public class LevelController : MonoBehaviour
             // Matches ScaleAndFade: the last child is skipped here as well.
             for (int i = 0; i < food.transform.childCount - 1; i++)
             {
-                food.transform.GetChild(i).localScale = Vector3.one;
+                TweenAlpha.Begin(food.transform.GetChild(i).gameObject, 0f, 1f);
             }
         }
     }
