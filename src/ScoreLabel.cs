@@ -16,10 +16,11 @@ public class ScoreLabel : MonoBehaviour
         p1.y += 20;
         transform.position = p1;
 
-        // Read after the first shift, so the label ends 90 units above where it was enabled.
+        // Read after the first shift, so the label ends 90 units above where it was enabled; the
+        // tween moves it in world space, as p2 is a world position.
         var p2 = (Vector2)transform.position;
         p2.y += 70;
-        TweenPosition.Begin(gameObject, 0.4f, p2);
+        TweenPosition.Begin(gameObject, 0.4f, p2, true);
 
         var alpha = TweenAlpha.Begin(gameObject, 0.2f, 0f);
         // Fade takes the last 0.2s, ending with the 0.4s rise.
