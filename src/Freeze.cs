@@ -38,7 +38,9 @@ public class Freeze : PauseBehaviour
 	{
 		base.OnDestroy();
 		
-		Food.Instance.SwitchCollider(true);
+		// The food's collider comes back only when the last freeze goes.
+		if (activeFreezes == 1)
+			Food.Instance.SwitchCollider(true);
 		// pauseDelay is cleared on destroy even if another freeze is still active.
 		pauseDelay = false;
 				
