@@ -134,6 +134,23 @@ public class PowerUpTests
 	}
 
 	[Fact]
+	public void AFullFrogJumpsAwayAndIsGoneOnceOffTheScreen()
+	{
+		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.Frog2, 1));
+		TapOn("Frog2Button");
+		Frog frog = Object.FindObjectOfType<Frog>();
+		// The bugs are kept in front of it (it sits below the food facing down) until it has eaten its fill.
+		Assert.True(Boot.Until(() =>
+		{
+			foreach (Enemy bug in Play.Bugs())
+				if (bug.gameObject != frog.target) bug.transform.position = frog.transform.position + frog.transform.right * 120;
+			return frog.killedEnemies == frog.maxEnemies;
+		}, 30), frog.killedEnemies + " eaten");
+		// It jumps away downward, off the bottom edge only.
+		Assert.True(Boot.Until(() => frog == null, 2), "the frog is still at " + frog.transform.position);
+	}
+
+	[Fact]
 	public void AMineLiesWhereItIsDropped()
 	{
 		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.Mine, 1));
@@ -206,5 +223,34 @@ public class PowerUpTests
 		// Its timer runs 8 s.
 		Assert.True(Boot.Until(() => katana == null, 9));
 		Assert.False(AvailabilityController.Instance.CurrentlyOn(PowerUp.Katana));
+	}
+
+	[Fact]
+	public void TheGodFingerBlastsOnEachTapUpToItsMaximum()
+	{
+		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.GodFinger, 1));
+		Boot.Do("tap GodFingerButton");
+		int taps = Object.FindObjectOfType<GodFinger>().maxTaps;
+		for (int i = 0; i < taps; i++)
+		{
+			Assert.True(AvailabilityController.Instance.CurrentlyOn(PowerUp.GodFinger), "over after " + i + " taps");
+			Vector2 at = new Vector2(-300, -200 + 30 * i);
+			Play.Tap(at.x, at.y);
+			Assert.Contains(Object.FindObjectsOfType<GodFingerExplosion>(), e => Vector2.Distance(e.transform.position, at) < 1);
+		}
+		Assert.False(AvailabilityController.Instance.CurrentlyOn(PowerUp.GodFinger));
+	}
+
+	[Fact]
+	public void ParticlesKeptAtFullSpeedUnderASlowShieldPlayOnWhenItEnds()
+	{
+		Boot.Level(1, () => Inventory.Instance.Add(PowerUp.SlowShield, 1));
+		ParticleSystem particles = new GameObject("Sparks").AddComponent<ParticleSystem>();
+		particles.gameObject.AddComponent<ParticleTimeScaler>();
+		Boot.Do("tap SlowShieldButton");
+		Assert.Equal(0.5f, Time.timeScale);
+		Assert.True(Boot.Until(() => Time.timeScale == 1f, 15));
+		Boot.Frames(0.1f);
+		Assert.True(particles.isPlaying);
 	}
 }
