@@ -100,10 +100,10 @@ public class Bugopedia : MonoBehaviour
             currentIndicator.GetComponent<UIToggle>().value = true;
 
             // The first page hides the left arrow and the last page hides the right one. A
-            // one-page tab counts as first, so its right arrow stays visible.
+            // one-page tab is both, so it shows neither.
             if (pageIndex == 0)
             {
-                SetArrows(false, true);
+                SetArrows(false, indicatorSeries.transform.childCount > 1);
             }
             else 
             {

@@ -686,4 +686,29 @@ public class MenuTests
 		Assert.Equal(400, Inventory.Instance.Juice);
 		Assert.False(Shown("RateUs"));
 	}
+
+	// ---- Menus and popups at their edges ----
+
+	[Fact]
+	public void Bugopedia_AOnePageTab_ShowsNeitherArrow()
+	{
+		List<string> powerUps = KeysForBugopediaObject.Instance.GetPowerUps();
+		List<string> all = powerUps.ToList();
+		try
+		{
+			powerUps.RemoveRange(1, powerUps.Count - 1);
+			Open();
+			Boot.Do("tap BugopediaButton");
+			Boot.Do("tap PowerUps");
+			Boot.Frames(0.5f);
+			Assert.True(Shown("PowerUpsTab"));
+			Assert.False(Shown("PreviousPage"));
+			Assert.False(Shown("NextPage"));
+		}
+		finally
+		{
+			powerUps.Clear();
+			powerUps.AddRange(all);
+		}
+	}
 }
