@@ -62,9 +62,9 @@ public class InfoPage : MonoBehaviour
     protected virtual void RepositionElements()
     {
         // With no bug icon texture, the title moves 105 left into the icon's place and the body
-        // moves up 90; the anchors are cleared so NGUI does not undo the move. bugIcon must be
-        // assigned here.
-        if (bugIcon.mainTexture != null)
+        // moves up 90; the anchors are cleared so NGUI does not undo the move. A page with no bug
+        // icon keeps its layout.
+        if (bugIcon == null || bugIcon.mainTexture != null)
         {
             return;
         }

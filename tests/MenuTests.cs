@@ -711,4 +711,14 @@ public class MenuTests
 			powerUps.AddRange(all);
 		}
 	}
+
+	[Fact]
+	public void Bugopedia_APageWithNoBugIcon_LoadsItsText()
+	{
+		Boot.Fresh();
+		InfoPage page = UnityEngine.Object.Instantiate(MenuPrefabs.Page<InfoPage>("InfoPage")).GetComponent<InfoPage>();
+		page.bugIcon = null;
+		page.Init("Juice");
+		Assert.Equal(Localization.Get("Hint_Juice_Title").ToUpper(), page.title.text);
+	}
 }
