@@ -119,6 +119,7 @@ public class LeaderboardsPopup : MonoBehaviour
 			}
 		}
 		if (!NetworkController.Instance.IsConnectedToInternet) {
+			waitForFb = false;
 			LoadGrid ();
 		}
 	}

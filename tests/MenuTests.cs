@@ -721,4 +721,23 @@ public class MenuTests
 		page.Init("Juice");
 		Assert.Equal(Localization.Get("Hint_Juice_Title").ToUpper(), page.title.text);
 	}
+
+	[Fact]
+	public void Leaderboards_SignedInWithNoConnection_TheIntroShowsTheGridAfterTheTimeout()
+	{
+		try
+		{
+			Open(() => { Boot.Server(); SignedIn(); });
+			Assert.True(Boot.Until(() => FacebookController.IsAuthenticated));
+			// The connection goes: the intro's check finds no server.
+			NetworkController.BASE_URL = "http://127.0.0.1:9/api/1/";
+			ToMap();
+			Boot.Do("tap Level 1");
+			Boot.Frames(6);
+			Assert.Equal("WelcomeScreenPopup", Popup());
+			Assert.False(Shown("Spinner"));
+			Assert.True(Shown("You"));
+		}
+		finally { SignedOut(); }
+	}
 }
