@@ -30,6 +30,7 @@ public class BaseViewManager : MonoBehaviour {
         DisableViews();
         previousView = null;
         currentView = null;
+        IsViewChanging = false;
 	}
 
     protected virtual UnityEngine.GameObject GetSubView(System.Enum subView)

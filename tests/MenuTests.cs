@@ -740,4 +740,19 @@ public class MenuTests
 		}
 		finally { SignedOut(); }
 	}
+
+	[Fact]
+	public void Views_ADisableDuringAFade_LeavesTheManagerWorking()
+	{
+		Open();
+		MainViewManager views = MainViewManager.Instance;
+		Boot.Do("tap Play");
+		Assert.True(views.IsViewChanging);
+		views.enabled = false;
+		Boot.Frames(0.5f);
+		views.enabled = true;
+		Boot.Frames(0.5f);
+		Assert.True(Shown("MainMenuView"));
+		ToMap();
+	}
 }
