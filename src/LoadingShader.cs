@@ -96,8 +96,7 @@ public class LoadingShader : MonoBehaviour
     private void CheckIfLoaded(bool withEvent)
     {
         if (_blockers.Count == 0) {
-            // Once loaded, the overlay never reappears. Adding a blocker later only shows the
-            // container again at the next check.
+            // Once loaded, the overlay never reappears, not even for a blocker added later.
             if (loaded == false) {
                 loaded = true;
                 _container.SetActive(false);
@@ -106,7 +105,7 @@ public class LoadingShader : MonoBehaviour
                     Messenger.Broadcast("DataLoaded");
                 }
             }
-        } else {
+        } else if (loaded == false) {
             _container.SetActive(true);
         }
     }

@@ -755,4 +755,17 @@ public class MenuTests
 		Assert.True(Shown("MainMenuView"));
 		ToMap();
 	}
+
+	[Fact]
+	public void LoadingOverlay_StaysHidden_WhenBlockersComeAndGoAfterLoading()
+	{
+		Open();
+		GameObject first = new GameObject("FirstBlocker"), second = new GameObject("SecondBlocker");
+		LoadingShader.AddBlocker(first);
+		LoadingShader.AddBlocker(second);
+		LoadingShader.RemoveBlocker(first);
+		LoadingShader.RemoveBlocker(second);
+		Assert.False(Shown("LoadingCover"));
+		Assert.True(LoadingShader.Loaded);
+	}
 }
