@@ -315,7 +315,7 @@ public class ConfirmPopup : Popup
             }
             else if (onCancel != null)
             {
-                onCancel();
+                SM_OnCancel();
             }
         }
         else

@@ -768,4 +768,17 @@ public class MenuTests
 		Assert.False(Shown("LoadingCover"));
 		Assert.True(LoadingShader.Loaded);
 	}
+
+	[Fact]
+	public void ConfirmPopup_ATimeoutWithOnlyACancelHandler_CancelsAndCloses()
+	{
+		Open();
+		int cancelled = 0;
+		PopupStack.Instance.ShowConfirm("lbl_quitApplication", "btn_No", "btn_Yes", () => cancelled++, null);
+		PopupStack.CurrentPopup.GetComponent<ConfirmPopup>().Lifetime = 0.5f;
+		Assert.True(Boot.Answered(() => cancelled > 0));
+		Boot.Frames(0.5f);
+		Assert.Equal(1, cancelled);
+		Assert.Null(Popup());
+	}
 }
