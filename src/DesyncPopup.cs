@@ -51,10 +51,10 @@ public class DesyncPopup : Popup {
 	void UpdateLabels()
 	{
 		CultureInfo culture = new CultureInfo(cultureInfoKeys[GameSettings.Instance.GetCurrentLanguage()]);
-		// This line reads both progress objects before the null checks below, so the checks do not
-		// protect it.
-		description.text =  string.Format(Localization.Get("lbl_desyncPopupDescription"), ProgressSyncer.Instance.currentProgressData.LastCompletedLevel, ProgressSyncer.Instance.progressResponse.progressData.SyncTime.ToString("dd MMM yyyy", culture), ProgressSyncer.Instance.progressResponse.progressData.LastCompletedLevel.ToString());
-		
+		if (ProgressSyncer.Instance.currentProgressData != null && ProgressSyncer.Instance.progressResponse != null && ProgressSyncer.Instance.progressResponse.progressData != null)
+		{
+			description.text =  string.Format(Localization.Get("lbl_desyncPopupDescription"), ProgressSyncer.Instance.currentProgressData.LastCompletedLevel, ProgressSyncer.Instance.progressResponse.progressData.SyncTime.ToString("dd MMM yyyy", culture), ProgressSyncer.Instance.progressResponse.progressData.LastCompletedLevel.ToString());
+		}
 		
 		if (ProgressSyncer.Instance.currentProgressData != null)
 		{

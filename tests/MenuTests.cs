@@ -781,4 +781,21 @@ public class MenuTests
 		Assert.Equal(1, cancelled);
 		Assert.Null(Popup());
 	}
+
+	[Fact]
+	public void CloudSave_TheDesyncPopupShowsTheLocalSide_WithNoCloudAnswerHeld()
+	{
+		try
+		{
+			// Signed in with nothing in the cloud: the local progress is uploaded, and no cloud answer is kept.
+			Open(() => { Boot.Server(); SignedIn(); Stars("{\"1\":\"3\",\"2\":\"3\"}"); });
+			Assert.True(Boot.Until(() => FacebookController.IsAuthenticated));
+			Assert.True(Boot.Answered(() => ProgressSyncer.Instance.currentUserId != -1));
+			Messenger.Broadcast("DesyncProgress");
+			Boot.Frames(0.5f);
+			Assert.Equal("DesyncPopup", Popup());
+			Assert.Equal("2", Text("LocalLevel"));
+		}
+		finally { SignedOut(); }
+	}
 }
