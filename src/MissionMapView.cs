@@ -444,11 +444,10 @@ public class MissionMapView : MonoBehaviour
 	
 	void OnSetLivesEvent()
 	{
-		// Only enables sprites up to the current count and never disables any, so a lower count
-		// leaves extra lives showing.
-		for (int i = 0; i < LivesController.Instance.LivesCount; i++)
+		// Enables the sprites up to the current count and disables the rest.
+		for (int i = 0; i < lives.Length; i++)
 		{
-			lives[i].enabled = true;
+			lives[i].enabled = i < LivesController.Instance.LivesCount;
 		}
 	}
 

@@ -217,7 +217,9 @@ public class SettingsPopup : MonoBehaviour
 	{
 		notifications = !notifications;
 		gameSettings.SetBoolOption(GameSettings.Options.NOTIFICATIONS, notifications);
-		LocalNotificationsManager.Instance.turnOn = notifications;
+		if (LocalNotificationsManager.Instance != null) {
+			LocalNotificationsManager.Instance.turnOn = notifications;
+		}
 	}
 
 	#endregion
