@@ -686,4 +686,116 @@ public class MenuTests
 		Assert.Equal(400, Inventory.Instance.Juice);
 		Assert.False(Shown("RateUs"));
 	}
+
+	// ---- Menus and popups at their edges ----
+
+	[Fact]
+	public void Bugopedia_AOnePageTab_ShowsNeitherArrow()
+	{
+		List<string> powerUps = KeysForBugopediaObject.Instance.GetPowerUps();
+		List<string> all = powerUps.ToList();
+		try
+		{
+			powerUps.RemoveRange(1, powerUps.Count - 1);
+			Open();
+			Boot.Do("tap BugopediaButton");
+			Boot.Do("tap PowerUps");
+			Boot.Frames(0.5f);
+			Assert.True(Shown("PowerUpsTab"));
+			Assert.False(Shown("PreviousPage"));
+			Assert.False(Shown("NextPage"));
+		}
+		finally
+		{
+			powerUps.Clear();
+			powerUps.AddRange(all);
+		}
+	}
+
+	[Fact]
+	public void Bugopedia_APageWithNoBugIcon_LoadsItsText()
+	{
+		Boot.Fresh();
+		InfoPage page = UnityEngine.Object.Instantiate(MenuPrefabs.Page<InfoPage>("InfoPage")).GetComponent<InfoPage>();
+		page.bugIcon = null;
+		page.Init("Juice");
+		Assert.Equal(Localization.Get("Hint_Juice_Title").ToUpper(), page.title.text);
+	}
+
+	[Fact]
+	public void Leaderboards_SignedInWithNoConnection_TheIntroShowsTheGridAfterTheTimeout()
+	{
+		try
+		{
+			Open(() => { Boot.Server(); SignedIn(); });
+			Assert.True(Boot.Until(() => FacebookController.IsAuthenticated));
+			// The connection goes: the intro's check finds no server.
+			NetworkController.BASE_URL = "http://127.0.0.1:9/api/1/";
+			ToMap();
+			Boot.Do("tap Level 1");
+			Boot.Frames(6);
+			Assert.Equal("WelcomeScreenPopup", Popup());
+			Assert.False(Shown("Spinner"));
+			Assert.True(Shown("You"));
+		}
+		finally { SignedOut(); }
+	}
+
+	[Fact]
+	public void Views_ADisableDuringAFade_LeavesTheManagerWorking()
+	{
+		Open();
+		MainViewManager views = MainViewManager.Instance;
+		Boot.Do("tap Play");
+		Assert.True(views.IsViewChanging);
+		views.enabled = false;
+		Boot.Frames(0.5f);
+		views.enabled = true;
+		Boot.Frames(0.5f);
+		Assert.True(Shown("MainMenuView"));
+		ToMap();
+	}
+
+	[Fact]
+	public void LoadingOverlay_StaysHidden_WhenBlockersComeAndGoAfterLoading()
+	{
+		Open();
+		GameObject first = new GameObject("FirstBlocker"), second = new GameObject("SecondBlocker");
+		LoadingShader.AddBlocker(first);
+		LoadingShader.AddBlocker(second);
+		LoadingShader.RemoveBlocker(first);
+		LoadingShader.RemoveBlocker(second);
+		Assert.False(Shown("LoadingCover"));
+		Assert.True(LoadingShader.Loaded);
+	}
+
+	[Fact]
+	public void ConfirmPopup_ATimeoutWithOnlyACancelHandler_CancelsAndCloses()
+	{
+		Open();
+		int cancelled = 0;
+		PopupStack.Instance.ShowConfirm("lbl_quitApplication", "btn_No", "btn_Yes", () => cancelled++, null);
+		PopupStack.CurrentPopup.GetComponent<ConfirmPopup>().Lifetime = 0.5f;
+		Assert.True(Boot.Answered(() => cancelled > 0));
+		Boot.Frames(0.5f);
+		Assert.Equal(1, cancelled);
+		Assert.Null(Popup());
+	}
+
+	[Fact]
+	public void CloudSave_TheDesyncPopupShowsTheLocalSide_WithNoCloudAnswerHeld()
+	{
+		try
+		{
+			// Signed in with nothing in the cloud: the local progress is uploaded, and no cloud answer is kept.
+			Open(() => { Boot.Server(); SignedIn(); Stars("{\"1\":\"3\",\"2\":\"3\"}"); });
+			Assert.True(Boot.Until(() => FacebookController.IsAuthenticated));
+			Assert.True(Boot.Answered(() => ProgressSyncer.Instance.currentUserId != -1));
+			Messenger.Broadcast("DesyncProgress");
+			Boot.Frames(0.5f);
+			Assert.Equal("DesyncPopup", Popup());
+			Assert.Equal("2", Text("LocalLevel"));
+		}
+		finally { SignedOut(); }
+	}
 }
