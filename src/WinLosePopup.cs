@@ -422,8 +422,10 @@ public class WinLosePopup : MonoBehaviour
         pressableAvaibling.TurnOnButtonsPressable();
         CancelInvoke();
         bonusField.SetActive(true);
-        // coroutineCalc holds either the score or the juice count-up, whichever was started last.
-        StopCoroutine(coroutineCalc);
+        // coroutineCalc holds either the score or the juice count-up, whichever was started last;
+        // it is null until the effects start.
+        if (coroutineCalc != null)
+            StopCoroutine(coroutineCalc);
         score.text = LevelController.Instance.Score.ToString();
 
         StopCoroutine("StarsInit");
@@ -513,9 +515,9 @@ public class WinLosePopup : MonoBehaviour
         if (pressableAvaibling.canPressButtons)
         {
             pressableAvaibling.TurnOffButtonsPressable();
-            // A tap during the animation first shows the end state and leaves for the menu only
-            // after delayAfterAnim.
-            if (isAnimationFinish && !beforeClosing)
+            // A tap during the win animation first shows the end state and leaves for the menu only
+            // after delayAfterAnim; the lose panel has no animation and leaves at once.
+            if (!win.activeSelf || isAnimationFinish && !beforeClosing)
             {
                 ToMainMenu();
             }

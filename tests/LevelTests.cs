@@ -401,4 +401,16 @@ public class LevelTests
 		Assert.True(Objective.Completed);
 		Assert.True(Boot.Until(() => Boot.Find("WinScore") != null, 20), Program.Show());
 	}
+
+	[Fact]
+	public void TheLosePanelsMenuButtonLeavesAtOnce()
+	{
+		Boot.Level(1);
+		FoodEaten();
+		Boot.Do("tap GiveUp");
+		Assert.True(Boot.Until(() => Boot.Find("MenuLevel") != null, 5), Program.Show());
+		Boot.Do("tap MenuLevel");
+		// No win animation to finish first: the map is on its way at once.
+		Assert.Equal(Scene.MainMenu, SceneLoader.ToLoad);
+	}
 }
