@@ -71,8 +71,8 @@ public class PlateSlider : MonoBehaviour
             float y = radius * Mathf.Sin(counteri * Mathf.Deg2Rad);
             carouselItem.transform.localPosition = transform.InverseTransformPoint(center) + new Vector3(x, y, 0);
 
-            // Outside both edge bands the current scale is kept.
-            float scaleValue = carouselItem.transform.localScale.x;
+            // Outside both edge bands an item is at full size.
+            float scaleValue = 1;
 
             if (counteri > startAngle && counteri < startAngle + scaleAngle) 
             {
