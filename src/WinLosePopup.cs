@@ -418,9 +418,11 @@ public class WinLosePopup : MonoBehaviour
     /// </summary>
     void StopAnim()
     {
-        // StopAnim jumps every animation to its end state and reopens the buttons.
+        // StopAnim jumps every animation to its end state and reopens the buttons; the music is
+        // faded back in, as its pending fade-in is cancelled with the rest.
         pressableAvaibling.TurnOnButtonsPressable();
         CancelInvoke();
+        FadeIn();
         bonusField.SetActive(true);
         // coroutineCalc holds either the score or the juice count-up, whichever was started last;
         // it is null until the effects start.
@@ -450,7 +452,7 @@ public class WinLosePopup : MonoBehaviour
         bonusField.transform.GetChild(1).gameObject.SetActive(false);
         newPowerUp.SetActive(false);
         juice.SetActive(true);
-        winJuice.text = LevelController.Instance.juiceForLevel.ToString();
+        winJuice.text = "+ " + LevelController.Instance.juiceForLevel.ToString();
         isAnimationFinish = true;
     }
 
@@ -569,15 +571,13 @@ public class WinLosePopup : MonoBehaviour
     void StartPulse()
     {
         // The pulse targets the win panel's last child and hooks its press and drag-out events;
-        // each call adds the handlers again.
+        // a handler already hooked by an earlier win is not added again.
         selectButton = win.transform.GetChild(win.transform.childCount - 1).gameObject;
 
-        EventDelegate ed = new EventDelegate(InPress);
         UIEventTrigger t = selectButton.GetComponent<UIEventTrigger>();
-        t.onPress.Add(ed);
+        EventDelegate.Add(t.onPress, InPress);
 
-        ed = new EventDelegate(OnOut);
-        t.onDragOut.Add(ed);
+        EventDelegate.Add(t.onDragOut, OnOut);
         Pulse();
     }
 
