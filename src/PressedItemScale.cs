@@ -6,10 +6,10 @@ public class PressedItemScale : MonoBehaviour
 	public Vector3 pressedScale = new Vector3(0.9f, 0.9f, 0.9f);
 	public float duration = 0.2f;
 
-	void OnEnable()
+	void Awake()
 	{
-		// The rest scale is taken on enable, so a press always returns to the size the object had
-		// when shown.
+		// The rest scale is taken once, so an object hidden while pressed does not take the pressed
+		// scale for its rest size when shown again.
 		localScale = transform.localScale;
 	}
 

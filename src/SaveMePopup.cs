@@ -145,13 +145,13 @@ public class SaveMePopup : Popup
     public void RestoreFoodAndNapalm()
     {
         GameObject levelBar = ObjectiveLoader.Instance.levelBar;
-        levelBar.GetComponentInParent<UIPanel>().depth = GetComponent<UIPanel>().depth - 1;
         // With neither owned stock nor enough juice, only the mini store opens and nothing is
-        // spent.
+        // spent; this popup stays open, so the level bar stays above it.
         if (!Inventory.Instance.Available(PowerUp.RestoreFood) && !Inventory.Instance.AvailableWithJuice(PowerUp.RestoreFood))
             PopupStack.Instance.OpenPopup(NGUITools.AddChild(PopupStack.Instance.UIRoot, miniStorePopup));
         else
         {
+            levelBar.GetComponentInParent<UIPanel>().depth = GetComponent<UIPanel>().depth - 1;
             PlayerPrefsExt.SetInt("FirstSaveMe", 0);
             PlayerPrefsExt.Save();
             LevelController.Instance.saveMeUsed = true;

@@ -93,9 +93,8 @@ public class SaveMePopupOld : ConfirmPopup
 
     public void RestoreFoodAndNapalm()
     {
-        ObjectiveLoader.Instance.levelBar.GetComponentInParent<UIPanel>().depth = GetComponent<UIPanel>().depth - 1;
         // If it cannot be paid, the countdown stops and the mini store opens; closing the store
-        // restarts the countdown.
+        // restarts the countdown. The popup stays open, so the level bar stays above it.
         if (!Inventory.Instance.Available(PowerUp.RestoreFood) && !Inventory.Instance.AvailableWithJuice(PowerUp.RestoreFood))
         {
             Lifetime = 0;
@@ -106,6 +105,7 @@ public class SaveMePopupOld : ConfirmPopup
         }
         else
         {
+            ObjectiveLoader.Instance.levelBar.GetComponentInParent<UIPanel>().depth = GetComponent<UIPanel>().depth - 1;
             PlayerPrefsExt.SetInt("FirstSaveMe", 0);
             PlayerPrefsExt.Save();
 

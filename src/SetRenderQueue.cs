@@ -24,7 +24,8 @@ public class SetRenderQueue : MonoBehaviour {
 		}		
 		if (ren != null) {
 			// The shared material is copied so the queue change does not spread to every user of
-			// it.
+			// it; the copy of an earlier call is destroyed.
+			if (mMat != null) Destroy(mMat);
 			mMat = new Material(ren.sharedMaterial);
 			mMat.renderQueue = renderQueue;
 			ren.material = mMat;
