@@ -418,12 +418,16 @@ public class WinLosePopup : MonoBehaviour
     /// </summary>
     void StopAnim()
     {
-        // StopAnim jumps every animation to its end state and reopens the buttons.
+        // StopAnim jumps every animation to its end state and reopens the buttons; the music is
+        // faded back in, as its pending fade-in is cancelled with the rest.
         pressableAvaibling.TurnOnButtonsPressable();
         CancelInvoke();
+        FadeIn();
         bonusField.SetActive(true);
-        // coroutineCalc holds either the score or the juice count-up, whichever was started last.
-        StopCoroutine(coroutineCalc);
+        // coroutineCalc holds either the score or the juice count-up, whichever was started last;
+        // it is null until the effects start.
+        if (coroutineCalc != null)
+            StopCoroutine(coroutineCalc);
         score.text = LevelController.Instance.Score.ToString();
 
         StopCoroutine("StarsInit");
@@ -448,7 +452,7 @@ public class WinLosePopup : MonoBehaviour
         bonusField.transform.GetChild(1).gameObject.SetActive(false);
         newPowerUp.SetActive(false);
         juice.SetActive(true);
-        winJuice.text = LevelController.Instance.juiceForLevel.ToString();
+        winJuice.text = "+ " + LevelController.Instance.juiceForLevel.ToString();
         isAnimationFinish = true;
     }
 
@@ -513,9 +517,9 @@ public class WinLosePopup : MonoBehaviour
         if (pressableAvaibling.canPressButtons)
         {
             pressableAvaibling.TurnOffButtonsPressable();
-            // A tap during the animation first shows the end state and leaves for the menu only
-            // after delayAfterAnim.
-            if (isAnimationFinish && !beforeClosing)
+            // A tap during the win animation first shows the end state and leaves for the menu only
+            // after delayAfterAnim; the lose panel has no animation and leaves at once.
+            if (!win.activeSelf || isAnimationFinish && !beforeClosing)
             {
                 ToMainMenu();
             }
@@ -567,15 +571,13 @@ public class WinLosePopup : MonoBehaviour
     void StartPulse()
     {
         // The pulse targets the win panel's last child and hooks its press and drag-out events;
-        // each call adds the handlers again.
+        // a handler already hooked by an earlier win is not added again.
         selectButton = win.transform.GetChild(win.transform.childCount - 1).gameObject;
 
-        EventDelegate ed = new EventDelegate(InPress);
         UIEventTrigger t = selectButton.GetComponent<UIEventTrigger>();
-        t.onPress.Add(ed);
+        EventDelegate.Add(t.onPress, InPress);
 
-        ed = new EventDelegate(OnOut);
-        t.onDragOut.Add(ed);
+        EventDelegate.Add(t.onDragOut, OnOut);
         Pulse();
     }
 

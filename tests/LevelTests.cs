@@ -446,4 +446,16 @@ public class LevelTests
 		Boot.Do("tap Restart");
 		Assert.Equal(0, LevelController.Instance.ComboScoreForLevel);
 	}
+
+	[Fact]
+	public void TheLosePanelsMenuButtonLeavesAtOnce()
+	{
+		Boot.Level(1);
+		FoodEaten();
+		Boot.Do("tap GiveUp");
+		Assert.True(Boot.Until(() => Boot.Find("MenuLevel") != null, 5), Program.Show());
+		Boot.Do("tap MenuLevel");
+		// No win animation to finish first: the map is on its way at once.
+		Assert.Equal(Scene.MainMenu, SceneLoader.ToLoad);
+	}
 }
