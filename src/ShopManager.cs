@@ -162,6 +162,10 @@ public class ShopManager: MonoBehaviour
             {
                 currentInventory = config.text.toObject<ProductsCache>();
             }
+            else
+            {
+                currentInventory = new ProductsCache { products = new Product[0] };
+            }
         }
 
         OnProductsLoaded(false);
@@ -379,7 +383,7 @@ public class ShopManager: MonoBehaviour
             }
             // Logged once per item, so a bundle of juice and lives gives two events. The price is
             // sent in hundredths, e.g. 4.5 becomes 450.
-            AnaliticsManager.Instance.LogGA_BusinessEvent(item.sku + "_" + item.quantity,p.price_currency, (int)(p.externalPrice.quantity * 100), _iapOrigin);
+            AnaliticsManager.Instance.LogGA_BusinessEvent(item.sku + "_" + item.quantity,p.price_currency, p.externalPrice != null ? (int)(p.externalPrice.quantity * 100) : 0, _iapOrigin);
         }
 
         // Rewrites the cache because ad removal changed the product's qty.

@@ -93,4 +93,26 @@ public class SdkTests
 		Host.PrefsPath = Host.PrefsPath;
 		Assert.Equal(juice + GameSettings.Data.adRewardJuice, PlayerPrefsExt.GetInt("Juice"));
 	}
+
+	// A catalogue product without an external price, reported bought by the internal shop: granted, and the purchase completes.
+	[Fact]
+	public void AnInternalPurchaseCompletes()
+	{
+		Boot.Fresh();
+		PlayerPrefsExt.SetString("inventory_cached", "{\"d\":[{\"s\":\"juice_gift\",\"it\":[{\"s\":\"juice\",\"q\":50}],\"pr\":[],\"ct\":[\"juice\"]}]}");
+		Application.LoadLevel("InitLoading");
+		Assert.True(Boot.Until(() => Application.loadedLevelName == "MainMenu" && LoadingShader.Loaded));
+		Boot.Frames(1);
+		int juice = Inventory.Instance.Juice;
+		bool completed = false;
+		Callback onDone = () => completed = true;
+		Messenger.AddListener("OnPurchaseCompleted", onDone);
+		try
+		{
+			ShopManager.Instance.GetComponent<ShopInternal>().purchaseCompleteEvent("juice_gift");
+			Assert.True(completed);
+			Assert.Equal(juice + 50, Inventory.Instance.Juice);
+		}
+		finally { Messenger.RemoveListener("OnPurchaseCompleted", onDone); }
+	}
 }

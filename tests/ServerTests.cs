@@ -105,4 +105,13 @@ public class ServerTests
 		Assert.NotNull(Boot.Find("InviteFriends"));
 		Assert.Null(Boot.Find("Connect"));
 	}
+
+	// On a first launch a shop made on first use, with no catalogue cached or configured, fetches the server's.
+	[Fact]
+	public void AShopMadeOnFirstUseFetchesTheCatalogue()
+	{
+		Boot.Fresh();
+		Boot.Server();
+		Assert.True(Boot.Answered(() => ShopManager.Instance.Find("juice_small") != null));
+	}
 }
