@@ -55,8 +55,9 @@ public class ProgressSyncer : MonoBehaviour
 		}
 		else
 		{
-			// -1 means no account has been linked on this device yet.
-			if (currentUserId == -1) // first authenticated
+			// -1 means no account has been linked on this device yet; another account is linked
+			// afresh the same way.
+			if (currentUserId == -1 || currentUserId != progressResponse.userId) // first authenticated
 			{
 				if (currentProgressData.OverrideLocalCondition())
 				{
@@ -69,8 +70,6 @@ public class ProgressSyncer : MonoBehaviour
 			}
 			else
 			{
-				// When the account differs from the linked one nothing is done and synchronizing
-				// stays true.
 				if (currentUserId == progressResponse.userId) 
 				{							
 					if (currentProgressData.OverrideRemoteCondition(progressResponse.progressData))

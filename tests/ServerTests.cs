@@ -106,6 +106,29 @@ public class ServerTests
 		Assert.Null(Boot.Find("Connect"));
 	}
 
+	// A device linked to another account signs in with nothing done locally: it takes this account's cloud copy, as at a
+	// first sign-in.
+	[Fact]
+	public void ADeviceLinkedToAnotherAccountTakesThisAccountsProgress()
+	{
+		const string stars = "{\"1\":\"3\"}";
+		Boot.Start();
+		Boot.Server();
+		PlayerPrefs.SetString("Stars for levels", stars);
+		MainMenu();
+		FacebookController.Instance.LoginWithPlugin();
+		Assert.True(Boot.Answered(() => PlayerPrefsExt.GetInt("UserId", -1) != -1));
+		int id = PlayerPrefsExt.GetInt("UserId", -1);
+
+		Boot.Start();
+		Boot.Server(true);
+		PlayerPrefsExt.SetInt("UserId", id + 1);
+		MainMenu();
+		FacebookController.Instance.LoginWithPlugin();
+		Assert.True(Boot.Answered(() => PlayerPrefs.GetString("Stars for levels") == stars));
+		Assert.Equal(id, PlayerPrefsExt.GetInt("UserId", -1));
+	}
+
 	// On a first launch a shop made on first use, with no catalogue cached or configured, fetches the server's.
 	[Fact]
 	public void AShopMadeOnFirstUseFetchesTheCatalogue()
