@@ -431,8 +431,11 @@ public class FacebookController : MonoBehaviour
 	
 	void OnFriendmapLeaderbords(LeaderboardsResponse response)
 	{
-		friendmapLeaderboards = response.levels;
-		Messenger.Broadcast("OnFriendmapLeaderboardsUpdated");
+		if(response.code == 200 && response.levels != null)
+		{
+			friendmapLeaderboards = response.levels;
+			Messenger.Broadcast("OnFriendmapLeaderboardsUpdated");
+		}
 	}
 	
 	public List<LevelInfo> GetFriendsRange(int start, int end)

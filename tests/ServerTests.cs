@@ -129,6 +129,23 @@ public class ServerTests
 		Assert.Equal(id, PlayerPrefsExt.GetInt("UserId", -1));
 	}
 
+	// The friends' map is refused while signed out; signing in afterwards fetches it and completes.
+	[Fact]
+	public void ARefusedFriendMapIsFetchedAgainAtSignIn()
+	{
+		Boot.Start();
+		Boot.Server();
+		FacebookAndroid.localAccessToken = "";
+		MainMenu();
+		FacebookController.Instance.fetchLeaderboardsForFriendMap();
+		Assert.True(Boot.Answered(() => FacebookController.Instance.GetComponent<Request>() == null));
+		FacebookAndroid.localAccessToken = Boot.FacebookToken;
+		FacebookController.Instance.LoginWithPlugin();
+		Assert.True(Boot.Answered(() => FacebookController.IsAuthenticated));
+		Assert.True(Boot.Answered(() => FacebookController.Instance.GetComponent<Request>() == null));
+		Assert.NotNull(FacebookController.Instance.friendmapLeaderboards);
+	}
+
 	// On a first launch a shop made on first use, with no catalogue cached or configured, fetches the server's.
 	[Fact]
 	public void AShopMadeOnFirstUseFetchesTheCatalogue()
