@@ -59,7 +59,8 @@ namespace Audio
         public bool PlaySound(string theId)
         {
             Sound theSound = new Sound(Resources.Load(theId, typeof(AudioClip)) as AudioClip);
-            Debug.Log(theSound.AudioClip.name);
+            if (theSound.AudioClip != null)
+                Debug.Log(theSound.AudioClip.name);
             return PlaySound(theSound);
         }
 
