@@ -26,6 +26,12 @@ public class DailyReminderNotification : MonoBehaviour
         LocalNotificationsManager.ClearNotificationsCallback += OnClearNotificationsCallback;
     }
 
+    private void OnDestroy()
+    {
+        LocalNotificationsManager.ScheduleLocalNotificationsCallback -= OnScheduleLocalNotifications;
+        LocalNotificationsManager.ClearNotificationsCallback -= OnClearNotificationsCallback;
+    }
+
 #endregion
 
 

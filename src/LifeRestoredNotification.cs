@@ -21,6 +21,13 @@ public class LifeRestoredNotification : MonoBehaviour
         LocalNotificationsManager.ClearNotificationsCallback += OnClearNotificationsCallback;
     }
 
+    private void OnDestroy()
+    {
+        LocalNotificationsManager.ScheduleLocalNotificationsCallback -= OnScheduleLocalNotifications;
+
+        LocalNotificationsManager.ClearNotificationsCallback -= OnClearNotificationsCallback;
+    }
+
 #endregion
 
 
