@@ -114,7 +114,7 @@ public class LivesController : MonoBehaviour
         if (loaded && LivesCount < GameSettings.Instance.maxLivesCount)
         {
             // Example: refill time 600 s and 1300 s elapsed give 2 lives added, capped at the max.
-            // The timer then restarts from now, so the leftover 100 s is lost.
+            // The timer then moves on by the 1200 s used, so the leftover 100 s counts.
             var dif = DateTime.Now.Subtract(restoreTimerStart);
             var difSeconds = (int)dif.TotalSeconds;
             var addCount = difSeconds / GameSettings.Data.lifeRefillTime;
@@ -128,7 +128,7 @@ public class LivesController : MonoBehaviour
                     LivesCount++;
                 }
 
-                restoreTimerStart = DateTime.Now;
+                restoreTimerStart = restoreTimerStart.AddSeconds(difSeconds - difSeconds % GameSettings.Data.lifeRefillTime);
             }
         }
 

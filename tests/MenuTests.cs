@@ -207,7 +207,8 @@ public class MenuTests
 		Assert.Equal(4, LivesController.Instance.LivesCount);
 		Assert.Equal(4, LivesShown());
 		Assert.True(Shown("LivesTimer"));
-		Assert.StartsWith("29:", Text("LivesTimerTime"));
+		// The 60 s past the refill count toward the next life.
+		Assert.StartsWith("28:", Text("LivesTimerTime"));
 
 		// Restarted on the same prefs: the refill was saved, the clock restarted from it.
 		Restart();
