@@ -83,6 +83,7 @@ public class ShopManager: MonoBehaviour
         }
         else
         {
+            enabled = false;
             Destroy(gameObject);
             return;
         }
@@ -328,6 +329,7 @@ public class ShopManager: MonoBehaviour
         // Whether closing the popup unpauses depends on whether the mini store was opened from the
         // power-up button.
         s_congrat.SetOnCancel(unpauseAfterCongrat);
+        unpauseAfterCongrat = false;
 
         PopupStack.Instance.OpenPopup(p_congrat);
     }
