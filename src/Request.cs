@@ -150,6 +150,8 @@ public class Request: MonoBehaviour
 					if(OnFailure != null)
 						OnFailure();
 			}
+			
+			www.Dispose();
 		}
 		else
 		{
