@@ -30,17 +30,24 @@ public class ServerTests
 		Assert.Equal(juice + GameSettings.Data.juiceOnSignIn, Inventory.Instance.Juice);
 	}
 
-	// One device signs in and uploads its stars; a fresh device signing in as the same user gets them.
-	[Fact]
-	public void ProgressGoesUpFromOneDeviceAndDownToAnother()
+	// A device with these stars signs in and uploads them; returns the user id it is then linked to.
+	static int Upload(string stars)
 	{
-		const string stars = "{\"1\":\"3\",\"2\":\"2\"}";
 		Boot.Start();
 		Boot.Server();
 		PlayerPrefs.SetString("Stars for levels", stars);
 		MainMenu();
 		FacebookController.Instance.LoginWithPlugin();
 		Assert.True(Boot.Answered(() => PlayerPrefsExt.GetInt("UserId", -1) != -1));
+		return PlayerPrefsExt.GetInt("UserId", -1);
+	}
+
+	// One device signs in and uploads its stars; a fresh device signing in as the same user gets them.
+	[Fact]
+	public void ProgressGoesUpFromOneDeviceAndDownToAnother()
+	{
+		const string stars = "{\"1\":\"3\",\"2\":\"2\"}";
+		Upload(stars);
 
 		Boot.Start();
 		Boot.Server(true);
@@ -112,13 +119,7 @@ public class ServerTests
 	public void ADeviceLinkedToAnotherAccountTakesThisAccountsProgress()
 	{
 		const string stars = "{\"1\":\"3\"}";
-		Boot.Start();
-		Boot.Server();
-		PlayerPrefs.SetString("Stars for levels", stars);
-		MainMenu();
-		FacebookController.Instance.LoginWithPlugin();
-		Assert.True(Boot.Answered(() => PlayerPrefsExt.GetInt("UserId", -1) != -1));
-		int id = PlayerPrefsExt.GetInt("UserId", -1);
+		int id = Upload(stars);
 
 		Boot.Start();
 		Boot.Server(true);
