@@ -83,6 +83,7 @@ public class ShopManager: MonoBehaviour
         }
         else
         {
+            enabled = false;
             Destroy(gameObject);
             return;
         }
@@ -161,6 +162,10 @@ public class ShopManager: MonoBehaviour
             if (config != null)
             {
                 currentInventory = config.text.toObject<ProductsCache>();
+            }
+            else
+            {
+                currentInventory = new ProductsCache { products = new Product[0] };
             }
         }
 
@@ -324,6 +329,7 @@ public class ShopManager: MonoBehaviour
         // Whether closing the popup unpauses depends on whether the mini store was opened from the
         // power-up button.
         s_congrat.SetOnCancel(unpauseAfterCongrat);
+        unpauseAfterCongrat = false;
 
         PopupStack.Instance.OpenPopup(p_congrat);
     }
@@ -379,7 +385,7 @@ public class ShopManager: MonoBehaviour
             }
             // Logged once per item, so a bundle of juice and lives gives two events. The price is
             // sent in hundredths, e.g. 4.5 becomes 450.
-            AnaliticsManager.Instance.LogGA_BusinessEvent(item.sku + "_" + item.quantity,p.price_currency, (int)(p.externalPrice.quantity * 100), _iapOrigin);
+            AnaliticsManager.Instance.LogGA_BusinessEvent(item.sku + "_" + item.quantity,p.price_currency, p.externalPrice != null ? (int)(p.externalPrice.quantity * 100) : 0, _iapOrigin);
         }
 
         // Rewrites the cache because ad removal changed the product's qty.

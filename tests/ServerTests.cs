@@ -30,17 +30,24 @@ public class ServerTests
 		Assert.Equal(juice + GameSettings.Data.juiceOnSignIn, Inventory.Instance.Juice);
 	}
 
-	// One device signs in and uploads its stars; a fresh device signing in as the same user gets them.
-	[Fact]
-	public void ProgressGoesUpFromOneDeviceAndDownToAnother()
+	// A device with these stars signs in and uploads them; returns the user id it is then linked to.
+	static int Upload(string stars)
 	{
-		const string stars = "{\"1\":\"3\",\"2\":\"2\"}";
 		Boot.Start();
 		Boot.Server();
 		PlayerPrefs.SetString("Stars for levels", stars);
 		MainMenu();
 		FacebookController.Instance.LoginWithPlugin();
 		Assert.True(Boot.Answered(() => PlayerPrefsExt.GetInt("UserId", -1) != -1));
+		return PlayerPrefsExt.GetInt("UserId", -1);
+	}
+
+	// One device signs in and uploads its stars; a fresh device signing in as the same user gets them.
+	[Fact]
+	public void ProgressGoesUpFromOneDeviceAndDownToAnother()
+	{
+		const string stars = "{\"1\":\"3\",\"2\":\"2\"}";
+		Upload(stars);
 
 		Boot.Start();
 		Boot.Server(true);
@@ -104,5 +111,48 @@ public class ServerTests
 		Assert.Equal("330", Assert.Single(rows, f => f.name != "You").score.text);
 		Assert.NotNull(Boot.Find("InviteFriends"));
 		Assert.Null(Boot.Find("Connect"));
+	}
+
+	// A device linked to another account signs in with nothing done locally: it takes this account's cloud copy, as at a
+	// first sign-in.
+	[Fact]
+	public void ADeviceLinkedToAnotherAccountTakesThisAccountsProgress()
+	{
+		const string stars = "{\"1\":\"3\"}";
+		int id = Upload(stars);
+
+		Boot.Start();
+		Boot.Server(true);
+		PlayerPrefsExt.SetInt("UserId", id + 1);
+		MainMenu();
+		FacebookController.Instance.LoginWithPlugin();
+		Assert.True(Boot.Answered(() => PlayerPrefs.GetString("Stars for levels") == stars));
+		Assert.Equal(id, PlayerPrefsExt.GetInt("UserId", -1));
+	}
+
+	// The friends' map is refused while signed out; signing in afterwards fetches it and completes.
+	[Fact]
+	public void ARefusedFriendMapIsFetchedAgainAtSignIn()
+	{
+		Boot.Start();
+		Boot.Server();
+		FacebookAndroid.localAccessToken = "";
+		MainMenu();
+		FacebookController.Instance.fetchLeaderboardsForFriendMap();
+		Assert.True(Boot.Answered(() => FacebookController.Instance.GetComponent<Request>() == null));
+		FacebookAndroid.localAccessToken = Boot.FacebookToken;
+		FacebookController.Instance.LoginWithPlugin();
+		Assert.True(Boot.Answered(() => FacebookController.IsAuthenticated));
+		Assert.True(Boot.Answered(() => FacebookController.Instance.GetComponent<Request>() == null));
+		Assert.NotNull(FacebookController.Instance.friendmapLeaderboards);
+	}
+
+	// On a first launch a shop made on first use, with no catalogue cached or configured, fetches the server's.
+	[Fact]
+	public void AShopMadeOnFirstUseFetchesTheCatalogue()
+	{
+		Boot.Fresh();
+		Boot.Server();
+		Assert.True(Boot.Answered(() => ShopManager.Instance.Find("juice_small") != null));
 	}
 }
