@@ -23,9 +23,8 @@ public static class MainMenuScene
 		return root;
 	}
 
-	// The first scene, loaded once: it also holds the shop, which lives across scenes and can't meet a copy of itself
-	// (a copy's OnEnable would reach for the store components that only the first one adds), and the ad trigger, which
-	// must be listening before the settings load on this scene's first frame.
+	// The first scene, loaded once: it also holds the shop, which lives across scenes (a copy of it disables and destroys
+	// itself), and the ad trigger, which must be listening before the settings load on this scene's first frame.
 	public static void InitLoading()
 	{
 		new GameObject("OBBDownloader").AddComponent<OBBDownloader>();
