@@ -21,6 +21,13 @@ public class RewardNotification : MonoBehaviour
         LocalNotificationsManager.ClearNotificationsCallback += OnClearNotificationsCallback;
     }
 
+    private void OnDestroy()
+    {
+        LocalNotificationsManager.ScheduleLocalNotificationsCallback -= OnScheduleLocalNotifications;
+
+        LocalNotificationsManager.ClearNotificationsCallback -= OnClearNotificationsCallback;
+    }
+
 #endregion
 
 
