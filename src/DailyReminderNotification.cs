@@ -71,14 +71,14 @@ public class DailyReminderNotification : MonoBehaviour
 
     public static int CalculateDelay(int days)
     {
-        System.DateTime dateTime1 = System.DateTime.Now;
+        System.DateTime now = System.DateTime.Now;
 
-        System.DateTime dateTime2 = new System.DateTime(dateTime1.Year, dateTime1.Month, dateTime1.Day,
+        System.DateTime reminderTime = new System.DateTime(now.Year, now.Month, now.Day,
             GameSettings.Data.pushTimerHour, GameSettings.Data.pushTimerMinute, 0);
 
-        dateTime2 = dateTime2.AddDays(days);
+        reminderTime = reminderTime.AddDays(days);
 
-        return (int) (dateTime2 - dateTime1).TotalSeconds;
+        return (int) (reminderTime - now).TotalSeconds;
     }
 
 #endregion
