@@ -51,7 +51,7 @@ public class Bugopedia : MonoBehaviour
         // Uses the active tab's grid, so the page must belong to the active tab.
         int lenght = activeTab.childCount;
 
-        int n = (int)(obj.GetComponent<InfoPage>().index + 1);
+        int n = obj.GetComponent<InfoPage>().index + 1;
 
         if (n < lenght)
         {
@@ -95,8 +95,8 @@ public class Bugopedia : MonoBehaviour
         if (indicatorSeries != null) 
         {
             // pageIndex is saved for SwitchPage, which steps from it.
-            pageIndex = (int)page.GetComponent<InfoPage>().index;
-            GameObject currentIndicator = indicatorSeries.transform.GetChild((int)pageIndex).gameObject;
+            pageIndex = page.GetComponent<InfoPage>().index;
+            GameObject currentIndicator = indicatorSeries.transform.GetChild(pageIndex).gameObject;
             currentIndicator.GetComponent<UIToggle>().value = true;
 
             // The first page hides the left arrow and the last page hides the right one. A
