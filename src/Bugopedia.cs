@@ -49,13 +49,13 @@ public class Bugopedia : MonoBehaviour
         obj.SendMessage("LoadResource");
         Transform activeTab = GetActiveTab().transform.GetChild(0);
         // Uses the active tab's grid, so the page must belong to the active tab.
-        int lenght = activeTab.childCount;
+        int pageCount = activeTab.childCount;
 
-        int n = obj.GetComponent<InfoPage>().index + 1;
+        int nextIndex = obj.GetComponent<InfoPage>().index + 1;
 
-        if (n < lenght)
+        if (nextIndex < pageCount)
         {
-            activeTab.GetChild(n).SendMessage("LoadResource");
+            activeTab.GetChild(nextIndex).SendMessage("LoadResource");
 
         }
     }
@@ -211,11 +211,11 @@ public class Bugopedia : MonoBehaviour
         // The group is set on the prefab before cloning, so every indicator of this tab inherits
         // it.
         pageIndicatorPrefab.GetComponent<UIToggle>().group = groupIndex;
-        foreach (string o in list)
+        foreach (string key in list)
         {   
             // Add pages for scroll
             GameObject infoObj = NGUITools.AddChild(pages.transform.GetChild(0).gameObject, prefab);
-            infoObj.SendMessage("FirstInit", o);
+            infoObj.SendMessage("FirstInit", key);
             infoObj.GetComponent<InfoPage>().index = i;
             //Add toggle button 
             GameObject pageIndicatorObject = NGUITools.AddChild(indicator, pageIndicatorPrefab);
