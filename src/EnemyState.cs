@@ -87,7 +87,7 @@ public class FlyingState : EnemyState
 		enemy.elipseHeight -= Time.deltaTime * enemy.approximationSpeed * LevelController.Instance.speed;
 		// Converts the parameter from radians to degrees and adds 90 so the sprite faces along the
 		// ellipse tangent.
-		enemy.transform.eulerAngles = new Vector3(0f, 0f, enemy.param * (180f / (float)Mathf.PI) + 90 * enemy.counterclockwise);
+		enemy.transform.eulerAngles = new Vector3(0f, 0f, enemy.param * (180f / Mathf.PI) + 90 * enemy.counterclockwise);
 	}
 }
 
