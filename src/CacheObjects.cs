@@ -89,7 +89,7 @@ public class Product: JsonInterface
 	public override void FromJson (System.Collections.Hashtable json)
 	{
 		if( json.Contains("s")) {
-			sku = (string)json[ "s"];;
+			sku = (string)json[ "s"];
 		}
 		if (json.Contains("it")) {
 			items = (json ["it"] as System.Collections.ArrayList).toList<Item>();
@@ -99,19 +99,19 @@ public class Product: JsonInterface
 		}
 		
 		if( json.Contains("tl")) {
-			title = (string)json[ "tl"];;
+			title = (string)json[ "tl"];
 		}
 		
 		if( json.Contains("ts")) {
-			subTitle = (string)json[ "ts"];;
+			subTitle = (string)json[ "ts"];
 		}
 		
 		if( json.Contains("ds")) {
-			description = (string)json[ "ds"];;
+			description = (string)json[ "ds"];
 		}
 		
 		if( json.Contains("im")) {
-			image = (string)json[ "im"];;
+			image = (string)json[ "im"];
 		}
 
 		if (json.Contains("ab")) {
@@ -123,7 +123,7 @@ public class Product: JsonInterface
 		}
 
 		if( json.Contains("q")) {
-			qty = (int)json[ "q"];;
+			qty = (int)json[ "q"];
 		}
 
 		// The first item of the first price is used as the displayed store price; null when either
