@@ -10,8 +10,7 @@ public class BugsObjectiveWelcome : ObjectiveWelcome
     protected override void ReadParams(ObjectiveData data)
     {
         base.ReadParams(data);
-        int multiplier = data.amount;
-        counterLabel.text = string.Format(Localization.Get("lbl_KillBugsObjective"), multiplier.ToString());
+        counterLabel.text = string.Format(Localization.Get("lbl_KillBugsObjective"), data.amount.ToString());
     }
 
 }
