@@ -209,8 +209,7 @@ public class BaseViewManager : MonoBehaviour {
 
 	protected virtual void _OnShowViewFinished(UnityEngine.GameObject viewObject)
 	{
-        var go = viewObject;
-        var tween = go.GetComponent<TweenAlpha>();
+        var tween = viewObject.GetComponent<TweenAlpha>();
         if (tween != null)
         {
             // Sets the root alpha to fully visible so a skipped or finished fade never leaves it
@@ -218,10 +217,10 @@ public class BaseViewManager : MonoBehaviour {
             tween.value = 1;
         }
 
-        go.SetActive(true);
+        viewObject.SetActive(true);
 
         // The root must have a UIPanel.
-        go.GetComponent<UIPanel>().Refresh();
+        viewObject.GetComponent<UIPanel>().Refresh();
         IsViewChanging = false;
 	}
 
