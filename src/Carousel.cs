@@ -20,8 +20,8 @@ public class Carousel : MonoBehaviour
         // example, 8 items at 45 degrees fill a 360 degree ring.
         for (int i = 0; i < itemsCount; i++) 
         {
-            GameObject b = NGUITools.AddChild(transform.gameObject, CarouselItemGameObject);            
-            AddCarouselItem(b);
+            GameObject item = NGUITools.AddChild(transform.gameObject, CarouselItemGameObject);            
+            AddCarouselItem(item);
         }
         Reposition();
     }
@@ -31,20 +31,20 @@ public class Carousel : MonoBehaviour
         for (int i = 0; i < items.Count; i++) 
         {
             CarouselItem carouselItem = items[i].GetComponent<CarouselItem>();
-            float counteri = carouselItem.counter;
+            float angle = carouselItem.counter;
 
-            counteri += delta;
+            angle += delta;
             // Wraps one range back, so angles stay in (0, range] while delta is positive; negative
             // deltas are never wrapped.
-            if (counteri > range) 
+            if (angle > range) 
             {
-                counteri -= range;
+                angle -= range;
             }
             // Polar to local position: angle 90 with radius 650 gives (0, 650).
-            float x = radius * Mathf.Cos(counteri * Mathf.Deg2Rad);
-            float y = radius * Mathf.Sin(counteri * Mathf.Deg2Rad);
+            float x = radius * Mathf.Cos(angle * Mathf.Deg2Rad);
+            float y = radius * Mathf.Sin(angle * Mathf.Deg2Rad);
             carouselItem.transform.localPosition = new Vector3(x, y, 0);
-            carouselItem.counter = counteri;
+            carouselItem.counter = angle;
         }
     }
 
