@@ -9,7 +9,7 @@ public class CameraShake : MonoBehaviour {
 	public float shakeAmount = 10;
 	Vector3 originalPos;
 	float shakeDecreaseFactor;
-	bool timeScale = false;
+	bool useTimeScale = false;
 	
 	void OnEnable() {
 		originalPos = transform.localPosition;
@@ -18,17 +18,17 @@ public class CameraShake : MonoBehaviour {
 		if (shake > 0) {
 			// -1 turns off the decay of the shake strength.
 			if (shakeDecreaseFactor > -1) {
-				// With timeScale set, dividing by Time.timeScale keeps the decay at real time
+				// With useTimeScale set, dividing by Time.timeScale keeps the decay at real time
 				// speed.
-				shakeAmount -= Time.deltaTime * shakeDecreaseFactor / (timeScale? Time.timeScale : 1);
+				shakeAmount -= Time.deltaTime * shakeDecreaseFactor / (useTimeScale? Time.timeScale : 1);
 				if (shakeAmount < 0) {
 					shakeAmount = 0;
 				}
 			}
 			transform.localPosition = originalPos + (Vector3)(Random.insideUnitCircle * shakeAmount);
-		shake -= Time.deltaTime * decreaseFactor / (timeScale? Time.timeScale : 1);
+		shake -= Time.deltaTime * decreaseFactor / (useTimeScale? Time.timeScale : 1);
 	} else if (shake != 0) {
-		timeScale = false;
+		useTimeScale = false;
 		shake = 0;
 	transform.localPosition = originalPos;
 		shakeDecreaseFactor = -1;
@@ -55,7 +55,7 @@ public class CameraShake : MonoBehaviour {
 		this.shake = timer;
 		this.shakeAmount = power;
 		this.shakeDecreaseFactor = shakeDecreaseFactorValue;
-		this.timeScale = useTimeScale;
+		this.useTimeScale = useTimeScale;
 		if (updatePosition)
 		{
 			UpdatePosition();
