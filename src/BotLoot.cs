@@ -34,29 +34,29 @@ public class BotLoot : Loot {
 
     void Start()
     {
-        float radius = 50;
+        float margin = 50;
         // The screen minus a 50 pixel margin, used to test whether points are near the edge.
-        float resolutionWidth = Screen.width - radius;
-        float resolutionHeight = Screen.height - radius;
+        float resolutionWidth = Screen.width - margin;
+        float resolutionHeight = Screen.height - margin;
 
-        Vector2 todir = transform.position - Food.Instance.Position;
+        Vector2 foodToLoot = transform.position - Food.Instance.Position;
 
         float angle = Random.Range(-maxAngle, maxAngle);
-        Vector2 dir = Helper.RotateVector2(todir, angle);
+        Vector2 dir = Helper.RotateVector2(foodToLoot, angle);
 
         // A point twice as far out from the castle as the loot; if it is off-screen the drop
         // distance is divided instead of multiplied.
-        Vector2 positionNextToCastle = todir * 2;
+        Vector2 positionNextToCastle = foodToLoot * 2;
         Vector2 screenNextToCastle = Camera.main.WorldToScreenPoint(positionNextToCastle);
         Vector2 screenPosition = Camera.main.WorldToScreenPoint(transform.position);
         
-        if (screenPosition.x < radius || screenPosition.x > resolutionWidth || screenPosition.y < radius || screenPosition.y > resolutionHeight)
+        if (screenPosition.x < margin || screenPosition.x > resolutionWidth || screenPosition.y < margin || screenPosition.y > resolutionHeight)
         {
             // Loot that spawns near the edge gets 1.2 times the distance.
             maxDistance *= 1.2f;
         }
 
-        if (screenNextToCastle.x < radius || screenNextToCastle.x > resolutionWidth || screenNextToCastle.y < radius || screenNextToCastle.y > resolutionHeight)
+        if (screenNextToCastle.x < margin || screenNextToCastle.x > resolutionWidth || screenNextToCastle.y < margin || screenNextToCastle.y > resolutionHeight)
         {
             dir /= maxDistance;
         } else
