@@ -98,14 +98,14 @@ public class ActionData : JsonInterface {
 		// lists. Each inner element must be a boxed int.
 		if (json.Contains("paths")) {
 			paths = new List<IntListWrapper>();
-			List<ArrayList> l = ((ArrayList)json["paths"]).asList<ArrayList>();
+			List<ArrayList> pathLists = ((ArrayList)json["paths"]).asList<ArrayList>();
 
-			for (int i = 0; i < l.Count; i++) {
-				IntListWrapper w = new IntListWrapper();
-				for (int u = 0; u < l[i].Count; u++) {
-					w.list.Add((int)l[i][u]);
+			for (int i = 0; i < pathLists.Count; i++) {
+				IntListWrapper wrapper = new IntListWrapper();
+				for (int u = 0; u < pathLists[i].Count; u++) {
+					wrapper.list.Add((int)pathLists[i][u]);
 				}
-				paths.Add(w);
+				paths.Add(wrapper);
 			}
 		}
 
