@@ -76,8 +76,8 @@ public class AskFriendsPopup : MonoBehaviour {
 		List<FacebookFriend> friends = FacebookController.Instance.ingameFriends;
 		
 		// At most MaxFriendsCount entries are shown, so 40 friends give 27 rows.
-		int k = Mathf.Clamp(friends.Count, 0, MaxFriendsCount);
-		for (int i = 0; i < k; i++)
+		int shownCount = Mathf.Clamp(friends.Count, 0, MaxFriendsCount);
+		for (int i = 0; i < shownCount; i++)
 		{
 			GameObject item = NGUITools.AddChild(table, friend);
 			

@@ -74,8 +74,8 @@ public class DailyPopup : MonoBehaviour {
 		
 		List<FacebookFriend> friends = FacebookController.Instance.ingameFriends;
 
-		int k = Mathf.Clamp(friends.Count, 0, MaxFriendsCount);
-		for (int i = 0; i < k; i++)
+		int shownCount = Mathf.Clamp(friends.Count, 0, MaxFriendsCount);
+		for (int i = 0; i < shownCount; i++)
 		{
 			GameObject item = NGUITools.AddChild(table, ingamefriend);
 			
