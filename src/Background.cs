@@ -12,10 +12,10 @@ public class Background : MonoBehaviour {
 	
 //--=--
 	public void Resize() {
-		var height = Camera.main.orthographicSize * 2.0f;
-		var worldScreenHeight = GetComponent<SpriteRenderer>().sprite.bounds.size.y;
+		var worldScreenHeight = Camera.main.orthographicSize * 2.0f;
+		var spriteHeight = GetComponent<SpriteRenderer>().sprite.bounds.size.y;
 		// Fits the sprite height to the camera view; the inspector scale then stretches only y.
-		var scale = height / worldScreenHeight;
+		var scale = worldScreenHeight / spriteHeight;
 		gameObject.transform.localScale = new Vector3(scale, scale * this.scale, 1);
 	}
 }
