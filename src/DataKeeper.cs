@@ -40,8 +40,7 @@ public class DataKeeper : MonoBehaviour {
 		if (_instance != null)
 			_instance.RemoveSelf();
 
-		GameObject kpPrefab = Resources.Load<GameObject>(prefabName);
-		Instantiate(kpPrefab);
+		Instantiate(Resources.Load<GameObject>(prefabName));
 
 		BundleManager.Instance.UnloadAll();
 
