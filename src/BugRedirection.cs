@@ -14,8 +14,7 @@ public class BugRedirection : MonoBehaviour {
     {
         if (Enemy.enemies.ContainsKey(collisionObject.gameObject))
         {
-            Vector3 targetPosition = CalculateTarget(collisionObject.transform.position);
-            ChangeTarget(collisionObject.gameObject, targetPosition);
+            ChangeTarget(collisionObject.gameObject, CalculateTarget(collisionObject.transform.position));
         }
     }
 
