@@ -26,13 +26,13 @@ public class Bugopedia : MonoBehaviour
 
     void Start()
     {
-        KeysForBugopediaObject k = KeysForBugopediaObject.Instance;
+        KeysForBugopediaObject keys = KeysForBugopediaObject.Instance;
 
         // The last argument is a separate UIToggle group per tab, so the indicators of one tab do
         // not clear another's.
-        InitTab(k.GetHints(), infoPrefab, hintsTab, hintsIndicator, 2);
-        InitTab(k.GetPowerUps(), powerUpPrefab, powerUpsTab, powerUpsIndicator, 3);
-        InitTab(k.GetBugs(), infoPrefab, bugsTab, bugsIndicator, 4);
+        InitTab(keys.GetHints(), infoPrefab, hintsTab, hintsIndicator, 2);
+        InitTab(keys.GetPowerUps(), powerUpPrefab, powerUpsTab, powerUpsIndicator, 3);
+        InitTab(keys.GetBugs(), infoPrefab, bugsTab, bugsIndicator, 4);
 
         // Reset after InitTab fills the grids, so each scroll starts at the first page.
         hintsTab.GetComponent<UIScrollView>().ResetPosition();
