@@ -21,7 +21,7 @@ public abstract class Enemy : PauseBehaviour {
     /// Next free sorting order; every SortingOrder set raises it past this bug's renderers so later
     /// bugs draw above.
     /// </summary>
-    public static int sortingOrder = 0;
+    public static int nextSortingOrder = 0;
     public static int enemyCount = 0;
     /// <summary>
     /// While set, taps do no damage to any bug.
@@ -125,7 +125,7 @@ public abstract class Enemy : PauseBehaviour {
             _sortingOrder = value;
             _sortingOrderDirty = true;
 			// Example: order 10 with 3 renderers pushes the global counter to at least 14.
-			sortingOrder = Mathf.Max(sortingOrder, 
+			nextSortingOrder = Mathf.Max(nextSortingOrder, 
 			                         _sortingOrder + spriteRenderers.Length + 1);
         }
     }
@@ -177,7 +177,7 @@ public abstract class Enemy : PauseBehaviour {
             SortingLayerName = spriteRenderers[0].sortingLayerName;
         }
         // Must follow the renderer lookup, since the setter reads spriteRenderers.Length.
-        SortingOrder = sortingOrder;
+        SortingOrder = nextSortingOrder;
 
         Id = enemyCount;
         widgetInstance.depth = Id;

@@ -23,7 +23,7 @@ public class Incognito : SmallBug
 
             GameObject newBug = Helper.InstantiateBug(bugToSpawn, this.transform.position, this.transform.rotation, false);
             // Restores the sorting order after spawning, which may have changed it.
-            SortingOrder = sortingOrder;
+            SortingOrder = nextSortingOrder;
 
             if (withLoot)
                 newBug.SendMessage("SetLoot");

@@ -145,7 +145,7 @@ public class LevelLoader : MonoBehaviour
 		FriendlyBug.collected = 0;
 		FriendlyBug.killed = 0;
 		
-		Enemy.sortingOrder = 0;
+		Enemy.nextSortingOrder = 0;
 		Enemy.enemyCount = 0;
 		
 		PowerUpSlot.Restart();
