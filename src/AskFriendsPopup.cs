@@ -23,8 +23,7 @@ public class AskFriendsPopup : MonoBehaviour {
 	
 	void Start () 
 	{
-		List<object> permissions = new List<object>();
-		permissions = FacebookAndroid.getSessionPermissions();
+		List<object> permissions = FacebookAndroid.getSessionPermissions();
 		
 		// After reauthorization this popup is destroyed and friends are fetched again.
 		Callback act = delegate

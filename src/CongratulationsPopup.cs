@@ -68,8 +68,7 @@ public class CongratulationsPopup : MonoBehaviour
 
     public void Init(int juice)
     {
-        string txt = string.Empty;
-        txt = " +" + juice.ToString() + " " + Localization.Get("Hint_Juice_Title");
+        string txt = " +" + juice.ToString() + " " + Localization.Get("Hint_Juice_Title");
         juicePic.enabled = true;
         cakePic.enabled = false;
         rewardLabel.text = txt;
