@@ -26,13 +26,13 @@ public class Bugopedia : MonoBehaviour
 
     void Start()
     {
-        KeysForBugopediaObject k = KeysForBugopediaObject.Instance;
+        KeysForBugopediaObject keys = KeysForBugopediaObject.Instance;
 
         // The last argument is a separate UIToggle group per tab, so the indicators of one tab do
         // not clear another's.
-        InitTab(k.GetHints(), infoPrefab, hintsTab, hintsIndicator, 2);
-        InitTab(k.GetPowerUps(), powerUpPrefab, powerUpsTab, powerUpsIndicator, 3);
-        InitTab(k.GetBugs(), infoPrefab, bugsTab, bugsIndicator, 4);
+        InitTab(keys.GetHints(), infoPrefab, hintsTab, hintsIndicator, 2);
+        InitTab(keys.GetPowerUps(), powerUpPrefab, powerUpsTab, powerUpsIndicator, 3);
+        InitTab(keys.GetBugs(), infoPrefab, bugsTab, bugsIndicator, 4);
 
         // Reset after InitTab fills the grids, so each scroll starts at the first page.
         hintsTab.GetComponent<UIScrollView>().ResetPosition();
@@ -49,13 +49,13 @@ public class Bugopedia : MonoBehaviour
         obj.SendMessage("LoadResource");
         Transform activeTab = GetActiveTab().transform.GetChild(0);
         // Uses the active tab's grid, so the page must belong to the active tab.
-        int lenght = activeTab.childCount;
+        int pageCount = activeTab.childCount;
 
-        int n = (int)(obj.GetComponent<InfoPage>().index + 1);
+        int nextIndex = obj.GetComponent<InfoPage>().index + 1;
 
-        if (n < lenght)
+        if (nextIndex < pageCount)
         {
-            activeTab.GetChild(n).SendMessage("LoadResource");
+            activeTab.GetChild(nextIndex).SendMessage("LoadResource");
 
         }
     }
@@ -95,8 +95,8 @@ public class Bugopedia : MonoBehaviour
         if (indicatorSeries != null) 
         {
             // pageIndex is saved for SwitchPage, which steps from it.
-            pageIndex = (int)page.GetComponent<InfoPage>().index;
-            GameObject currentIndicator = indicatorSeries.transform.GetChild((int)pageIndex).gameObject;
+            pageIndex = page.GetComponent<InfoPage>().index;
+            GameObject currentIndicator = indicatorSeries.transform.GetChild(pageIndex).gameObject;
             currentIndicator.GetComponent<UIToggle>().value = true;
 
             // The first page hides the left arrow and the last page hides the right one. A
@@ -211,11 +211,11 @@ public class Bugopedia : MonoBehaviour
         // The group is set on the prefab before cloning, so every indicator of this tab inherits
         // it.
         pageIndicatorPrefab.GetComponent<UIToggle>().group = groupIndex;
-        foreach (string o in list)
+        foreach (string key in list)
         {   
             // Add pages for scroll
             GameObject infoObj = NGUITools.AddChild(pages.transform.GetChild(0).gameObject, prefab);
-            infoObj.SendMessage("FirstInit", o);
+            infoObj.SendMessage("FirstInit", key);
             infoObj.GetComponent<InfoPage>().index = i;
             //Add toggle button 
             GameObject pageIndicatorObject = NGUITools.AddChild(indicator, pageIndicatorPrefab);
