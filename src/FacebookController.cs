@@ -322,14 +322,14 @@ public class FacebookController : MonoBehaviour
 		
 		// Code 201 marks a first sign-in and grants the sign-in juice. Both 200 and 201 count as
 		// success, and any other code logs out.
-		if(response.code == 201)
+		if(response.code == Response.CODE_CREATED)
 		{
 			Inventory.Instance.AddJuice(GameSettings.Data.juiceOnSignIn);
 			PlayerPrefsExt.SetInt("Juice", Inventory.Instance.Juice);
 			PlayerPrefsExt.Save();
 		 }
 		
-		if(response.code == 201 || response.code == 200)
+		if(response.code == Response.CODE_CREATED || response.code == Response.CODE_OK)
 		{
 			PlayerPrefsExt.SetInt("user_id", response.userId);
 			PlayerPrefsExt.SetString("token", response.facebookToken);
@@ -342,7 +342,7 @@ public class FacebookController : MonoBehaviour
 				GameObject go = NGUITools.AddChild(PopupStack.Instance.UIRoot, congratLoginPopup);
 				PopupStack.Instance.OpenPopup(go);
 				// A returning user (code 200) gets the second-time variant of the congrats popup.
-				if(response.code != 201) go.SendMessage("LoginSecondTime");
+				if(response.code != Response.CODE_CREATED) go.SendMessage("LoginSecondTime");
 				showCongratLogin = false;
 			}
 			
@@ -390,7 +390,7 @@ public class FacebookController : MonoBehaviour
 	
 	void OnLeaderbords(LeaderboardsResponse response)
 	{
-		if(response.code == 200)
+		if(response.code == Response.CODE_OK)
 		{
 			foreach(LevelInfo lvl in response.levels)
 				leaderboards[lvl.levelId] = lvl.players;
@@ -431,7 +431,7 @@ public class FacebookController : MonoBehaviour
 	
 	void OnFriendmapLeaderbords(LeaderboardsResponse response)
 	{
-		if(response.code == 200 && response.levels != null)
+		if(response.code == Response.CODE_OK && response.levels != null)
 		{
 			friendmapLeaderboards = response.levels;
 			Messenger.Broadcast("OnFriendmapLeaderboardsUpdated");
