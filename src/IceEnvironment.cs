@@ -89,30 +89,30 @@ public class IceEnvironment : Environment
 
             // -1 means no sector was chosen yet; no angle in the list equals -1 unless the step
             // divides to 1 degree steps.
-            float tmp = -1;
+            float sectorAngle = -1;
             for (int i = 0; i < angles.Count; i++)
             {
                 // Takes the first free sector whose start lies above the tap angle.
                 if (angle < angles[i] && !spawnedAngles.Contains(angles[i]))
                 {
                     spawnedAngles.Add(angles[i]);
-                    tmp = angles[i];
+                    sectorAngle = angles[i];
                     break;
                 }
             }
             // Taps past the last sector's start wrap around to the first sector.
-            if (tmp == -1 && !spawnedAngles.Contains(angles[0]) && angle > angles[angles.Count - 1])
+            if (sectorAngle == -1 && !spawnedAngles.Contains(angles[0]) && angle > angles[angles.Count - 1])
             {
                 spawnedAngles.Add(angles[0]);
-                tmp = angles[0];
+                sectorAngle = angles[0];
             }
             // If the nearby sectors are taken, a random free one is used. Once every sector is
-            // used r is empty and Random.Range(0, 0) indexes past the list.
-            if (tmp == -1)
+            // used freeAngles is empty and Random.Range(0, 0) indexes past the list.
+            if (sectorAngle == -1)
             {
-                List<float> r = angles.Except(spawnedAngles).ToList();
-                tmp = r[Random.Range(0, r.Count)];
-                spawnedAngles.Add(tmp);
+                List<float> freeAngles = angles.Except(spawnedAngles).ToList();
+                sectorAngle = freeAngles[Random.Range(0, freeAngles.Count)];
+                spawnedAngles.Add(sectorAngle);
             }
 
             // Older ground cracks move out before the new one is added, so only the newest stays.
@@ -121,7 +121,7 @@ public class IceEnvironment : Environment
                 groundCracks[i].MoveOut(0f);
             }
 
-            groundCracks.Add((Instantiate(iceGroundCrack, Vector2.zero, Quaternion.Euler(0, 0, tmp)) as GameObject).GetComponent<IceGroundCrack>());
+            groundCracks.Add((Instantiate(iceGroundCrack, Vector2.zero, Quaternion.Euler(0, 0, sectorAngle)) as GameObject).GetComponent<IceGroundCrack>());
 
             // The ice breaks on tap number maxTaps; with maxTaps 3 taps one and two raise tapped
             // to 2, tap three destroys.
@@ -140,14 +140,14 @@ public class IceEnvironment : Environment
     private void FadeOut(GameObject obj)
     {
         // Stops any running alpha tweens first so they cannot fight the new fade to zero.
-        TweenAlpha[] tmp = obj.GetComponents<TweenAlpha>();
-        for (int i = 0; i < tmp.Length; i++)
+        TweenAlpha[] alphaTweens = obj.GetComponents<TweenAlpha>();
+        for (int i = 0; i < alphaTweens.Length; i++)
         {
-            tmp[i].enabled = false;
+            alphaTweens[i].enabled = false;
         }
 
-        TweenAlpha a = TweenAlpha.Begin(obj, 0.5f, 0);
-        a.enabled = true;
+        TweenAlpha fade = TweenAlpha.Begin(obj, 0.5f, 0);
+        fade.enabled = true;
     }
 
     private void PlateFall()
