@@ -183,11 +183,11 @@ public class LeaderboardsPopup : MonoBehaviour
 		int infoLength = infoList.Count;
 		for (int i = 0; i < infoLength; i++)
 		{
-			GameObject temp = NGUITools.AddChild (grid.gameObject, friend);
+			GameObject row = NGUITools.AddChild (grid.gameObject, friend);
 
-			temp.GetComponent<Friend>().Init(infoList[i], this.pressableAvaibling);
+			row.GetComponent<Friend>().Init(infoList[i], this.pressableAvaibling);
 
-			friendsList.Add(temp);
+			friendsList.Add(row);
 		}
 	}
 
@@ -215,18 +215,18 @@ public class LeaderboardsPopup : MonoBehaviour
 
 	public PlayerInfo CreateFakeFriend(int i)
 	{
-		PlayerInfo temp = new PlayerInfo();
+		PlayerInfo fakeFriend = new PlayerInfo();
 		// Needs localized keys npc_name_0, npc_name_1 and so on for each index.
-		temp.name = Localization.Get ("npc_name_" + i);
-		temp.isNpc = true;
-		temp.avatar = pics[i];
+		fakeFriend.name = Localization.Get ("npc_name_" + i);
+		fakeFriend.isNpc = true;
+		fakeFriend.avatar = pics[i];
 		if (scoreListForFakeFriends != null) {
-			temp.score = scoreListForFakeFriends[i];
+			fakeFriend.score = scoreListForFakeFriends[i];
 		} else {
-			temp.score = Random.Range(0, 10000);
+			fakeFriend.score = Random.Range(0, 10000);
 		}
 
-		return temp;
+		return fakeFriend;
 	}
 
 
@@ -264,33 +264,33 @@ public class LeaderboardsPopup : MonoBehaviour
 			scrollView = this.grid.transform.parent.GetComponent<UIScrollView> ();
 		}
 		grid.onCustomSort += CustomSort;
-		List<Transform> tList = grid.GetChildList();
-		for (int i = tList.Count - 1; i >= 0; i--)
+		List<Transform> rows = grid.GetChildList();
+		for (int i = rows.Count - 1; i >= 0; i--)
 		{
-			Friend fTemp = null;
+			Friend rowAbove = null;
 			if (i >= 1)
 			{
-				fTemp = tList[i-1].GetComponent<Friend>();
+				rowAbove = rows[i-1].GetComponent<Friend>();
 			}
-			Friend fFriend = tList[i].GetComponent<Friend>();
+			Friend row = rows[i].GetComponent<Friend>();
 
-			fFriend.index = i+1;
+			row.index = i+1;
 
 			// On a tie with the row above, the player's row takes the better rank; for example, if
 			// both rows score 500 at ranks 2 and 3, the player becomes 2 and the friend 3.
-			if (i > 0 && fTemp.GetScore() == fFriend.GetScore() && fFriend.name == "You")
+			if (i > 0 && rowAbove.GetScore() == row.GetScore() && row.name == "You")
 			{
-				fTemp.index = fFriend.index;
-				fTemp.SetIndex();
-				fFriend.index--;
+				rowAbove.index = row.index;
+				rowAbove.SetIndex();
+				row.index--;
 				
 				// table swap
-				Transform tTemp = tList[i];
-				tList[i] = tList[i-1];
-				tList[i-1] = tTemp;
+				Transform swapped = rows[i];
+				rows[i] = rows[i-1];
+				rows[i-1] = swapped;
 			}
 
-			fFriend.SetIndex();
+			row.SetIndex();
 		}
 		// From here on, ordering follows index, so the tie swap above holds at the next
 		// Reposition.
@@ -300,7 +300,7 @@ public class LeaderboardsPopup : MonoBehaviour
 		grid.Reposition();
 
 		// The player's own row is not counted as a friend.
-		countOfFriends = tList.Count-1;
+		countOfFriends = rows.Count-1;
 		if (countOfFriends <= 3)
 		{
 			scrollView.contentPivot = UIWidget.Pivot.Top;
@@ -334,21 +334,21 @@ public class LeaderboardsPopup : MonoBehaviour
 	private void Centering ()
 	{
 		Vector3[] corners = scrollView.panel.worldCorners;
-		Vector3 ppp = (corners[2] + corners [1]) * 0.5f;
-		Transform transform = scrollView.panel.cachedTransform;
-		var you = transform.InverseTransformPoint (this.you.transform.position);// contentToLocal for child indent
-		var ct = transform.InverseTransformPoint (ppp); // contentToLocal
-		var cr = you - ct; // difference = child position - view center position
-		if (!scrollView.canMoveHorizontally) cr.x = 0f;
-		if (!scrollView.canMoveVertically) cr.y = 0f;
-		cr.z = 0f;
+		Vector3 viewCenter = (corners[2] + corners [1]) * 0.5f;
+		Transform panelTransform = scrollView.panel.cachedTransform;
+		var youPosition = panelTransform.InverseTransformPoint (this.you.transform.position);// contentToLocal for child indent
+		var localViewCenter = panelTransform.InverseTransformPoint (viewCenter); // contentToLocal
+		var offset = youPosition - localViewCenter; // difference = child position - view center position
+		if (!scrollView.canMoveHorizontally) offset.x = 0f;
+		if (!scrollView.canMoveVertically) offset.y = 0f;
+		offset.z = 0f;
 
 		// Shifts the view by two and a half row heights away from a strict centre on the player's
 		// row.
-		cr.y += this.you.GetComponent<UIWidget> ().height * 2.5f;
-		transform.localPosition = transform.localPosition - cr; // change the transform position
+		offset.y += this.you.GetComponent<UIWidget> ().height * 2.5f;
+		panelTransform.localPosition = panelTransform.localPosition - offset; // change the transform position
 		Vector4 v = scrollView.panel.clipOffset;
-		v.x += cr.x; v.y += cr.y;
+		v.x += offset.x; v.y += offset.y;
 		scrollView.panel.clipOffset = v;
 	}
 }
