@@ -39,7 +39,7 @@ public class LevelController : MonoBehaviour
 	public bool saveMeToggle;
 	[HideInInspector]
 	public int starsCount; // stars for level
-	private bool flagForSaveMe;
+	private bool saveMeToggleArmed;
 	private bool isIce;
 	private string temporaryPowerUp = string.Empty;
 	
@@ -136,10 +136,10 @@ public class LevelController : MonoBehaviour
 	public void SwitchSaveMeToggle() {
 		// The first call only arms the flag and leaves the toggle as it is; toggling starts from
 		// the second call.
-		if (flagForSaveMe) {
+		if (saveMeToggleArmed) {
 			saveMeToggle = !saveMeToggle;
 		}
-		flagForSaveMe = true;
+		saveMeToggleArmed = true;
 	}
 	#endregion
 	
@@ -280,8 +280,8 @@ public class LevelController : MonoBehaviour
 			// created only on the level set in settings.
 			if (PlayerPrefsExt.HasKey(rateUsGateKey)) {
 				string key = "GamesPlayedRateUs";
-				int rateUsGate = PlayerPrefsExt.GetInt(key, 0);
-				PlayerPrefsExt.SetInt(key, rateUsGate + 1);
+				int gamesPlayed = PlayerPrefsExt.GetInt(key, 0);
+				PlayerPrefsExt.SetInt(key, gamesPlayed + 1);
 			} else if (Global.LevelId == GameSettings.Data.showRateUsAfterGame) {
 				PlayerPrefsExt.SetInt(rateUsGateKey, 0);
 			}
