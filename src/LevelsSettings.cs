@@ -164,9 +164,9 @@ public class LevelsSettings
 
         if (String.IsNullOrEmpty(prefValue))
         {
-            int[] losePoints = GameSettings.Data.connectFbLevel;
+            int[] loginLevels = GameSettings.Data.connectFbLevel;
 
-            foreach (int id in losePoints)
+            foreach (int id in loginLevels)
             {
                 connectFbLevel[id.ToString()] = "False";
             }
