@@ -457,9 +457,9 @@ public class EatState : FrogState
         {
             // Tongue tip position; the kill happens only if it lies within touchRadius of the
             // aimed point and the target is still a listed enemy.
-            Vector2 enemyPos = frog.transform.position + frog.transform.right * frog.TongueLength;
+            Vector2 tongueTip = frog.transform.position + frog.transform.right * frog.TongueLength;
 
-            if (Vector2.Distance(enemyPos, frog.targetPos) < frog.touchRadius && Enemy.enemies.ContainsKey(frog.target))
+            if (Vector2.Distance(tongueTip, frog.targetPos) < frog.touchRadius && Enemy.enemies.ContainsKey(frog.target))
             {
                 Enemy.enemies[frog.target].BombDeath();
                 ++frog.killedEnemies;
