@@ -171,7 +171,7 @@ public class LevelEvent : PauseBehaviour
 
 	private void SetupActions()
 	{
-		List<int> lootData = Helper.GetRandomArray(fixedLimit, lootAmount);
+		List<int> enemiesWithLootId = Helper.GetRandomArray(fixedLimit, lootAmount);
 		foreach (ActionData action in actionsNodes)
 		{
 			// TermiteSpawner loads the TermiteHoleSpawner prefab.
@@ -182,7 +182,7 @@ public class LevelEvent : PauseBehaviour
 				GameObject levelAction = Instantiate(resource) as GameObject;
 				levelAction.SendMessage("Init", action);
 				levelAction.SendMessage("SetupEvent", this);
-				levelAction.SendMessage("SetupEventLoot", lootData);
+				levelAction.SendMessage("SetupEventLoot", enemiesWithLootId);
 				levelActionsToStart.Add(levelAction);
 			}
 		}
