@@ -40,8 +40,8 @@ public static class Helper {
         var dtDateTime = new DateTime(1970,1,1);
         // The cast to long happens before the multiply so the int cannot overflow. There are
         // 10,000,000 ticks per second, so 86400 gives exactly one day past the epoch.
-        long l = unixTimestamp * ((long)10000000);
-        return new DateTime(dtDateTime.Ticks + l);
+        long ticks = unixTimestamp * ((long)10000000);
+        return new DateTime(dtDateTime.Ticks + ticks);
     }
 
     public static long UnixTimestampFromDateTime(DateTime date) {
