@@ -139,15 +139,15 @@ public class FriendlyBug : Enemy
 
         clockwise = Random.Range(0, 2) == 1;
 
-		List<Vector2> points=new List<Vector2>();
+		List<Vector2> corners=new List<Vector2>();
 		for(int i=0;i<FriendlyBug.points.Count;i++){
-			points.Add(FriendlyBug.points[i][Random.Range(0,FriendlyBug.points[i].Count)]);
+			corners.Add(FriendlyBug.points[i][Random.Range(0,FriendlyBug.points[i].Count)]);
 		}
 
 		// A zero finishTarget means no finish was set, so the bug circles the corners instead of
 		// walking straight.
 		if (finishTarget == Vector2.zero)
-            moveState = new PathMovingState(points);
+            moveState = new PathMovingState(corners);
         else
             moveState = new MoveState();
 
@@ -267,8 +267,8 @@ public class FriendlyBug : Enemy
 
 		destroyed = true;
 		
-		TweenScale component = TweenScale.Begin(gameObject, 0.1f, Vector3.zero);
-		component.SetOnFinished(RemoveSelf);
+		TweenScale tween = TweenScale.Begin(gameObject, 0.1f, Vector3.zero);
+		tween.SetOnFinished(RemoveSelf);
 	}
 
     public override void CustomTarget()
@@ -339,9 +339,9 @@ public class FriendlyBug : Enemy
         if (previosSpeed == 0) previosSpeed = _speed;
 
         animator.SetBool("Fly", true);
-        TweenScale component = TweenScale.Begin(visualObject, 0.8f, visualObject.transform.localScale * 1.2f);
-        component.animationCurve = animCurve;
-        component.AddOnFinished(FlyAway);
+        TweenScale tween = TweenScale.Begin(visualObject, 0.8f, visualObject.transform.localScale * 1.2f);
+        tween.animationCurve = animCurve;
+        tween.AddOnFinished(FlyAway);
     }
 
     private void FlyAway()
