@@ -10,9 +10,9 @@ public class IndexOfIndicator : MonoBehaviour
     [HideInInspector]
     public GameObject activeTab;
 
-    public void ToPage(bool flag) {
+    public void ToPage(bool isOn) {
         // Only the toggle turning on moves the page; turning off is ignored.
-        if (flag) {
+        if (isOn) {
             activeTab.GetComponentInChildren<UICenterOnChild>().CenterOn(activeTab.transform.GetChild(0).GetChild(index));
         }
     }
