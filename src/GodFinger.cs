@@ -9,7 +9,7 @@ public class GodFinger : ReplacablePowerUp {
 	public override void OnTapUnpaused() {
 		tapped++;
 		// The share of maxTaps used. For maxTaps 10, the third tap gives 0.3, which is colour2.
-		float step = 1f - (float)(maxTaps - tapped) / (float)maxTaps;
+		float step = 1f - (float)(maxTaps - tapped) / maxTaps;
 		if (step <= step1) {
 			timerSprite.color = color1;
 		} else if (step > step1 && step <= step2) {
@@ -18,7 +18,7 @@ public class GodFinger : ReplacablePowerUp {
 			timerSprite.color = color3;
 		}
 		// The fill drops by 1/(2*maxTaps) each tap. For maxTaps 10, the third tap gives 17/20.
-		timerSprite.fillAmount = (float)(2 * maxTaps - tapped) / (float)(2 * maxTaps);
+		timerSprite.fillAmount = (float)(2 * maxTaps - tapped) / (2 * maxTaps);
 		GodfingerTap();
 		// Finishes on tap maxTaps, after its blast.
 		if (tapped == maxTaps) {

@@ -47,7 +47,7 @@ public static class Helper {
     public static long UnixTimestampFromDateTime(DateTime date) {
         var value = date.Ticks - (new DateTime(1970, 1, 1)).Ticks;
         // Integer division drops any fractional second, rounding toward zero.
-        value /= (long)10000000;
+        value /= 10000000;
         return value;
     }
 
