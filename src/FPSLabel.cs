@@ -19,8 +19,7 @@ public class FPSLabel : MonoBehaviour
         // timeleft starts at zero, so the label is written on the first frame.
         if (timeleft <= 0.0)
         {
-            string format = System.String.Format("{0:0.} FPS ({1:0.0} ms)", fps, msec);
-            label.text = format;
+            label.text = System.String.Format("{0:0.} FPS ({1:0.0} ms)", fps, msec);
             timeleft = updateInterval;
         }
     }

@@ -534,7 +534,7 @@ public class FacebookController : MonoBehaviour
 			return;
 		}
 		
-		GameObject go = NGUITools.AddChild(PopupStack.Instance.gameObject, askFriendsPopup, Vector3.zero);
+		NGUITools.AddChild(PopupStack.Instance.gameObject, askFriendsPopup, Vector3.zero);
 	}
 	
 	public void fetchIngameFriends()
@@ -673,8 +673,7 @@ public class FacebookController : MonoBehaviour
 	
 	public void SendALife(List<string> ids)
 	{
-		string idString = string.Join(", ", ids.ToArray());
-		SendALife(idString);
+		SendALife(string.Join(", ", ids.ToArray()));
 	}
 	
 	public void SendALife(string id)
@@ -697,8 +696,7 @@ public class FacebookController : MonoBehaviour
 	
 	public void AskForALife(List<string> ids)
 	{
-		string idString = string.Join(", ", ids.ToArray());
-		AskForALife(idString);
+		AskForALife(string.Join(", ", ids.ToArray()));
 	}
 	
 	public void AskForALife(string id)

@@ -205,8 +205,7 @@ public class LeaderboardsPopup : MonoBehaviour
 
 			for (int i = 0; i < scoreListForFakeFriends.Count; i++)
 			{
-				PlayerInfo temp = CreateFakeFriend(i);
-				returnList.Add(temp);
+				returnList.Add(CreateFakeFriend(i));
 			}
 		}
 
