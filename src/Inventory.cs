@@ -347,8 +347,7 @@ public class Inventory : MonoBehaviour {
         if (result == ShowResult.Finished) {
             // Only finished ads reward. At full lives the player gets juice; otherwise one life.
             if (LivesController.Instance.LivesCount == GameSettings.Instance.maxLivesCount) {
-                var reward = GameSettings.Data.adRewardJuice;
-                AddJuice(reward);
+                AddJuice(GameSettings.Data.adRewardJuice);
                 Messenger.Broadcast<bool>("OnRewardableAdViewedWithJuice", true);
             } else {
                 LivesController.Instance.AddLives(1);
@@ -360,8 +359,7 @@ public class Inventory : MonoBehaviour {
     void RewardableAdViewedWithParameter(ShowResult result, string zoneId, string parameter) {
         if (result == ShowResult.Finished) {
             if (parameter == "onlyJuice") {
-                var reward = GameSettings.Data.adRewardJuice;
-                AddJuice(reward);
+                AddJuice(GameSettings.Data.adRewardJuice);
                 Messenger.Broadcast<string>("OnRewardableAdViewedWithParam", parameter);
             }
         }
