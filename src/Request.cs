@@ -112,7 +112,7 @@ public class Request: MonoBehaviour
 					response.FromJson(ht);
 						
 				// Auth intercept
-				if(response.code == 401) // CODE_AUTHREQUIRED
+				if(response.code == Response.CODE_AUTHREQUIRED)
 				{
 						Debug.LogWarning("caught auth required");
 				    FacebookController.Instance.FacebookMe();
