@@ -223,7 +223,7 @@ public abstract class PauseBehaviour : MonoBehaviour
     /// </summary>
     private void OnPress(bool pressed)
     {
-		Vector3 touchPosition = (Vector3)TouchPosition();
+		Vector3 touchPosition = TouchPosition();
 		
         if (pressed)
         {
@@ -239,7 +239,7 @@ public abstract class PauseBehaviour : MonoBehaviour
     {
 		if (isDraggable)
 		{
-			Drag((Vector3)TouchPosition());
+			Drag(TouchPosition());
 		}
     }
 
