@@ -74,10 +74,10 @@ public class ProgressData : JsonInterface {
 		// flag under the old key.
 		foreach (object value in Enum.GetValues(typeof(PowerUp)))
 		{
-			string text = value.ToString() + "HintUsed";
-			if (json.Contains(text))
+			string key = value.ToString() + "HintUsed";
+			if (json.Contains(key))
 			{
-				tutorialHints[text] = (int)json[text];
+				tutorialHints[key] = (int)json[key];
 			}
 		}
 		if (json.Contains("friendly_bug_tap_tutorial"))
@@ -156,8 +156,8 @@ public class ProgressData : JsonInterface {
 		neverAskAgainRateUs = PlayerPrefs.GetInt("NeverAskAgainRateUs");
 		foreach (object value in Enum.GetValues(typeof(PowerUp)))
 		{
-			string text = value.ToString() + "HintUsed";
-			tutorialHints[text] = PlayerPrefs.GetInt(text);
+			string key = value.ToString() + "HintUsed";
+			tutorialHints[key] = PlayerPrefs.GetInt(key);
 		}
 		friendlyBugTapTutorial = PlayerPrefs.GetInt("friendly_bug_tap_tutorial");
 		diggerTapTutorial = PlayerPrefs.GetInt("DiggerTapTutorial");
@@ -259,15 +259,15 @@ public class ProgressData : JsonInterface {
 		{
 			dictionary = MiniJsonExtensions.hashtableFromJson(stringData).HashtableToDictionary<string, string>();
 		}
-		int num = 0;
+		int lastLevel = 0;
 		foreach (KeyValuePair<string, string> item in dictionary)
 		{
-			if (int.Parse(item.Value) > 0 && int.Parse(item.Key) > num)
+			if (int.Parse(item.Value) > 0 && int.Parse(item.Key) > lastLevel)
 			{
-				num = int.Parse(item.Key);
+				lastLevel = int.Parse(item.Key);
 			}
 		}
-		return num;
+		return lastLevel;
 	}
 
 	private DateTime ConvertFromUnixTimestamp(double timestamp)
