@@ -228,7 +228,7 @@ public class ProgressData : JsonInterface {
 	{
 		get
 		{
-			if (((syncTime != null) && (syncTime != "")) == true)
+			if (syncTime != null && syncTime != "")
 			{
 				return ConvertFromUnixTimestamp(Double.Parse(syncTime)).ToLocalTime();
 			}
