@@ -49,14 +49,14 @@ public class PowerUpPage : InfoPage
         string resultLevel = string.Empty;
         lockText.text = Localization.Get("lbl_lockText");
         // Simplement cercar el primer nivell amb la teva tutorial, ja que no hi ha dos tipus de powerups dins del mateix nivell.
-        List<LevelData> ppLvl = DataLoader.Instance.levels;
+        List<LevelData> levels = DataLoader.Instance.levels;
 
-        if (ppLvl != null)
+        if (levels != null)
         {
             // Sorts the shared level list in place by id, so the first match is the lowest level.
-            ppLvl.Sort((l1, l2) => l1.id.CompareTo(l2.id));
+            levels.Sort((l1, l2) => l1.id.CompareTo(l2.id));
 
-            foreach (LevelData l in ppLvl)
+            foreach (LevelData l in levels)
             {
                 foreach (TutorialData td in l.tutorials)
                 {
