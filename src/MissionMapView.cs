@@ -365,29 +365,29 @@ public class MissionMapView : MonoBehaviour
 	void SetUserPointer()
 	{
 		MissionMapChapter chapter = GetChapter(LevelsSettings.Instance.FindChapterByLevel(LevelsSettings.Instance.UserPointerLevel));
-		int val = LevelsSettings.Instance.UserPointerLevel;
+		int pointerLevel = LevelsSettings.Instance.UserPointerLevel;
 		
 		// Does nothing if the pointer's level has no button in its chapter, for example when that
 		// chapter is not loaded.
-		if (chapter.GetMissionButton(val) != null)
+		if (chapter.GetMissionButton(pointerLevel) != null)
 		{
-			GameObject obj = chapter.GetMissionButton(val).transform.parent.gameObject;
+			GameObject buttonsParent = chapter.GetMissionButton(pointerLevel).transform.parent.gameObject;
 			
 			// The marker is created once and afterwards reparented, so avatar texture state stays
 			// on one instance.
 			if(myPointer == null) { 
-				myPointer = NGUITools.AddChild(obj, levelPointer);
+				myPointer = NGUITools.AddChild(buttonsParent, levelPointer);
 			} 
 			else 
 			{
 				Transform t = myPointer.transform;
-				t.parent = obj.transform;
+				t.parent = buttonsParent.transform;
 				t.localPosition = Vector3.zero;
 				t.localRotation = Quaternion.identity;
 				t.localScale = Vector3.one;
-				myPointer.layer = obj.layer;
+				myPointer.layer = buttonsParent.layer;
 			}
-			myPointer.transform.localPosition = levelPointerOffset + chapter.GetMissionButton(val).transform.localPosition;
+			myPointer.transform.localPosition = levelPointerOffset + chapter.GetMissionButton(pointerLevel).transform.localPosition;
 			
 			UpdateUserPointerTexture();
 		}
@@ -478,19 +478,19 @@ public class MissionMapView : MonoBehaviour
 
 		GameObject popup = NGUITools.AddChild(PopupStack.Instance.UIRoot, rewardAdPopup);
 		
-		string val; 
+		string rewardText; 
 		// At full lives the ad rewards juice; otherwise it rewards one life.
 		if(LivesController.Instance.LivesCount == GameSettings.Instance.maxLivesCount)
 		{
-			val = "+" + GameSettings.Data.adRewardJuice.ToString() + " " + Localization.Get("Hint_Juice_Title");
+			rewardText = "+" + GameSettings.Data.adRewardJuice.ToString() + " " + Localization.Get("Hint_Juice_Title");
 		}
 		else
 		{
-			val = "+1 " + Localization.Get("lbl_life");
+			rewardText = "+1 " + Localization.Get("lbl_life");
 		}
 		
 		// Depends on the reward-ad prefab having its reward label as the third child.
-		popup.transform.GetChild(2).GetComponent<UILabel>().text = val;
+		popup.transform.GetChild(2).GetComponent<UILabel>().text = rewardText;
 		
 		PopupStack.Instance.OpenPopup(popup);
 	}
