@@ -6,7 +6,7 @@ public class StrongBug : Enemy
 
 	private bool tweenWorking;
 	private Vector3 startingScale;
-	private int tempScore;
+	private int scorePerTap;
 
 	protected float scalePower = 1.15f;
 
@@ -15,7 +15,7 @@ public class StrongBug : Enemy
 		base.Init();
 		// Points per 100 hp; e.g. score 300 and hp 300 give 100 per tap. hp below 100 makes the
 		// divisor 0 when hp is integral.
-		tempScore = (int)(score / (hp / 100));
+		scorePerTap = (int)(score / (hp / 100));
 	}
 
 	public override void OnTapUnpaused()
@@ -53,10 +53,10 @@ public class StrongBug : Enemy
 		// Awards one slice of the score per tap and leaves the remainder for the kill.
 		if(hp > 100)
 		{
-			int tempScore2 = score;
-			score = tempScore;
+			int fullScore = score;
+			score = scorePerTap;
 			LevelController.Instance.UpdateScore(this);
-			score = tempScore2 - tempScore;
+			score = fullScore - scorePerTap;
 		}
 		base.OnTapUnpausedAction();
 	}
