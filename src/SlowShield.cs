@@ -19,16 +19,16 @@ public class SlowShield : Shield {
 	}
 	
 	public override void OnPause() {
-		SetRadarState(false);
+		SetWavesState(false);
 		base.OnPause();
 	}
 	
 	public override void OnUnpause() {
-		SetRadarState(true);
+		SetWavesState(true);
 		base.OnUnpause();
 	}
 	
-	private void SetRadarState(bool state) {
+	private void SetWavesState(bool state) {
 		// The slow sound plays once, on the first pause or unpause.
 		if (!activated) {
 			Audio.SoundManager.Singleton.PlaySound(new Audio.Sound(slowSound));
