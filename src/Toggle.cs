@@ -49,8 +49,6 @@ public class Toggle : MonoBehaviour
 
 	public void Click()
 	{
-		const bool bothState = true;
-
 		thumb = !thumb;
 		switch (thumb)
 		{
@@ -59,7 +57,7 @@ public class Toggle : MonoBehaviour
 				slider.value = 0;
 				break;
 			}
-			case bothState:
+			case true:
 			{
 				slider.value = 1f;
 				break;
@@ -84,8 +82,6 @@ public class Toggle : MonoBehaviour
 	/// </summary>
 	public void ChangeValue(bool val)
 	{
-		const bool bothState = true;
-
 		switch (val)
 		{
 			case false:
@@ -94,7 +90,7 @@ public class Toggle : MonoBehaviour
 				thumb = false;
 				break;
 			}
-			case bothState:
+			case true:
 			{
 				slider.value = 1f;
 				thumb = true;
