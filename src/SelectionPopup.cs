@@ -22,20 +22,20 @@ public class SelectionPopup : MonoBehaviour {
 	public List<GameObject> getSelectedItems(){
 		return selectedItems;
 	}
-    private bool checkBox;
+    private bool allChecked;
     /// <summary>
     /// Alternates between checking and unchecking every row; the flag is reset when the selection
     /// empties so the next press checks all again.
     /// </summary>
     public void SelectAllItems()
     {
-        checkBox = !checkBox;
+        allChecked = !allChecked;
         for (int i = 0; i < table.transform.childCount; i++)
         {
             SelectionItem item = table.transform.GetChild(i).GetComponent<SelectionItem>();
             if (item != null)
             {
-                if (checkBox)
+                if (allChecked)
                 {
                     item.CheckItem();
                 }
@@ -54,11 +54,11 @@ public class SelectionPopup : MonoBehaviour {
     /// </summary>
     public void SetSpliters(){
 		
-		float sizeDiference = 0;
+		float contentHeight = 0;
 
-		sizeDiference = scrollView.bounds.size.y;
+		contentHeight = scrollView.bounds.size.y;
 
-		if(sizeDiference > scrollView.panel.GetViewSize().y){
+		if(contentHeight > scrollView.panel.GetViewSize().y){
 			//set up spliter
 			if (scrollBar.value < 0.009f) {
 				upSplitter.SetActive(false);
@@ -75,19 +75,19 @@ public class SelectionPopup : MonoBehaviour {
 		}
 	}
 
-	public void AddItem(GameObject id)
+	public void AddItem(GameObject item)
     {
         // The check keeps duplicates out when a row is checked twice, as select-all does.
-        if (!selectedItems.Contains(id))
+        if (!selectedItems.Contains(item))
         {
-            selectedItems.Add(id);
+            selectedItems.Add(item);
             SetButtonState();
         }
     }
 
-    public void RemoveFriend(GameObject id)
+    public void RemoveFriend(GameObject item)
     {
-        selectedItems.Remove(id);
+        selectedItems.Remove(item);
         SetButtonState();
     }
 
@@ -97,7 +97,7 @@ public class SelectionPopup : MonoBehaviour {
 			button.SetActive(true);
 		} else {
 			button.SetActive(false);
-            checkBox = false;
+            allChecked = false;
 		}
 	}
 }
