@@ -81,21 +81,21 @@ public class StoreScreen : MonoBehaviour
 		Inventory.OnJuiceChanged -= UpdateJuiceLabel;
 	}
 	
-	public void StoreTab(bool flag)
+	public void StoreTab(bool selected)
 	{
-		SwitchTab(flag, storeTab, "lbl_juice", "lbl_juice_description");
+		SwitchTab(selected, storeTab, "lbl_juice", "lbl_juice_description");
 	}
 	
-	public void FreeJuiceTab(bool flag)
+	public void FreeJuiceTab(bool selected)
 	{
-		SwitchTab(flag, freeJuiceTab, "lbl_getFreeJuice", "lbl_freeJuice_description");
+		SwitchTab(selected, freeJuiceTab, "lbl_getFreeJuice", "lbl_freeJuice_description");
 	}
 	
-	void SwitchTab(bool flag, GameObject tab, string titleKey, string descriptionKey)
+	void SwitchTab(bool selected, GameObject tab, string titleKey, string descriptionKey)
 	{	
-		tab.SetActive (flag);
+		tab.SetActive (selected);
 		
-		if(flag)
+		if(selected)
 		{
 			title.text = Localization.Get(titleKey).ToUpper();
 			description.text = Localization.Get(descriptionKey);
