@@ -44,9 +44,9 @@ public class TermiteSpawner : Spawner {
 	}
 	
 	public void ShowCracks() {
-		GameObject wormCracks = transform.GetChild(0).gameObject;
-		wormCracks.SetActive(true);
-		wormCracks.transform.localRotation = Quaternion.Euler(0, 0, UnityEngine.Random.Range(-90, 0));
+		GameObject cracks = transform.GetChild(0).gameObject;
+		cracks.SetActive(true);
+		cracks.transform.localRotation = Quaternion.Euler(0, 0, UnityEngine.Random.Range(-90, 0));
 	}
 	
 }
