@@ -10,7 +10,7 @@ public class TermiteHoleSpawner : Spawner {
 	/// <summary>
 	/// Offsets tried in order around one random point to find a spot not already on a hole.
 	/// </summary>
-	private static List<Vector2> nearestHoles = new List<Vector2> {Vector2.zero, 50 * Vector2.right, -50 * Vector2.right, 50 * Vector2.up, -50 * Vector2.up, 50 * Vector2.one, -50 * Vector2.one, new Vector2(50, -50), new Vector2(-50, 50)};
+	private static List<Vector2> holeOffsets = new List<Vector2> {Vector2.zero, 50 * Vector2.right, -50 * Vector2.right, 50 * Vector2.up, -50 * Vector2.up, 50 * Vector2.one, -50 * Vector2.one, new Vector2(50, -50), new Vector2(-50, 50)};
 	private float minRadius = 300f;
 	private float maxRadius = 340f;
 	private int totalLimit;
@@ -69,10 +69,10 @@ public class TermiteHoleSpawner : Spawner {
         }
 		
         var point = RandomPointAround();
-        for (int i=0; i<nearestHoles.Count; i++) {
+        for (int i=0; i<holeOffsets.Count; i++) {
 			// Returns the first offset that lands on no object named TermiteSpawner.
-			if (!CollidesWithHoles(point + nearestHoles[i])) {
-				return point + nearestHoles[i];
+			if (!CollidesWithHoles(point + holeOffsets[i])) {
+				return point + holeOffsets[i];
 			}
 		}
 		
