@@ -23,20 +23,20 @@ public class SlideState : UnguidedState
 		_t = 0;
 		_from = enemy.transform.position;
 		Vector2 enemyPosition = enemy.transform.position;
-		Vector2 slidePosition = enemy.touchPosition;
+		Vector2 touchPosition = enemy.touchPosition;
 
 		// Direction points from the touch to the bug, so the bug slides away from the finger.
-		Vector2 vec = new Vector2(enemyPosition.x - slidePosition.x, enemyPosition.y - slidePosition.y);
-		vec = vec.normalized;
+		Vector2 direction = new Vector2(enemyPosition.x - touchPosition.x, enemyPosition.y - touchPosition.y);
+		direction = direction.normalized;
 		float range = UnityEngine.Random.Range(enemy.minSlide, enemy.maxSlide);
-		_to = new Vector2(enemyPosition.x + vec.x * range, enemyPosition.y + vec.y * range);
+		_to = new Vector2(enemyPosition.x + direction.x * range, enemyPosition.y + direction.y * range);
 
 		// Rotation sign depends on the quadrant of the touch point: -1 when x and y share a sign,
 		// else 1.
-		int rangeSign = ((slidePosition.x > 0 && slidePosition.y > 0) || (slidePosition.x < 0 && slidePosition.y < 0)) ? -1 : 1;
+		int rotationSign = ((touchPosition.x > 0 && touchPosition.y > 0) || (touchPosition.x < 0 && touchPosition.y < 0)) ? -1 : 1;
 
 		_rotationFrom = enemy.transform.rotation;
-		_rotationTo = Quaternion.Euler(0, 0, enemy.transform.eulerAngles.z + UnityEngine.Random.Range(10, 110) * rangeSign);
+		_rotationTo = Quaternion.Euler(0, 0, enemy.transform.eulerAngles.z + UnityEngine.Random.Range(10, 110) * rotationSign);
 	}
 
 	public override StateResult OnStateWorking(FiniteStateAutomaton fsa)
