@@ -115,8 +115,7 @@ public class WinLosePopup : MonoBehaviour
             Lose();
         }
 
-        string boardId = string.Empty;
-        boardId = "LEADERBOARD_ID";
+        string boardId = "LEADERBOARD_ID";
         
         // Submit the player's score after they level (at the opportune time).
         ReportScore(boardId);
@@ -494,8 +493,7 @@ public class WinLosePopup : MonoBehaviour
             // restarting.
             if (!Objective.Completed && LivesController.Instance.LivesCount == 0)
             {
-                GameObject ad = NGUITools.AddChild(LevelController.Instance.fatherObject, LivesPopup);
-                PopupStack.Instance.OpenPopup(ad);
+                PopupStack.Instance.OpenPopup(NGUITools.AddChild(LevelController.Instance.fatherObject, LivesPopup));
             }
             else
             {
