@@ -16,8 +16,7 @@ public static class TimeUtils
 		// URLs that already hold a query are returned unchanged.
 		if (!url.Contains("?"))
 		{
-			var timeStamp = GetTimeStamp();
-			return url + "?" + timeStamp;
+			return url + "?" + GetTimeStamp();
 		}
 		return url;
 	}
