@@ -93,7 +93,6 @@ public class SoundComponent : MonoBehaviour
         SoundManager.Singleton.PlaySound(_sound);
         // The next wait counts from this play's start, so the main clip's length is added to keep
         // plays apart, e.g. delay 0.5 plus a 2 s clip gives 2.5 s.
-        float newTimer = Random.Range(minDelay, maxDelay) + sound.length;
-        Invoke("IM_PlayDelay", newTimer);
+        Invoke("IM_PlayDelay", Random.Range(minDelay, maxDelay) + sound.length);
     }
 }
