@@ -60,7 +60,6 @@ public class ThunderFinger : ReplacablePowerUp {
 		            	.Reverse()
 		            	)
 							.ToList();
-		GameObject obj = Instantiate(thunderExplosion) as GameObject;
-		obj.GetComponent<ThunderFingerExplosion>().Setup(enemy, closest);
+		(Instantiate(thunderExplosion) as GameObject).GetComponent<ThunderFingerExplosion>().Setup(enemy, closest);
 	}
 }
