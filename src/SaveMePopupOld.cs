@@ -125,8 +125,7 @@ public class SaveMePopupOld : ConfirmPopup
             // Resumes play, clears the field with a blast that spares friendly units, then refills
             // food before closing.
             LevelController.Instance.SwitchPause();
-            GameObject nuc = Instantiate(nuclear) as GameObject;
-            nuc.GetComponent<Nuclear>().KillFriendly(false);
+            (Instantiate(nuclear) as GameObject).GetComponent<Nuclear>().KillFriendly(false);
             Food.Instance.Restore();
 
             GetComponent<Popup>().SM_ClosePopup();
