@@ -49,7 +49,7 @@ public class ThunderFingerExplosion : PauseBehaviour
 		if(enemy != null)
 		{
 			Vector2 killer = killedEnemyPosition;
-			Vector2 target = (Vector2)enemy.transform.position;
+			Vector2 target = enemy.transform.position;
 
 			Vector2 dir = target - killer;
 			float angle = Vector2.Angle(dir, Vector2.right);
