@@ -259,14 +259,14 @@ public class SettingsPopup : MonoBehaviour
 	/// </summary>
 	IEnumerator CheckInternetConnection()
 	{
-		float timeOut = 0f;
-		while (timeOut < 5f) {
+		float waited = 0f;
+		while (waited < 5f) {
 			if (NetworkController.Instance.IsConnectedToInternet) {
 				ShopManager.Instance.RestorePurchase();
 				yield break;
 			} else {
 				yield return 0;
-				timeOut += Time.deltaTime;
+				waited += Time.deltaTime;
 			}
 		}
 		CloseOverlay();
