@@ -38,12 +38,12 @@ public class WelcomeScreenObjectiveLoader : MonoBehaviour
         float x = -150 * (objectivesData.Count - 1);
         for (int i = 1; i <= objectivesData.Count; i++)
         {
-            GameObject o = Helper.Instantiate(objectiveSlot, new Vector2(x, 0), levelBar);
+            GameObject slot = Helper.Instantiate(objectiveSlot, new Vector2(x, 0), levelBar);
             x += dx;
 
             // A prefab named after the objective type plus "ObjectiveWelcome" must exist, or First
             // throws.
-            NGUITools.AddChild(o, objectives.Where(o1 => o1.name == objectivesData[i - 1].objectiveType + "ObjectiveWelcome").First()).SendMessage("ReadParams",
+            NGUITools.AddChild(slot, objectives.Where(prefab => prefab.name == objectivesData[i - 1].objectiveType + "ObjectiveWelcome").First()).SendMessage("ReadParams",
                 objectivesData[i - 1]);
         }
     }
@@ -54,7 +54,7 @@ public class WelcomeScreenObjectiveLoader : MonoBehaviour
     /// </summary>
     public void Setup()
     {
-        GameObject o = Helper.Instantiate(objectiveSlot, new Vector2(0, 0), levelBar);
-        NGUITools.AddChild(o, objectives[2]).SendMessage("Init");
+        GameObject slot = Helper.Instantiate(objectiveSlot, new Vector2(0, 0), levelBar);
+        NGUITools.AddChild(slot, objectives[2]).SendMessage("Init");
     }
 }
