@@ -60,24 +60,24 @@ public class Bugopedia : MonoBehaviour
         }
     }
 
-    public void HintsTab(bool flag) {
-        Reset(flag, hintsTab, hintsIndicator);
+    public void HintsTab(bool selected) {
+        Reset(selected, hintsTab, hintsIndicator);
     }
 
-    public void PowerUpsTab(bool flag) {
-        Reset(flag, powerUpsTab, powerUpsIndicator);
+    public void PowerUpsTab(bool selected) {
+        Reset(selected, powerUpsTab, powerUpsIndicator);
     }
 
-    public void BugsTab(bool flag) {
-        Reset(flag, bugsTab, bugsIndicator);
+    public void BugsTab(bool selected) {
+        Reset(selected, bugsTab, bugsIndicator);
     }
     
-    void Reset(bool flag, GameObject tab, GameObject indicator)
+    void Reset(bool selected, GameObject tab, GameObject indicator)
     {  
-        tab.SetActive(flag);
-        indicator.SetActive(flag);
+        tab.SetActive(selected);
+        indicator.SetActive(selected);
 
-        if (flag) 
+        if (selected) 
         {
             // Centres the tab again on the page its active toggle points to, restoring the last
             // page when the tab returns.
