@@ -16,13 +16,13 @@ public class ShopPurchaseResponse : Response{
 	{
 		base.FromJson (json);
 		if( json.Contains("s")) {
-			sku = (string)json[ "s"];;
+			sku = (string)json[ "s"];
 		}
 		if( json.Contains("ex")) {
-			externalSku = (string)json[ "ex"];;
+			externalSku = (string)json[ "ex"];
 		}
 		if( json.Contains("i")) {
-			transactionId = (string)json[ "i"];;
+			transactionId = (string)json[ "i"];
 		}
 	}
 }

@@ -18,7 +18,7 @@ public class ShopResponse : Response {
 		}
 		
 		if( json.Contains("z")) {
-			time = (int)json[ "z"];;
+			time = (int)json[ "z"];
 		}
 	}
 }
