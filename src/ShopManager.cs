@@ -206,13 +206,13 @@ public class ShopManager: MonoBehaviour
         {
             // Only 200 replaces the catalogue. A 304 leaves the cached one in place, and any other
             // code is just logged.
-            case 200:
+            case Response.CODE_OK:
                 LoadShop(response, ref msg);
                 break;
-            case 304:
+            case Response.CODE_NOTMODIFIED:
                 break;
-            case 401:
-            case 500:
+            case Response.CODE_AUTHREQUIRED:
+            case Response.CODE_ERROR:
             default:
                 Debug.LogError(response.message);
                 break;
