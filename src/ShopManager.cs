@@ -316,7 +316,7 @@ public class ShopManager: MonoBehaviour
         return products.FindAll(p => p.categories.Contains(category));
     }
 
-    void OnShowCongratulationPopup(bool flag, Product p)
+    void OnShowCongratulationPopup(bool withJuice, Product p)
     {     
         // A mini store left on top is closed first so the congratulation popup is not stacked over
         // it.
@@ -325,7 +325,7 @@ public class ShopManager: MonoBehaviour
 
         GameObject p_congrat = NGUITools.AddChild(PopupStack.Instance.UIRoot, congratPopup);
         CongratulationsPopup s_congrat = p_congrat.GetComponent<CongratulationsPopup>();
-        s_congrat.Init(flag, p);
+        s_congrat.Init(withJuice, p);
         // Whether closing the popup unpauses depends on whether the mini store was opened from the
         // power-up button.
         s_congrat.SetOnCancel(unpauseAfterCongrat);
