@@ -54,9 +54,7 @@ public class SelectionPopup : MonoBehaviour {
     /// </summary>
     public void SetSpliters(){
 		
-		float contentHeight = 0;
-
-		contentHeight = scrollView.bounds.size.y;
+		float contentHeight = scrollView.bounds.size.y;
 
 		if(contentHeight > scrollView.panel.GetViewSize().y){
 			//set up spliter
